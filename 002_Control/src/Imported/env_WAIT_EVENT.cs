@@ -1,0 +1,29 @@
+namespace Imported
+{
+    public enum WAIT_EVENT
+    {
+        STARTRESP,
+        MOTIONSTOP,
+        ENGRAVINGCOMPLETE,
+        COMMANDECHO,
+        DEXCHANGE,
+        HOMINGXY,
+        HOMINGXYR,
+        MOTIONSTART,
+        FIXTUREHGTSET,
+        COMPRESSORREADY,
+        CAMERACAPTURE,
+        STATUSUPDATE,
+        HOMINGZ,
+        HOMINGR,
+        AUTOFOCUS,
+        GOTOZ_START,
+        GOTOZ_COMPLETE,
+        GOTOXY,
+        GOTOCAMERATARGET,
+        PAUSEECHO,
+        STATUSUPDATEONLY,
+        MTTPENDOFSTREAM,
+        PRESTARTDELAY,
+    }
+}

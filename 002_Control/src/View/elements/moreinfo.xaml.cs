@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using Control.View.Transition;
+using System.Windows.Resources;
+using System.Windows.Markup;
+
+namespace Control.View.Elements
+{
+    public partial class MoreInfo : UserControl
+    {
+        public MoreInfo()
+        {
+            InitializeComponent();
+        }
+    }
+}

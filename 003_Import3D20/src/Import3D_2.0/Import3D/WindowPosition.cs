@@ -1,0 +1,10 @@
+using System.Windows;
+
+namespace Import3D
+{
+    public class WindowPosition
+    {
+        public WindowState State;
+        public Rect Pos;
+    }
+}

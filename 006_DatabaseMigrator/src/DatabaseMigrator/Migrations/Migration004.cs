@@ -1,0 +1,50 @@
+using System.Linq;
+using DatabaseMigrator.Properties;
+using FirebirdSql.Data.FirebirdClient;
+using FirebirdSql.Data.Isql;
+using NLog;
+
+namespace DatabaseMigrator.Migrations
+{
+    [Migration(4)]
+    public class Migration004ReindexCutData : IMigration
+    {
+        private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
+
+        public void Up(IDatabase database)
+        {
+            var connectionStrings = database.ConnectionStrings.ToList();
+            foreach (var connectionString in connectionStrings)
+            {
+                using (var connection = new FbConnection(connectionString))
+                {
+                    connection.Open();
+                    Logger.Debug($"Running Migration004_Up on {connection.Database}");
+                    var script = new FbScript(Resources.Migration004_Up);
+                    script.Parse();
+                    var execution = new FbBatchExecution(connection);
+                    execution.AppendSqlStatements(script);
+                    execution.Execute();
+                }
+            }
+        }
+
+        public void Down(IDatabase database)
+        {
+            var connectionStrings = database.ConnectionStrings.ToList();
+            foreach (var connectionString in connectionStrings)
+            {
+                using (var connection = new FbConnection(connectionString))
+                {
+                    connection.Open();
+                    Logger.Debug($"Running Migration004_Down on {connection.Database}");
+                    var script = new FbScript(Resources.Migration004_Down);
+                    script.Parse();
+                    var execution = new FbBatchExecution(connection);
+                    execution.AppendSqlStatements(script);
+                    execution.Execute();
+                }
+            }
+        }
+    }
+}

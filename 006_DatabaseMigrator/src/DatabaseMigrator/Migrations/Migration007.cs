@@ -1,0 +1,50 @@
+using System.Linq;
+using DatabaseMigrator.Properties;
+using FirebirdSql.Data.FirebirdClient;
+using FirebirdSql.Data.Isql;
+using NLog;
+
+namespace DatabaseMigrator.Migrations
+{
+    [Migration(7)]
+    public class Migration007AddSkipColumn : IMigration
+    {
+        private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
+
+        public void Up(IDatabase database)
+        {
+            var connectionStrings = database.ConnectionStrings.ToList();
+            foreach (var connectionString in connectionStrings)
+            {
+                using (var connection = new FbConnection(connectionString))
+                {
+                    connection.Open();
+                    Logger.Debug($"Running Migration007_Up on {connection.Database}");
+                    var script = new FbScript(Resources.Migration007_Up);
+                    script.Parse();
+                    var execution = new FbBatchExecution(connection);
+                    execution.AppendSqlStatements(script);
+                    execution.Execute();
+                }
+            }
+        }
+
+        public void Down(IDatabase database)
+        {
+            var connectionStrings = database.ConnectionStrings.ToList();
+            foreach (var connectionString in connectionStrings)
+            {
+                using (var connection = new FbConnection(connectionString))
+                {
+                    connection.Open();
+                    Logger.Debug($"Running Migration007_Down on {connection.Database}");
+                    var script = new FbScript(Resources.Migration007_Down);
+                    script.Parse();
+                    var execution = new FbBatchExecution(connection);
+                    execution.AppendSqlStatements(script);
+                    execution.Execute();
+                }
+            }
+        }
+    }
+}

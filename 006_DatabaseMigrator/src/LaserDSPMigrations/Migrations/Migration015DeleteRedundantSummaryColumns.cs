@@ -1,0 +1,50 @@
+using FirebirdSql.Data.FirebirdClient;
+using FirebirdSql.Data.Isql;
+using NLog;
+
+namespace DatabaseMigrator.Migrations
+{
+    [Migration(15)]
+    public class Migration015DeleteRedundantSummaryColumns : IMigration
+    {
+        static readonly Logger Logger = LogManager.GetCurrentClassLogger();
+
+        public void Up(IDatabase database)
+        {
+            foreach (string connectionString in database.ConnectionStrings)
+            {
+                using (var connection = new FbConnection(connectionString))
+                {
+                    connection.Open();
+                    Logger.Debug($"Running Migration015_Up on {connection.Database}");
+
+                    var script = new FbScript(Properties.Resources.Migration015_Up);
+                    script.Parse();
+
+                    var execution = new FbBatchExecution(connection);
+                    execution.AppendSqlStatements(script);
+                    execution.Execute(true);
+                }
+            }
+        }
+
+        public void Down(IDatabase database)
+        {
+            foreach (string connectionString in database.ConnectionStrings)
+            {
+                using (var connection = new FbConnection(connectionString))
+                {
+                    connection.Open();
+                    Logger.Debug($"Running Migration015_Down on {connection.Database}");
+
+                    var script = new FbScript(Properties.Resources.Migration015_Down);
+                    script.Parse();
+
+                    var execution = new FbBatchExecution(connection);
+                    execution.AppendSqlStatements(script);
+                    execution.Execute(true);
+                }
+            }
+        }
+    }
+}
