@@ -163,7 +163,7 @@ namespace CommonCS
                 CommandInProcess = null;
             }
             if (setConnectionStatus != null && dispatcher != null)
-                dispatcher.BeginInvoke(new Action(() => { setConnectionStatus(connected); }));
+                dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => { setConnectionStatus(connected); }));
         }
         private void SetNewServer(string host, uint port)
         {

@@ -71,7 +71,7 @@ namespace CommonCS
                     {
                         if (performanceMonitor != null)
                             performanceMonitor.RecordException(uniqueID);
-                        dispatcher.BeginInvoke(notifyException);
+                        dispatcher.BeginInvoke(DispatcherPriority.Normal, notifyException);
                     }
                     return;
                 }
@@ -85,7 +85,7 @@ namespace CommonCS
                     {
                         if (performanceMonitor != null)
                             performanceMonitor.RecordException(uniqueID);
-                        dispatcher.BeginInvoke(notifyException);
+                        dispatcher.BeginInvoke(DispatcherPriority.Normal, notifyException);
                     }
                     return;
                 }
@@ -103,7 +103,7 @@ namespace CommonCS
                     {
                         if (performanceMonitor != null)
                             performanceMonitor.RecordException(uniqueID);
-                        dispatcher.BeginInvoke(notifyException);
+                        dispatcher.BeginInvoke(DispatcherPriority.Normal, notifyException);
                     }
                     return;
                 }
@@ -123,13 +123,13 @@ namespace CommonCS
                 {
                     if (performanceMonitor != null)
                         performanceMonitor.RecordReceived(uniqueID);
-                    dispatcher.BeginInvoke(cb);
+                    dispatcher.BeginInvoke(DispatcherPriority.Normal, cb);
                 }
                 else if (notifyException != null && dispatcher != null)
                 {
                     if (performanceMonitor != null)
                         performanceMonitor.RecordException(uniqueID);
-                    dispatcher.BeginInvoke(notifyException);
+                    dispatcher.BeginInvoke(DispatcherPriority.Normal, notifyException);
                 }
             }
             catch (Exception)
@@ -138,7 +138,7 @@ namespace CommonCS
                 {
                     if (performanceMonitor != null)
                         performanceMonitor.RecordException(uniqueID);
-                    dispatcher.BeginInvoke(notifyException);
+                    dispatcher.BeginInvoke(DispatcherPriority.Normal, notifyException);
                 }
                 throw;
             }
