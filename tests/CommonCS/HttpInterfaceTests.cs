@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Threading;
 using CommonCS;
 using Xunit;
@@ -144,14 +145,14 @@ namespace Tests.CommonCS
         }
 
         [Fact]
-        public void RefusedConnectionGivesNullReplyAndDisconnectedStatus()
+        public async Task RefusedConnectionGivesNullReplyAndDisconnectedStatus()
         {
             var iface = NewInterface();
 
             var reply = iface.AddMsgStringAsync("GetProtocolVersion");
 
-            Assert.True(reply.Wait(10000));
-            Assert.Null(reply.Result);
+            Assert.Same(reply, await Task.WhenAny(reply, Task.Delay(10000)));
+            Assert.Null(await reply);
             Assert.False(NextStatus());
             iface.RequestStop();
         }
