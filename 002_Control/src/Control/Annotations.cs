@@ -110,4 +110,22 @@ namespace Control.Annotations
 
     [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter, Inherited = true)]
     public sealed class RazorSectionAttribute : Attribute { }
+
+    /// <summary>
+    /// Indicates that the marked symbol is used implicitly (e.g. via reflection), so it is not reported as unused
+    /// </summary>
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = true)]
+    public sealed class UsedImplicitlyAttribute : Attribute { }
+
+    /// <summary>
+    /// Indicates that the marked attribute makes the symbols it is applied to count as used implicitly
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = true)]
+    public sealed class MeansImplicitUseAttribute : Attribute { }
+
+    /// <summary>
+    /// Indicates that the marked parameter or method holds a path to a file or folder
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public class PathReferenceAttribute : Attribute { }
 }
