@@ -167,11 +167,16 @@ namespace Thrift.Protocol
             WriteEnd(false);
         }
 
-        public override void WriteListBegin(TList list)
+        void WriteCollectionBegin(TType elementType, int count)
         {
             WriteBegin(false);
-            WriteJsonString(typeNames[list.ElementType]);
-            WriteNumber(list.Count.ToString(CultureInfo.InvariantCulture));
+            WriteJsonString(typeNames[elementType]);
+            WriteNumber(count.ToString(CultureInfo.InvariantCulture));
+        }
+
+        public override void WriteListBegin(TList list)
+        {
+            WriteCollectionBegin(list.ElementType, list.Count);
         }
 
         public override void WriteListEnd()
@@ -181,9 +186,7 @@ namespace Thrift.Protocol
 
         public override void WriteSetBegin(TSet set)
         {
-            WriteBegin(false);
-            WriteJsonString(typeNames[set.ElementType]);
-            WriteNumber(set.Count.ToString(CultureInfo.InvariantCulture));
+            WriteCollectionBegin(set.ElementType, set.Count);
         }
 
         public override void WriteSetEnd()
@@ -366,10 +369,15 @@ namespace Thrift.Protocol
             ReadEnd(false);
         }
 
-        public override TList ReadListBegin()
+        TType ReadCollectionBegin()
         {
             ReadBegin(false);
-            TType elementType = TypeOf(ReadJsonString());
+            return TypeOf(ReadJsonString());
+        }
+
+        public override TList ReadListBegin()
+        {
+            TType elementType = ReadCollectionBegin();
             return new TList(elementType, (int)ReadInteger());
         }
 
@@ -380,8 +388,7 @@ namespace Thrift.Protocol
 
         public override TSet ReadSetBegin()
         {
-            ReadBegin(false);
-            TType elementType = TypeOf(ReadJsonString());
+            TType elementType = ReadCollectionBegin();
             return new TSet(elementType, (int)ReadInteger());
         }
 
