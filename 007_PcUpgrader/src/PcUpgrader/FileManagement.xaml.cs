@@ -66,6 +66,16 @@ namespace PcUpgrader
             }
         }
 
+        void ChangeLocalDirectory(string DirectoryName)
+        {
+            Run(() =>
+            {
+                Beltavel.Upgrader.LocalChangeDirectory(DirectoryName);
+                UpdateLocalDirectory();
+                return Task.CompletedTask;
+            });
+        }
+
         IProgress<double> TransferProgress()
         {
             return new Progress<double>(percent => pbTransferProgress.Value = percent);
@@ -75,12 +85,7 @@ namespace PcUpgrader
         {
             var file = Selected(lbLocalFiles, _LocalFiles);
             if (file == null || !file.is_dir) return;
-            Run(() =>
-            {
-                Beltavel.Upgrader.LocalChangeDirectory(file.filename);
-                UpdateLocalDirectory();
-                return Task.CompletedTask;
-            });
+            ChangeLocalDirectory(file.filename);
         }
 
         private void lbRemoteFiles_MouseDoubleClick(object sender, MouseButtonEventArgs e)
@@ -98,12 +103,7 @@ namespace PcUpgrader
         {
             var dialog = new CommonOpenFileDialog { IsFolderPicker = true, InitialDirectory = Beltavel.Upgrader.LocalPrintWorkingDirectory() };
             if (dialog.ShowDialog() != CommonFileDialogResult.Ok) return;
-            Run(() =>
-            {
-                Beltavel.Upgrader.LocalChangeDirectory(dialog.FileName);
-                UpdateLocalDirectory();
-                return Task.CompletedTask;
-            });
+            ChangeLocalDirectory(dialog.FileName);
         }
 
         private void btPut_Click(object sender, RoutedEventArgs e)
