@@ -306,7 +306,7 @@ namespace Import3D
                 File.Delete(tempOutputFilename);
             }
 
-            return true;
+            return success;
         }
 
         void SetUpCell(PrintParams pp)

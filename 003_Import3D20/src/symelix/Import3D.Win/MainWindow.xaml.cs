@@ -301,12 +301,12 @@ namespace Import3D
             EngraverModel engraverModel = null;
 
             try { engraverModel =
-                new EngraverModel(EngraverModel.BuildEngraverSpecs()); }
+                new EngraverModel(EngraverModel.BuildEngraverSpecs()) { MachineID = cl.MachineID }; }
 
             catch (System.ArgumentOutOfRangeException)
             {
                 Messenger.Default.Send(new NotificationMessage(
-                    $"Unsupported machine ID {0}"));
+                    $"Unsupported machine ID {cl.MachineID}"));
 
                 // ReSharper disable once PossibleNullReferenceException
                 System.Windows.Application.Current.Shutdown(-1);
