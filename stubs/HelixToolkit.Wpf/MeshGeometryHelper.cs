@@ -9,7 +9,8 @@ namespace HelixToolkit.Wpf
     {
         /// <summary>
         /// The segments where the plane through the given point, square to normal, cuts the mesh's triangles: two points
-        /// a segment. A vertex on the plane counts as lying on the normal's side.
+        /// a segment. A vertex on the plane counts as lying on the normal's side; a triangle touching the plane only there
+        /// gives no segment.
         /// </summary>
         public static IList<Point3D> GetContourSegments(MeshGeometry3D mesh, Point3D plane, Vector3D normal)
         {
@@ -26,7 +27,7 @@ namespace HelixToolkit.Wpf
                     if (da >= 0 != db >= 0)
                         cut.Add(a + (b - a) * (da / (da - db)));
                 }
-                if (cut.Count == 2)
+                if (cut.Count == 2 && cut[0] != cut[1])
                     segments.AddRange(cut);
             }
             return segments;
