@@ -71,7 +71,7 @@ namespace SuperCpu.UsbApi
                             connectedToTMS = false;
                         }
 
-                        dispatcher.BeginInvoke(setUsbConnected_, connectedToTMS);
+                        dispatcher.BeginInvoke(DispatcherPriority.Normal, setUsbConnected_, connectedToTMS);
                         complete.Set();
                     });
                 });
@@ -228,7 +228,7 @@ namespace SuperCpu.UsbApi
                         StatusPacket resp = Conversions.ByteArrayToStructure<StatusPacket>(data);
                         StatusPacketEventArgs args = new StatusPacketEventArgs(resp, header.ErrorCode, header.Error) ;
 
-                        dispatcher.BeginInvoke(action, args);
+                        dispatcher.BeginInvoke(DispatcherPriority.Normal, action, args);
                     })
                 );
         }

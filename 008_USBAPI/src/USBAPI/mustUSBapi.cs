@@ -114,14 +114,14 @@ namespace SuperCpu.UsbApi
             return entries;
         }
 
-        unsafe static public SmartDeviceListQueryDevice[] ToStructureArray(byte* bytes, int count)
+        unsafe static public T[] ToStructureArray<T>(byte* bytes, int count) where T : unmanaged
         {
             Int32 i;
-            SmartDeviceListQueryDevice[] entries = new SmartDeviceListQueryDevice[count];
+            T[] entries = new T[count];
             
             for (i = 0; i < entries.Length; ++i)
             {
-                entries[i] = ((SmartDeviceListQueryDevice*)bytes)[i];
+                entries[i] = ((T*)bytes)[i];
             }
 
             return entries;
