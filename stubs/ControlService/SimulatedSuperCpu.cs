@@ -1,0 +1,156 @@
+// Stand-in: the SuperCPU board, simulated: it answers command packets and status reads from its state — the devices
+// on its CAN bridge (simulated servos, stubs/ServoSimulation), the motion FIFO and the FPGA that runs it, the X/Y
+// positions, the packet compression and laser switches.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using ServoSimulation;
+using SuperCpu.UsbApi;
+
+namespace ControlService
+{
+    class SimulatedSuperCpu
+    {
+        const byte BridgedLocation = 3;       // smart device list: a device behind the USB/CAN bridge
+        const int DeviceEntrySize = 10;
+        const int MotionPacketSize = 14;
+        const int MotionPacketsPerSecond = 2000;
+
+        public readonly SimulatedCanBus CanBus = new SimulatedCanBus();
+        private readonly Queue<byte> fifo = new Queue<byte>();
+        private readonly Stopwatch fpgaClock = new Stopwatch();   // runs while the FPGA runs
+        private long motionPacketsRun;
+        private bool packetCompression;
+        private bool fireLaser;
+        private int x;
+        private int y;
+        private uint movesCount;
+
+        public SimulatedSuperCpu()
+        {
+            new SimulatedServo(CanBus, 100);
+            new SimulatedServo(CanBus, 101);
+        }
+
+        unsafe public ResponsePacket Execute(CommandPacket command)
+        {
+            RunFpga();
+            byte[] payload = new byte[command.PayLoadLength];
+            for (int i = 0; i < payload.Length; i++)
+            {
+                payload[i] = command.PayLoad[i];
+            }
+
+            byte[] reply = new byte[0];
+            switch ((Command)command.CommandNumber)
+            {
+                case Command.SmartDeviceListQuery:
+                    reply = new byte[CanBus.Servos.Count * DeviceEntrySize];
+                    for (int i = 0; i < CanBus.Servos.Count; i++)
+                    {
+                        reply[i * DeviceEntrySize] = BridgedLocation;
+                        reply[i * DeviceEntrySize + 1] = (byte)CanBus.Servos[i].Address;
+                    }
+                    break;
+                case Command.BridgeCanBus:
+                    reply = BridgeCanBus(payload);
+                    break;
+                case Command.Cmdpacketcompress:
+                    packetCompression = command.Arg1 != 0;
+                    break;
+                case Command.Cmdlaser:
+                    fireLaser = command.Arg1 != 0;
+                    break;
+                case Command.Cmdhome:
+                    if (command.Arg1 != 0)
+                    {
+                        x = 0;
+                    }
+                    if (command.Arg2 != 0)
+                    {
+                        y = 0;
+                    }
+                    break;
+                case Command.Cmdfifoclear:
+                    fifo.Clear();
+                    break;
+                case Command.Cmdbulkdata:
+                    foreach (byte b in payload)
+                    {
+                        fifo.Enqueue(b);
+                    }
+                    break;
+                case Command.Cmdstartfpga:
+                    if (!fpgaClock.IsRunning)
+                    {
+                        motionPacketsRun = 0;
+                        fpgaClock.Restart();
+                    }
+                    break;
+            }
+
+            var response = new ResponsePacket { CommandNumber = command.CommandNumber, PayloadLength = (UInt16)reply.Length };
+            for (int i = 0; i < reply.Length; i++)
+            {
+                response.PayLoad[i] = reply[i];
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// Hands the CAN messages of a bridge command to the bus, and packs what the devices sent (at most 47).
+        /// </summary>
+        private byte[] BridgeCanBus(byte[] payload)
+        {
+            foreach (CanBusMessage message in UsbApi.UnPackCanBusMessages(payload, payload.Length / 10))
+            {
+                CanBus.Send(new CanFrame { Address = message.CanId, Register = message.DictionaryRegister, Read = message.Read, Data = message.data, Length = message.PacketSize - 2 });
+            }
+
+            // Towards the host the flag bit is the write flag: set on a message that carries data.
+            var received = new Queue<CanBusMessage>();
+            CanFrame frame;
+            while (received.Count < 47 && CanBus.TryReceive(out frame))
+            {
+                received.Enqueue(new CanBusMessage { PacketSize = (byte)(frame.Length + 2), FromAddress = (byte)frame.Address, DictionaryRegister = frame.Register, Read = !frame.Read, data = frame.Data });
+            }
+            return UsbApi.PackCanBusMessages(received);
+        }
+
+        public StatusPacket Status()
+        {
+            RunFpga();
+            return new StatusPacket
+            {
+                Page = new StatusPage { XCmdPositionFPGA = x, YCmdPositionFPGA = y, MovesCount = movesCount, FPGAB0 = (byte)(fpgaClock.IsRunning ? 0x80 : 0) },
+            };
+        }
+
+        /// <summary>
+        /// The FPGA runs the FIFO's motion packets at its pace since it was started, and stops when the FIFO is empty.
+        /// </summary>
+        private void RunFpga()
+        {
+            while (fpgaClock.IsRunning && motionPacketsRun < fpgaClock.ElapsedMilliseconds * MotionPacketsPerSecond / 1000)
+            {
+                if (fifo.Count < MotionPacketSize)
+                {
+                    fpgaClock.Reset();
+                    return;
+                }
+                byte[] packet = new byte[MotionPacketSize];
+                for (int i = 0; i < packet.Length; i++)
+                {
+                    packet[i] = fifo.Dequeue();
+                }
+                RunMotionPacket(packet);
+                motionPacketsRun++;
+            }
+        }
+
+        private void RunMotionPacket(byte[] packet)
+        {
+            movesCount++;
+        }
+    }
+}
