@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using SuperCpu.UsbApi;
+using Xunit;
+
+namespace Tests.USBAPI
+{
+    /// <summary>
+    /// UsbComm as 005's servo tool uses it, through HttpTransfer to the control-service stand-in, which each test
+    /// starts on 127.0.0.1:2223 (where HttpTransfer looks), with serverid.txt in place so that HttpTransfer logs in.
+    /// </summary>
+    public class UsbCommTests : IDisposable
+    {
+        Process controlService;
+        readonly UsbComm usb = new UsbComm();
+        readonly BlockingCollection<bool> connectionChanges = new BlockingCollection<bool>();
+
+        public UsbCommTests()
+        {
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "PELLERIO");
+            Directory.CreateDirectory(folder);
+            if (!File.Exists(Path.Combine(folder, "serverid.txt")))
+                File.WriteAllText(Path.Combine(folder, "serverid.txt"), "test");
+            StartControlService();
+            usb.UsbConnectionChanged += (sender, args) => connectionChanges.Add(args.Connected);
+        }
+
+        void StartControlService()
+        {
+            controlService = Process.Start(new ProcessStartInfo("mono", "\"" + ProgramRunner.PathOf("ControlService.exe") + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            });
+            Assert.Contains("listening on http://127.0.0.1:2223/", controlService.StandardOutput.ReadLine());
+        }
+
+        void StopControlService()
+        {
+            controlService.Kill();
+            controlService.WaitForExit();
+        }
+
+        bool NextConnectionChange()
+        {
+            bool connected;
+            Assert.True(connectionChanges.TryTake(out connected, 10000), "no connection change");
+            return connected;
+        }
+
+        void Connect()
+        {
+            Assert.True(usb.OpenUsb());
+            Assert.True(NextConnectionChange());
+            Assert.True(usb.UsbConnected);
+        }
+
+        static CommandPacket Bridge(params CanBusMessage[] messages)
+        {
+            return UsbApi.MakeCommand(UsbEndpoint.DataCollectionMasterSlave, Command.BridgeCanBus, 0, 0, 0, 0, UsbApi.PackCanBusMessages(new Queue<CanBusMessage>(messages)));
+        }
+
+        static unsafe CanBusMessage[] Received(ResponsePacket response)
+        {
+            byte[] bytes = new byte[response.PayloadLength];
+            for (int i = 0; i < bytes.Length; i++)
+                bytes[i] = response.PayLoad[i];
+            return UsbApi.UnPackCanBusMessages(bytes, bytes.Length / 10);
+        }
+
+        [Fact]
+        public void CommandsGetTheirResponsesSynchronouslyAndThroughCallback()
+        {
+            Connect();
+            var write = new CanBusMessage { PacketSize = 6, CanId = 101, DictionaryRegister = 5, data = new byte[] { 1, 2, 3, 4, 0, 0 } };
+            var read = new CanBusMessage { PacketSize = 2, CanId = 101, DictionaryRegister = 5, Read = true };
+
+            ResponsePacket response = usb.Command(UsbEndpoint.DataCollectionMasterSlave, Bridge(write, read));
+
+            Assert.Equal((ushort)Command.BridgeCanBus, response.CommandNumber);
+            CanBusMessage reply = Assert.Single(Received(response));
+            Assert.Equal(101, reply.FromAddress);
+            Assert.Equal(5, reply.DictionaryRegister);
+            Assert.Equal(8, reply.PacketSize);
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 0, 0 }, reply.data);
+
+            var replies = new BlockingCollection<CommandResponseEventArgs>();
+            usb.Command(args => replies.Add(args), UsbEndpoint.DataCollectionMasterSlave, Bridge(read));
+            CommandResponseEventArgs asyncReply;
+            Assert.True(replies.TryTake(out asyncReply, 10000), "no reply");
+            Assert.Equal(0, asyncReply.ErrorCode);
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 0, 0 }, Assert.Single(Received(asyncReply.ResponsePacket)).data);
+        }
+
+        StatusPage ReadStatus()
+        {
+            var statuses = new BlockingCollection<StatusPacketEventArgs>();
+            usb.ReadStatus(args => statuses.Add(args));
+            StatusPacketEventArgs status;
+            Assert.True(statuses.TryTake(out status, 10000), "no status");
+            Assert.Equal(0, status.ErrorCode);
+            return status.StatusPacket.Page;
+        }
+
+        [Fact]
+        public void StatusPageShowsTheFpgaRunningTheMotionDataSent()
+        {
+            Connect();
+            usb.FifoClear();
+            Assert.True(usb.Ep2OutBulkSend(new byte[14 * 1400]));
+            usb.StartFPGA();
+
+            StatusPage page = ReadStatus();
+            Assert.True(page.FPGAB0 >= 0x80, "FPGA not running");
+            Assert.True(page.MovesCount < 1400);
+
+            var watch = Stopwatch.StartNew();
+            while ((page = ReadStatus()).FPGAB0 >= 0x80 && watch.ElapsedMilliseconds < 10000)
+                System.Threading.Thread.Sleep(50);
+            Assert.Equal(0, page.FPGAB0);
+            Assert.Equal(1400u, page.MovesCount);
+        }
+
+        [Fact]
+        public unsafe void DeviceListNamesTheTwoServosBehindTheBridge()
+        {
+            Connect();
+
+            ResponsePacket response = usb.Command(UsbEndpoint.DataCollectionMasterSlave, Command.SmartDeviceListQuery, 0, 0, 0, 0);
+            SmartDeviceListQueryDevice[] devices = UsbApi.ToStructureArray<SmartDeviceListQueryDevice>(response.PayLoad, 47);
+
+            Assert.Equal(new[] { 100, 101 }, devices.Where(d => d.Location == 3).Select(d => (int)d.Address));
+            Assert.Equal(new[] { 100, 101 }, usb.PeripheralDevices().Where(d => d.nLocation == 3).Select(d => (int)d.nAddress));
+        }
+
+        [Fact]
+        public void DisconnectionsAreReportedFromTheNoDeviceCodeAndFromTheLostControlService()
+        {
+            Connect();
+
+            // A control service that has not opened the USB device answers "no device".
+            StopControlService();
+            StartControlService();
+            var noDevice = Assert.Throws<UsbCommException>(() => usb.Command(UsbEndpoint.Ep1, Command.Cmdhome, 1, 1, 0, 0));
+            Assert.Contains("LIBUSB_ERROR_NO_DEVICE", noDevice.Message);
+            Assert.False(NextConnectionChange());
+            Assert.False(usb.UsbConnected);
+
+            Connect();
+            StopControlService();
+            var timeout = Assert.Throws<UsbCommException>(() => usb.Command(UsbEndpoint.Ep1, Command.Cmdhome, 1, 1, 0, 0));
+            Assert.Contains("Timeout", timeout.Message);
+            Assert.False(NextConnectionChange());
+            Assert.False(usb.UsbConnected);
+        }
+
+        public void Dispose()
+        {
+            usb.Cleanup();
+            if (!controlService.HasExited)
+                StopControlService();
+        }
+    }
+}
