@@ -26,6 +26,7 @@ namespace Tests.CommonCS
         }
 
         readonly Dispatcher dispatcher;
+        DispatcherFrame frame;
         readonly HttpListener listener = new HttpListener();
         readonly BlockingCollection<Request> requests = new BlockingCollection<Request>();
         readonly BlockingCollection<bool> statuses = new BlockingCollection<bool>();
@@ -35,7 +36,7 @@ namespace Tests.CommonCS
         {
             var ready = new ManualResetEventSlim();
             Dispatcher d = null;
-            new Thread(() => { d = Dispatcher.CurrentDispatcher; ready.Set(); Dispatcher.Run(); }) { IsBackground = true }.Start();
+            new Thread(() => { d = Dispatcher.CurrentDispatcher; frame = new DispatcherFrame(); ready.Set(); Dispatcher.PushFrame(frame); }) { IsBackground = true }.Start();
             ready.Wait();
             dispatcher = d;
             HttpInterface.CreateUserToken();
@@ -161,7 +162,7 @@ namespace Tests.CommonCS
         {
             if (listener.IsListening)
                 listener.Stop();
-            dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => Dispatcher.ExitAllFrames()));
+            dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => frame.Continue = false));
         }
     }
 }
