@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using NLog;
 using NLog.Config;
+using clipr;
 
 namespace DatabaseMigrator
 {

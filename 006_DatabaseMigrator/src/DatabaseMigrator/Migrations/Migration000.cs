@@ -28,9 +28,9 @@ namespace DatabaseMigrator.Migrations
             var customConnectionString = connectionStrings[1];
 
             Logger.Debug($"Creating standard database at {standardConnectionString}");
-            FbConnection.CreateDatabase(standardConnectionString, true);
+            FbConnection.CreateDatabase(standardConnectionString, overwrite: true);
             Logger.Debug($"Creating custom database at {customConnectionString}");
-            FbConnection.CreateDatabase(customConnectionString, true);
+            FbConnection.CreateDatabase(customConnectionString, overwrite: true);
 
             FileSecurity fileSecurity = new FileSecurity();
             fileSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.BuiltinSystemOperatorsSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
