@@ -50,7 +50,8 @@ namespace DatabaseMigrator.Migrations
                 execution.Execute();
             }
 
-            File.SetAccessControl(standardFilename, fileSecurity);
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                File.SetAccessControl(standardFilename, fileSecurity);
 
             string customFilename;
             using (var customConnection = new FbConnection(customConnectionString))
@@ -65,7 +66,8 @@ namespace DatabaseMigrator.Migrations
                 execution.Execute();
             }
 
-            File.SetAccessControl(customFilename, fileSecurity);
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                File.SetAccessControl(customFilename, fileSecurity);
         }
     }
 }

@@ -86,7 +86,7 @@ namespace DatabaseMigrator.Migrations
                     cmdGo.Parameters.AddWithValue("@MATERIALID", materialId);
                     Logger.Trace("Select query for material {0} wavelength {1}: {2}", materialId, wavelength, cmdGo.CommandText);
                     cmdGo.Parameters.AddWithValue("@WAVELENGTH", wavelength);
-                    var galvo = (int)cmdGo.ExecuteScalar() > 0;
+                    var galvo = Convert.ToInt32(cmdGo.ExecuteScalar()) > 0;
                     if (galvo)
                     {
                         pens.Add(new Pen()
@@ -110,7 +110,7 @@ namespace DatabaseMigrator.Migrations
                     vectorMarkCmd.Parameters.AddWithValue("@MATERIALID", materialId);
                     Logger.Trace("Select query for material {0} wavelength {1}: {2}", materialId, wavelength, vectorMarkCmd.CommandText);
                     vectorMarkCmd.Parameters.AddWithValue("@WAVELENGTH", wavelength);
-                    var vectorMark = (int)vectorMarkCmd.ExecuteScalar() > 0;
+                    var vectorMark = Convert.ToInt32(vectorMarkCmd.ExecuteScalar()) > 0;
                     if (vectorMark)
                     {
                         pens.Add(new Pen()
