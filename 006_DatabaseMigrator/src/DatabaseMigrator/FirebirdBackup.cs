@@ -34,7 +34,7 @@ namespace DatabaseMigrator
                 }
                 catch (FbException e)
                 {
-                    if (e.Message.Contains("CreateFile")) //Access denied
+                    if (e.Message.Contains("CreateFile") || !File.Exists(originalFilename)) //Access denied, or no such file
                     {
                         Logger.Info(e, "Can not backup database at {0}", originalFilename);
                         if (File.Exists(backupFile))

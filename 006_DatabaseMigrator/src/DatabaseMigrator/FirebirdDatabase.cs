@@ -31,7 +31,8 @@ namespace DatabaseMigrator
             using (var connection = new FbConnection(ConnectionString(_filename)))
             {
                 connection.Open();
-                using (var command = new FbCommand("SELECT FIRST 1 ID FROM DB_VERSION ORDER BY RDB$DB_KEY DESC",
+                //RDB$DB_KEY ends in the record number, least significant byte first: reversed, it sorts in insertion order
+                using (var command = new FbCommand("SELECT FIRST 1 ID FROM DB_VERSION ORDER BY REVERSE(RDB$DB_KEY) DESC",
                     connection))
                 {
                     var reader = command.ExecuteReader();
