@@ -13,13 +13,16 @@ namespace ControlService
     {
         const byte BridgedLocation = 3;       // smart device list: a device behind the USB/CAN bridge
         const int DeviceEntrySize = 10;
-        const int MotionPacketSize = 14;
-        const int MotionPacketsPerSecond = 2000;
+        const int MotionPacketSize = 14;        // the packet stubs/Engraver describes and makes
+        const double MachineTicksPerSecond = 50e6;
+        const long MinMachineTicks = 500;       // a packet's shortest run (002 vmdefs.MIN_MACHINE_TICKS)
 
         public readonly SimulatedCanBus CanBus = new SimulatedCanBus();
         private readonly Queue<byte> fifo = new Queue<byte>();
         private readonly Stopwatch fpgaClock = new Stopwatch();   // runs while the FPGA runs
-        private long motionPacketsRun;
+        private byte[] packet;              // the motion packet the FPGA runs
+        private long packetStart;           // when it started, in machine ticks since the FPGA started
+        private int stepsRun;               // of its steps
         private bool packetCompression;
         private bool fireLaser;
         private int x;
@@ -73,6 +76,7 @@ namespace ControlService
                     break;
                 case Command.Cmdfifoclear:
                     fifo.Clear();
+                    packet = null;
                     break;
                 case Command.Cmdbulkdata:
                     foreach (byte b in payload)
@@ -83,7 +87,7 @@ namespace ControlService
                 case Command.Cmdstartfpga:
                     if (!fpgaClock.IsRunning)
                     {
-                        motionPacketsRun = 0;
+                        packetStart = 0;
                         fpgaClock.Restart();
                     }
                     break;
@@ -127,30 +131,55 @@ namespace ControlService
         }
 
         /// <summary>
-        /// The FPGA runs the FIFO's motion packets at its pace since it was started, and stops when the FIFO is empty.
+        /// The FPGA runs the FIFO's motion packets, each step after its dwell, and stops when the FIFO is empty. A
+        /// packet: control word (bits 0-1 X, 2-3 Y direction: 1 positive, 2 negative), X and Y positions a step,
+        /// steps (read only with packet compression on), dwell a step in machine ticks (32 bits); 16-bit words, LE.
         /// </summary>
         private void RunFpga()
         {
-            while (fpgaClock.IsRunning && motionPacketsRun < fpgaClock.ElapsedMilliseconds * MotionPacketsPerSecond / 1000)
+            while (fpgaClock.IsRunning)
             {
-                if (fifo.Count < MotionPacketSize)
+                if (packet == null)
                 {
-                    fpgaClock.Reset();
+                    if (fifo.Count < MotionPacketSize)
+                    {
+                        fpgaClock.Reset();
+                        return;
+                    }
+                    packet = new byte[MotionPacketSize];
+                    for (int i = 0; i < packet.Length; i++)
+                    {
+                        packet[i] = fifo.Dequeue();
+                    }
+                    stepsRun = 0;
+                }
+
+                int steps = packetCompression ? Word(3) : 1;
+                long dwell = Word(4) | (long)Word(5) << 16;
+                long now = (long)(fpgaClock.Elapsed.TotalSeconds * MachineTicksPerSecond);
+                int due = dwell == 0 ? steps : (int)Math.Min(steps, (now - packetStart) / dwell);
+                x += (due - stepsRun) * Move(Word(0), Word(1));
+                y += (due - stepsRun) * Move(Word(0) >> 2, Word(2));
+                stepsRun = due;
+                long end = packetStart + Math.Max(steps * dwell, MinMachineTicks);
+                if (due < steps || now < end)
+                {
                     return;
                 }
-                byte[] packet = new byte[MotionPacketSize];
-                for (int i = 0; i < packet.Length; i++)
-                {
-                    packet[i] = fifo.Dequeue();
-                }
-                RunMotionPacket(packet);
-                motionPacketsRun++;
+                movesCount++;
+                packetStart = end;
+                packet = null;
             }
         }
 
-        private void RunMotionPacket(byte[] packet)
+        private int Word(int index)
         {
-            movesCount++;
+            return packet[2 * index] | packet[2 * index + 1] << 8;
+        }
+
+        private static int Move(int direction, int positions)
+        {
+            return (direction & 3) == 1 ? positions : (direction & 3) == 2 ? -positions : 0;
         }
     }
 }

@@ -106,23 +106,78 @@ namespace Tests.USBAPI
             return status.StatusPacket.Page;
         }
 
-        [Fact]
-        public void StatusPageShowsTheFpgaRunningTheMotionDataSent()
+        /// <summary>
+        /// Motion packets as stubs/Engraver makes them: control word (bits 0-1 X, 2-3 Y direction: 1 positive,
+        /// 2 negative), X and Y positions a step, steps, dwell a step in 20 ns ticks (32 bits); 16-bit words, LE.
+        /// </summary>
+        static byte[] MotionPackets(int count, int control, int x, int y, int steps, int dwellTicks)
         {
-            Connect();
-            usb.FifoClear();
-            Assert.True(usb.Ep2OutBulkSend(new byte[14 * 1400]));
-            usb.StartFPGA();
+            int[] words = { control, x, y, steps, dwellTicks & 0xffff, dwellTicks >> 16, 0 };
+            var packets = new byte[14 * count];
+            for (int i = 0; i < packets.Length; i++)
+                packets[i] = (byte)(words[i % 14 / 2] >> (i % 2 * 8));
+            return packets;
+        }
 
-            StatusPage page = ReadStatus();
-            Assert.True(page.FPGAB0 >= 0x80, "FPGA not running");
-            Assert.True(page.MovesCount < 1400);
-
+        StatusPage WaitForFpgaStop()
+        {
+            StatusPage page;
             var watch = Stopwatch.StartNew();
             while ((page = ReadStatus()).FPGAB0 >= 0x80 && watch.ElapsedMilliseconds < 10000)
                 System.Threading.Thread.Sleep(50);
             Assert.Equal(0, page.FPGAB0);
-            Assert.Equal(1400u, page.MovesCount);
+            return page;
+        }
+
+        [Fact]
+        public void StatusPageFollowsTheMotionPacketsSent()
+        {
+            Connect();
+            usb.FifoClear();
+            Assert.True(usb.Ep2OutBulkSend(MotionPackets(400, 1, 1, 0, 1, 50000).Concat(MotionPackets(100, 8, 0, 1, 1, 50000)).ToArray()));
+            usb.StartFPGA();
+
+            StatusPage page = ReadStatus();
+            Assert.True(page.FPGAB0 >= 0x80, "FPGA not running");
+            Assert.InRange(page.MovesCount, 0u, 499u);
+            Assert.InRange(page.XCmdPositionFPGA, 0, 399);
+
+            page = WaitForFpgaStop();
+            Assert.Equal(500u, page.MovesCount);
+            Assert.Equal(400, page.XCmdPositionFPGA);
+            Assert.Equal(-100, page.YCmdPositionFPGA);
+        }
+
+        [Fact]
+        public void StepCountsNeedPacketCompressionFifoClearStopsTheMotionAndHomeZeroesIt()
+        {
+            Connect();
+            byte[] fiftySteps = MotionPackets(1, 2, 2, 0, 50, 200);
+            usb.Command(UsbEndpoint.Ep1, Command.Cmdpacketcompress, 1, 0, 0, 0);
+            usb.Ep2OutBulkSend(fiftySteps);
+            usb.StartFPGA();
+            Assert.Equal(-100, WaitForFpgaStop().XCmdPositionFPGA);
+            usb.Command(UsbEndpoint.Ep1, Command.Cmdpacketcompress, 0, 0, 0, 0);
+            usb.Ep2OutBulkSend(fiftySteps);
+            usb.StartFPGA();
+            StatusPage page = WaitForFpgaStop();
+            Assert.Equal(-102, page.XCmdPositionFPGA);
+            Assert.Equal(2u, page.MovesCount);
+
+            usb.Ep2OutBulkSend(MotionPackets(1000, 4, 0, 1, 1, 50000));
+            usb.StartFPGA();
+            System.Threading.Thread.Sleep(200);
+            usb.FifoClear();
+            page = ReadStatus();
+            Assert.Equal(0, page.FPGAB0);
+            Assert.InRange(page.YCmdPositionFPGA, 1, 999);
+            System.Threading.Thread.Sleep(100);
+            Assert.Equal(page.YCmdPositionFPGA, ReadStatus().YCmdPositionFPGA);
+
+            usb.HomeXY();
+            page = ReadStatus();
+            Assert.Equal(0, page.XCmdPositionFPGA);
+            Assert.Equal(0, page.YCmdPositionFPGA);
         }
 
         [Fact]
