@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using SuperCpu.UsbApi;
 using Xunit;
@@ -15,34 +14,24 @@ namespace Tests.USBAPI
     /// </summary>
     public class UsbCommTests : IDisposable
     {
-        Process controlService;
+        ControlServiceProcess controlService;
         readonly UsbComm usb = new UsbComm();
         readonly BlockingCollection<bool> connectionChanges = new BlockingCollection<bool>();
 
         public UsbCommTests()
         {
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "PELLERIO");
-            Directory.CreateDirectory(folder);
-            if (!File.Exists(Path.Combine(folder, "serverid.txt")))
-                File.WriteAllText(Path.Combine(folder, "serverid.txt"), "test");
             StartControlService();
             usb.UsbConnectionChanged += (sender, args) => connectionChanges.Add(args.Connected);
         }
 
         void StartControlService()
         {
-            controlService = Process.Start(new ProcessStartInfo("mono", "\"" + ProgramRunner.PathOf("ControlService.exe") + "\"")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-            });
-            Assert.Contains("listening on http://127.0.0.1:2223/", controlService.StandardOutput.ReadLine());
+            controlService = new ControlServiceProcess();
         }
 
         void StopControlService()
         {
-            controlService.Kill();
-            controlService.WaitForExit();
+            controlService.Dispose();
         }
 
         bool NextConnectionChange()
@@ -82,7 +71,8 @@ namespace Tests.USBAPI
             ResponsePacket response = usb.Command(UsbEndpoint.DataCollectionMasterSlave, Bridge(write, read));
 
             Assert.Equal((ushort)Command.BridgeCanBus, response.CommandNumber);
-            CanBusMessage reply = Assert.Single(Received(response));
+            // the servos also report their status and positions on their own
+            CanBusMessage reply = Assert.Single(Received(response), m => m.DictionaryRegister == 5);
             Assert.Equal(101, reply.FromAddress);
             Assert.Equal(5, reply.DictionaryRegister);
             Assert.Equal(8, reply.PacketSize);
@@ -93,7 +83,7 @@ namespace Tests.USBAPI
             CommandResponseEventArgs asyncReply;
             Assert.True(replies.TryTake(out asyncReply, 10000), "no reply");
             Assert.Equal(0, asyncReply.ErrorCode);
-            Assert.Equal(new byte[] { 1, 2, 3, 4, 0, 0 }, Assert.Single(Received(asyncReply.ResponsePacket)).data);
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 0, 0 }, Assert.Single(Received(asyncReply.ResponsePacket), m => m.DictionaryRegister == 5).data);
         }
 
         StatusPage ReadStatus()
@@ -216,8 +206,7 @@ namespace Tests.USBAPI
         public void Dispose()
         {
             usb.Cleanup();
-            if (!controlService.HasExited)
-                StopControlService();
+            StopControlService();
         }
     }
 }
