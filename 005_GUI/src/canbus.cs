@@ -14,7 +14,7 @@ public class ConveyorMsg
     private ulong canAddress;
     private uint length;
 
-    public ConveyorMsg(uint Address, uint Register, byte[] Data, bool ReadData)
+    public ConveyorMsg(uint Address, uint Register, byte[] Data, bool ReadData = false)
     {
         uint size = (uint)Data.Length;
         dataBytes = new byte[size];
@@ -36,8 +36,8 @@ public class ConveyorMsg
     public ConveyorMsg(CAN.CanUsb.RxData RxData)
     {
         canAddress = RxData.Id;
-        address = RxData.data[0] & 0x7F;
-        register = RxData.data[1] & 0x7F;
+        address = (uint)(RxData.data[0] & 0x7F);
+        register = (uint)(RxData.data[1] & 0x7F);
         if ((RxData.data[0] & 0x80) == 0)
         {
             isRead = true;
