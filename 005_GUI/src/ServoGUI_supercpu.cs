@@ -153,8 +153,8 @@ namespace CAN.SuperCpu
         /// </summary>
         public override void Close()
         {
-            usbComm.Cleanup();
             StopThreads();
+            usbComm.Cleanup();
         }
 
         #region SendData
@@ -323,7 +323,7 @@ namespace CAN.SuperCpu
 
                 if (usbComm.UsbConnected)
                 {
-                    while (commands.Count > 0)
+                    while (commands.Count > 0 && usbComm.UsbConnected)
                     {
                         try
                         {
@@ -335,6 +335,30 @@ namespace CAN.SuperCpu
 
                                 commandErrors = 0;
                                 commands.Dequeue();
+                                bool isDataAvailable = Response.PayloadLength > 50;
+                                if(isDataAvailable)
+                                {
+                                    commands.Enqueue(UsbApi.MakeCommand(UsbEndpoint.DataCollectionMasterSlave, Command.BridgeCanBus, 0, 0, 0, 0, null));
+                                    checkRxCanBusTimer.Set();
+                                }
+
+                                switch ((Command)Response.CommandNumber)
+                                {
+                                    case Command.SmartDeviceListQuery:
+                                        SmartDeviceListQueryDevice[] devices = UsbApi.ToStructureArray<SmartDeviceListQueryDevice>(Response.PayLoad, 47);
+                                        foreach (SmartDeviceListQueryDevice device in devices)
+                                        {
+                                            if (device.Location == 3)   // Location 3 => USB Connection
+                                            {
+                                                OnGotCanData(this, new SmartDeviceListQueryEventArgs(device));
+                                            }
+                                        }
+
+                                        break;
+                                    case Command.BridgeCanBus:
+                                        QueueCanbusResponseBytes(Response.PayLoad, Response.PayloadLength);
+                                        break;
+                                }
                             }
                         }
                         catch (Exception ex)
@@ -352,30 +376,6 @@ namespace CAN.SuperCpu
                                 checkConnectionTimer.Reset();
                             }
                         }
-                    }
-                    bool isDataAvailable = Response.PayloadLength > 50;
-                    if(isDataAvailable)
-                    {
-                        commands.Enqueue(UsbApi.MakeCommand(UsbEndpoint.DataCollectionMasterSlave, Command.BridgeCanBus, 0, 0, 0, 0, null));
-                        checkRxCanBusTimer.Set();
-                    }
-
-                    switch ((Command)Response.CommandNumber)
-                    {
-                        case Command.SmartDeviceListQuery:
-                            SmartDeviceListQueryDevice[] devices = UsbApi.ToStructureArray<SmartDeviceListQueryDevice>(Response.PayLoad, 47);
-                            foreach (SmartDeviceListQueryDevice device in devices)
-                            {
-                                if (device.Location == 3)   // Location 3 => USB Connection
-                                {
-                                    OnGotCanData(this, new SmartDeviceListQueryEventArgs(device));
-                                }
-                            }
-
-                            break;
-                        case Command.BridgeCanBus:
-                            QueueCanbusResponseBytes(Response.PayLoad, Response.PayloadLength);
-                            break;
                     }
                 }
             }

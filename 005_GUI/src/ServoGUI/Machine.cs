@@ -489,6 +489,8 @@ namespace ServoGUI.SERVO
             return index >= 0 && index < servoList.Length;
         }
 
+        // Raised on two threads of the CAN card (device list, received messages): one servo object per address.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private void canCard_GotCanData(object sender, EventArgs e)
         {
             ConveyorMsg msg = null;

@@ -90,7 +90,9 @@ namespace SuperCpu.UsbApi
                 {
                     break;
                 }
-                Application.DoEvents();
+                // only a window's thread has events to pump: on another thread Mono's X11 driver crashes in it
+                if (Thread.CurrentThread.GetApartmentState() == ApartmentState.STA)
+                    Application.DoEvents();
             }
 
             if (!complete.WaitOne(0))
@@ -186,7 +188,9 @@ namespace SuperCpu.UsbApi
                 {
                     break;
                 }
-                Application.DoEvents();
+                // only a window's thread has events to pump: on another thread Mono's X11 driver crashes in it
+                if (Thread.CurrentThread.GetApartmentState() == ApartmentState.STA)
+                    Application.DoEvents();
             }
 
             if (!complete.WaitOne(0))

@@ -353,7 +353,7 @@ namespace ServoGUI.GUI
                         String strMessage = ("X: " + page.XCmdPositionFPGA + " Y: " + page.YCmdPositionFPGA +
                                              " Count: " + page.MovesCount + " FPGA State: " + page.FPGAB0);
                        
-                        this.Invoke(this.SetBulkMDataLabelDelegate, strMessage);
+                        this.BeginInvoke(this.SetBulkMDataLabelDelegate, strMessage);
                     });
                 }
             }
@@ -1140,6 +1140,7 @@ namespace ServoGUI.GUI
             }
 
             this.bBulkTransferThread = false;
+            this.bulkTransferThread = null;
         }
 
         private int BulkTransfer()
