@@ -266,7 +266,7 @@ namespace ServoGUI.GUI
             {
                 if (tabControl.SelectedIndex != 3)
                 {
-                    if (Xsteps != null && Xsteps != null && chxShowXY.Checked)
+                    if (Xsteps != null && Xsteps != null && bMotionFileLoaded && chxShowXY.Checked)
                     {
                         graph.GenerateTrajGraph(Xsteps, Ysteps, dwells, dwellnum);
                     }
@@ -282,7 +282,7 @@ namespace ServoGUI.GUI
                 }
                 else
                 {
-                    if (Xsteps != null && Xsteps != null)
+                    if (Xsteps != null && Xsteps != null && bMotionFileLoaded)
                     {
                         graph.GenerateXYPlot(Xsteps, Ysteps, dwellnum);
                     }
@@ -943,6 +943,7 @@ namespace ServoGUI.GUI
                 // set the cursor to busy mode to reflect the process of filling the list box.
                 Cursor stdcur = this.Cursor;
                 this.Cursor = Cursors.WaitCursor;
+                motionListBox.BeginUpdate();   // Mono lays the list out again after each item otherwise
 
                 // copy motion data to a newMotionbuff of the correct size
                 if (bMotionFileLoaded == true && motionFileBuff != null)
@@ -1000,6 +1001,7 @@ namespace ServoGUI.GUI
                     }
                 }
 
+                motionListBox.EndUpdate();
                 this.Cursor = stdcur;
 
             } // end if size
@@ -1475,7 +1477,7 @@ namespace ServoGUI.GUI
 
         private void MotionControl_Load(object sender, EventArgs e)
         {
-            cbMotion.SelectedItem = this.settings.Motion;
+            cbMotion.SelectedItem = (Motion)this.settings.Motion;
             this.DistanceTextBox.Text = this.settings.Distance.ToString();
             this.SpeedTextBox.Text = this.settings.Speed.ToString();
             this.PercentJTextBox.Text = this.settings.JerkLimit.ToString();
@@ -2185,6 +2187,7 @@ namespace ServoGUI.GUI
             this.cbMotion.Name = "cbMotion";
             this.cbMotion.Size = new System.Drawing.Size(121, 21);
             this.cbMotion.TabIndex = 105;
+            this.cbMotion.DataSource = Enum.GetValues(typeof(Motion));
             // 
             // txtBoxMaxAcc
             // 
