@@ -1,6 +1,6 @@
 // Stand-in: the SuperCPU board, simulated: it answers command packets and status reads from its state — the devices
 // on its CAN bridge (simulated servos, stubs/ServoSimulation), the motion FIFO and the FPGA that runs it, the X/Y
-// positions, the packet compression and laser switches.
+// positions, which it feeds to the X and Y servos, the packet compression and laser switches.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -18,8 +18,10 @@ namespace ControlService
         const long MinMachineTicks = 500;       // a packet's shortest run (002 vmdefs.MIN_MACHINE_TICKS)
 
         public readonly SimulatedCanBus CanBus = new SimulatedCanBus();
+        private readonly SimulatedServo[] axes;       // X and Y
         private readonly Queue<byte> fifo = new Queue<byte>();
         private readonly Stopwatch fpgaClock = new Stopwatch();   // runs while the FPGA runs
+        private long fpgaStarted;           // Stopwatch timestamp of its start
         private byte[] packet;              // the motion packet the FPGA runs
         private long packetStart;           // when it started, in machine ticks since the FPGA started
         private int stepsRun;               // of its steps
@@ -31,8 +33,7 @@ namespace ControlService
 
         public SimulatedSuperCpu()
         {
-            new SimulatedServo(CanBus, 100);
-            new SimulatedServo(CanBus, 101);
+            axes = new[] { new SimulatedServo(CanBus, 100), new SimulatedServo(CanBus, 101) };
         }
 
         unsafe public ResponsePacket Execute(CommandPacket command)
@@ -89,6 +90,7 @@ namespace ControlService
                     {
                         packetStart = 0;
                         fpgaClock.Restart();
+                        fpgaStarted = Stopwatch.GetTimestamp();
                     }
                     break;
             }
@@ -134,6 +136,7 @@ namespace ControlService
         /// The FPGA runs the FIFO's motion packets, each step after its dwell, and stops when the FIFO is empty. A
         /// packet: control word (bits 0-1 X, 2-3 Y direction: 1 positive, 2 negative), X and Y positions a step,
         /// steps (read only with packet compression on), dwell a step in machine ticks (32 bits); 16-bit words, LE.
+        /// Each step's positions go to the X and Y servos, with the time it is due.
         /// </summary>
         private void RunFpga()
         {
@@ -158,9 +161,14 @@ namespace ControlService
                 long dwell = Word(4) | (long)Word(5) << 16;
                 long now = (long)(fpgaClock.Elapsed.TotalSeconds * MachineTicksPerSecond);
                 int due = dwell == 0 ? steps : (int)Math.Min(steps, (now - packetStart) / dwell);
-                x += (due - stepsRun) * Move(Word(0), Word(1));
-                y += (due - stepsRun) * Move(Word(0) >> 2, Word(2));
-                stepsRun = due;
+                for (; stepsRun < due; stepsRun++)
+                {
+                    x += Move(Word(0), Word(1));
+                    y += Move(Word(0) >> 2, Word(2));
+                    long time = fpgaStarted + (long)((packetStart + (stepsRun + 1) * dwell) / MachineTicksPerSecond * Stopwatch.Frequency);
+                    axes[0].Follow(time, x, fpgaStarted);
+                    axes[1].Follow(time, y, fpgaStarted);
+                }
                 long end = packetStart + Math.Max(steps * dwell, MinMachineTicks);
                 if (due < steps || now < end)
                 {

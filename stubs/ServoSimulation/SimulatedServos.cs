@@ -61,20 +61,25 @@ namespace ServoSimulation
     /// A servo drive (registers and commands as ServoGUI's Servo.cs uses them): a register file of 6 bytes a register,
     /// a position loop that moves a simulated motor, a trace recorder, and reports of its status and positions every
     /// 50 ms. A write stores its data bytes (COMMAND and DATA_COMMAND writes are carried out), a read request is
-    /// answered with the register's 6 bytes. Positions count encoder counts; the loop runs every 100 µs.
+    /// answered with the register's 6 bytes. Positions count encoder counts; the loop runs every 100 µs. In follow mode
+    /// the commanded position is the one the FPGA of the board it sits on feeds it (Follow). It tunes its gains, and
+    /// drives the motor open loop for tests.
     /// </summary>
     public class SimulatedServo
     {
         private enum Register
         {
-            Command = 0, DataCommand = 1, Velocity = 2, Acceleration = 3, Jerk = 4, PidP = 5, PidI = 6, PidIL = 7, PidD = 8,
-            FollowingError = 11, SettleTime = 12, SettleWindow = 13, FirmwareVersion = 14, Error = 15, MaxCurrent = 16,
-            MaxDutyCycle = 17, LedMode = 19, TraceA = 20, TraceB = 21, ActualPosition = 22, CommandedPosition = 23,
-            StatusBits = 24, MotorPoles = 26, EncoderCountsPerRev = 27, ServoMode = 28, HomingSpeed = 31,
-            HomingTimeout = 32, AutoTuneStepDistance = 33, AutoTuneStartPosition = 34, AutoTuneStopPosition = 35,
-            AutoTuneCaptureTime = 36, AutoTuneMaxFollowingError = 37, EncoderCountsPerInch = 38, AutoTuneEnableBits = 39,
-            TriggerTime = 47, MotorPosition = 51, HomingMaxSeek = 52, TraceC = 54, TraceD = 55, CurrentKp = 74,
-            CurrentKi = 75, CurrentIL = 76,
+            Command = 0, DataCommand = 1, Velocity = 2, Acceleration = 3, Jerk = 4, PidP = 5, PidI = 6, PidIL = 7,
+            PidD = 8, Vff = 9, AutoTuneError = 10, FollowingError = 11, SettleTime = 12, SettleWindow = 13,
+            FirmwareVersion = 14, Error = 15, MaxCurrent = 16, MaxDutyCycle = 17, LedMode = 19, TraceA = 20,
+            TraceB = 21, ActualPosition = 22, CommandedPosition = 23, StatusBits = 24, MotorPoles = 26,
+            EncoderCountsPerRev = 27, ServoMode = 28, HomingSpeed = 31, HomingTimeout = 32, AutoTuneStepDistance = 33,
+            AutoTuneStartPosition = 34, AutoTuneStopPosition = 35, AutoTuneCaptureTime = 36,
+            AutoTuneMaxFollowingError = 37, EncoderCountsPerInch = 38, AutoTuneEnableBits = 39, Aff = 40,
+            TriggerTime = 47, MotorPosition = 51, HomingMaxSeek = 52, TraceC = 54, TraceD = 55, DualKp = 56,
+            DualKi = 57, DualIL = 58, DualKd = 59, ObserverAlpha = 71, ObserverBeta = 72, TuneParams = 73,
+            CurrentKp = 74, CurrentKi = 75, CurrentIL = 76, CurrentKd = 77, Dff = 78, SweepTestFrequency = 79,
+            SweepSampleFrequency = 80, SweepTorque = 81, SweepMagnitude = 82, SweepPhase = 83,
         }
 
         private enum Command
@@ -86,23 +91,43 @@ namespace ServoSimulation
         private enum DataCommand
         {
             CycleMotor = 0, AbsoluteMove = 1, RelativeMove = 2, SetTriggerType = 8, SetADataType = 9, SetBDataType = 10,
-            SetDataTime = 11, SetDataReadAddress = 12, HomeAxis = 13, SetEncoder = 15, StepMove = 16, CalibrateAxis = 17,
-            SetCDataType = 18, SetDDataType = 19,
+            SetDataTime = 11, SetDataReadAddress = 12, HomeAxis = 13, AutoTuneAxis = 14, SetEncoder = 15, StepMove = 16,
+            CalibrateAxis = 17, SetCDataType = 18, SetDDataType = 19, SetOpenLoopStartFrequency = 20,
+            SetOpenLoopStopFrequency = 21, OpenLoopFrequency = 22, OpenLoopStep = 23, OpenLoopSweepFrequency = 24,
         }
 
         private enum Trigger
         {
-            MotionStart = 0, PositiveLimitHigh = 1, NearHomeLow = 8, Immediate = 9, ServoTurnOn = 10,
+            MotionStart = 0, PositiveLimitHigh = 1, NearHomeLow = 8, Immediate = 9, ServoTurnOn = 10, OpenLoopStart = 12,
+            FpgaTriggerTime = 20,
         }
 
         private enum Source
         {
             MotorEncoder = 1, LinearEncoder, CommandEncoder, CommandPosition, Velocity, Acceleration, MotorCurrent, Torque,
-            FollowingError,
+            FollowingError, FpgaFeedForward = 77,
+        }
+
+        private enum OpenLoop
+        {
+            Off, Step, Frequency, SweepFrequency,
+        }
+
+        /// <summary>
+        /// An auto-tune variable (Servo.autoTuneVariableName): each tuned gain has its range, test value, enable flag
+        /// and best value.
+        /// </summary>
+        private enum Tune
+        {
+            Min, Max, Test, Enable, Best,
         }
 
         private const byte ServoNotEnabled = 126;
         private const byte FollowingErrorFault = 57;
+        private const byte NoAutoTuneVariablesEnabled = 170;
+        private const int FollowMode = 0;
+        private const int TrialsPerGain = 10;
+        private const int SweepFrequencies = 10;
         private const int TicksPerSecond = 10000;
         private const int ReportTicks = 500;
         private const int TraceSize = 1024;
@@ -120,11 +145,21 @@ namespace ServoSimulation
 
         private static readonly Register[] TraceRegisters = { Register.TraceA, Register.TraceB, Register.TraceC, Register.TraceD };
 
+        /// <summary>
+        /// The register each auto-tune type (Servo.autoTuneRegisterType) tunes; the slew rate has none (0).
+        /// </summary>
+        private static readonly Register[] TunedRegisters =
+        {
+            Register.PidP, Register.PidI, Register.PidIL, Register.PidD, Register.DualKp, Register.DualKi, Register.DualIL,
+            Register.DualKd, Register.Vff, Register.Aff, Register.Dff, Register.ObserverAlpha, Register.ObserverBeta, 0,
+            Register.CurrentKp, Register.CurrentKi, Register.CurrentIL, Register.CurrentKd,
+        };
+
         public readonly int Address;
         protected readonly SimulatedCanBus bus;
         protected readonly byte[][] registers = new byte[256][];
         private byte[][] flash;
-        private readonly Stopwatch clock = Stopwatch.StartNew();
+        private readonly long started = Stopwatch.GetTimestamp();
         private long ticks;
         private long lastReport;
 
@@ -152,6 +187,25 @@ namespace ServoSimulation
         private int readAddress;
         private bool moveStarted;
         private bool servoTurnedOn;
+        private long armedTick;
+
+        private readonly ConcurrentQueue<long[]> feed = new ConcurrentQueue<long[]>();
+        private long fpgaStartTick = long.MinValue;
+        private double commandVelocity;
+
+        private readonly int[,] tuning = new int[TunedRegisters.Length, 5];
+        private readonly Queue<int[]> trials = new Queue<int[]>();
+        private int[] gains;
+        private double bestError;
+        private bool applyBest;
+
+        private OpenLoop openLoop;
+        private double torque;
+        private double startFrequency;
+        private double stopFrequency;
+        private long openLoopTick;
+        private double phase;
+        private bool openLoopStarted;
 
         public SimulatedServo(SimulatedCanBus bus, int address)
         {
@@ -219,7 +273,12 @@ namespace ServoSimulation
             byte[] data = new byte[6];
             Array.Copy(frame.Data, data, Math.Min(frame.Length, 6));
             registers[frame.Register] = data;
-            if (frame.Register == (int)Register.Command)
+            if (frame.Register == (int)Register.TuneParams && data[0] < TunedRegisters.Length && data[1] <= (int)Tune.Best)
+            {
+                // [type, variable, value]
+                tuning[data[0], data[1]] = BitConverter.ToInt32(data, 2);
+            }
+            else if (frame.Register == (int)Register.Command)
             {
                 Execute((Command)data[0]);
             }
@@ -258,6 +317,7 @@ namespace ServoSimulation
                     break;
                 case Command.ServoOff:
                     enabled = false;
+                    trials.Clear();
                     break;
                 case Command.Calibrate:
                     calibrated = true;
@@ -277,6 +337,7 @@ namespace ServoSimulation
                     }
                     registers[(int)Register.Error] = new byte[6];
                     enabled = false;
+                    trials.Clear();
                     armed = false;
                     triggered = false;
                     samples = 0;
@@ -284,6 +345,8 @@ namespace ServoSimulation
                 case Command.StopMotion:
                     target = commanded;
                     cycling = false;
+                    openLoop = OpenLoop.Off;
+                    trials.Clear();
                     break;
                 case Command.ReadAll:
                     foreach (int register in Parameters)
@@ -341,11 +404,141 @@ namespace ServoSimulation
                     samples = 0;
                     moveStarted = false;
                     servoTurnedOn = false;
+                    openLoopStarted = false;
+                    armedTick = ticks;
                     break;
                 case DataCommand.SetDataReadAddress:
                     readAddress = value;
                     break;
+                case DataCommand.AutoTuneAxis:
+                    StartTuning(value);
+                    break;
+                case DataCommand.SetOpenLoopStartFrequency:
+                    startFrequency = value / 100.0;
+                    break;
+                case DataCommand.SetOpenLoopStopFrequency:
+                    stopFrequency = value / 100.0;
+                    break;
+                case DataCommand.OpenLoopStep:
+                case DataCommand.OpenLoopFrequency:
+                case DataCommand.OpenLoopSweepFrequency:
+                    // a torque in mA, held or as a sine running from the start to the stop frequency, for a trace's length
+                    if (!enabled)
+                    {
+                        Fault(ServoNotEnabled);
+                        break;
+                    }
+                    openLoop = command == DataCommand.OpenLoopStep ? OpenLoop.Step
+                        : command == DataCommand.OpenLoopFrequency ? OpenLoop.Frequency : OpenLoop.SweepFrequency;
+                    torque = value / 1000.0;
+                    openLoopTick = ticks;
+                    phase = 0;
+                    openLoopStarted = true;
+                    moving = cycling = false;
+                    break;
             }
+        }
+
+        /// <summary>
+        /// Auto-tuning (count 0) or a sweep (count trials a gain): each enabled gain is tried at evenly spaced values of
+        /// its range, the others at their best; a trial is a step of AUTOTUNE_STEPDIST run through the loop model for
+        /// 0.1 s, its error the integral of the following error (counts × ms). Auto-tuning keeps what is better in the
+        /// gain's register.
+        /// </summary>
+        private void StartTuning(int count)
+        {
+            trials.Clear();
+            gains = new int[TunedRegisters.Length];
+            for (int type = 0; type < gains.Length; type++)
+            {
+                bool tuned = tuning[type, (int)Tune.Enable] != 0 && TunedRegisters[type] != 0;
+                gains[type] = tuned ? tuning[type, (int)Tune.Best] : TunedRegisters[type] == 0 ? 0 : Get(TunedRegisters[type]);
+                int n = count > 0 ? count : TrialsPerGain;
+                for (int i = 0; tuned && i < n; i++)
+                {
+                    int min = tuning[type, (int)Tune.Min], max = tuning[type, (int)Tune.Max];
+                    trials.Enqueue(new[] { type, min + (int)((long)(max - min) * i / Math.Max(1, n - 1)) });
+                }
+            }
+            if (trials.Count == 0)
+            {
+                Fault(NoAutoTuneVariablesEnabled);
+            }
+            applyBest = count == 0;
+            bestError = TrialError(gains);
+        }
+
+        /// <summary>
+        /// The next trial: its test value, its error, and a better value as the best.
+        /// </summary>
+        private void RunTrial()
+        {
+            int[] trial = trials.Dequeue();
+            int[] test = (int[])gains.Clone();
+            test[trial[0]] = trial[1];
+            double error = TrialError(test);
+            SendTuning(trial[0], Tune.Test, trial[1]);
+            Set(Register.AutoTuneError, (int)Math.Min(int.MaxValue, Math.Round(error)));
+            Transmit((int)Register.AutoTuneError);
+            if (error < bestError)
+            {
+                bestError = error;
+                gains = test;
+                SendTuning(trial[0], Tune.Best, trial[1]);
+                if (applyBest)
+                {
+                    Set(TunedRegisters[trial[0]], trial[1]);
+                    Transmit((int)TunedRegisters[trial[0]]);
+                }
+            }
+        }
+
+        private void SendTuning(int type, Tune variable, int value)
+        {
+            registers[(int)Register.TuneParams] = new[] { (byte)type, (byte)variable }.Concat(BitConverter.GetBytes(value)).ToArray();
+            Transmit((int)Register.TuneParams);
+        }
+
+        private double TrialError(int[] test)
+        {
+            const double dt = 1.0 / TicksPerSecond;
+            double distance = Get(Register.AutoTuneStepDistance);
+            double motor = 0, speed = 0, error = 0;
+            for (int tick = 0; tick < TicksPerSecond / 10; tick++)
+            {
+                speed += Current(distance - motor, speed, test[0], test[3]) * CountsPerSecond2PerAmp * dt;
+                motor += speed * dt;
+                error += Math.Abs(distance - motor) * dt * 1000;
+            }
+            return error;
+        }
+
+        /// <summary>
+        /// The loop's torque current: a natural frequency from the proportional gain, damping from the derivative gain,
+        /// limited to MAXCURRENT.
+        /// </summary>
+        private double Current(double error, double speed, int kp, int kd)
+        {
+            double naturalFrequency = Math.Min(2000, 7 * Math.Sqrt(Math.Max(0, kp)));
+            double damping = 0.2 + Math.Max(0, kd) / 100.0;
+            double peak = Get(Register.MaxCurrent) / 1000.0;
+            double acceleration = naturalFrequency * naturalFrequency * error - 2 * damping * naturalFrequency * speed;
+            return Math.Max(-peak, Math.Min(peak, acceleration / CountsPerSecond2PerAmp));
+        }
+
+        /// <summary>
+        /// The FPGA of the board ran a step at the timestamp (Stopwatch): its position on this servo's axis (quarter
+        /// mils) and when it started running. A servo in follow mode takes the position as its command when its loop
+        /// gets there.
+        /// </summary>
+        public void Follow(long timestamp, int position, long fpgaStarted)
+        {
+            feed.Enqueue(new[] { Tick(timestamp), position, Tick(fpgaStarted) });
+        }
+
+        private long Tick(long timestamp)
+        {
+            return (timestamp - started) * TicksPerSecond / Stopwatch.Frequency;
         }
 
         /// <summary>
@@ -380,11 +573,12 @@ namespace ServoSimulation
 
         /// <summary>
         /// Runs the servo loop up to now (at most a second of it: time the host leaves the bus alone longer is
-        /// skipped), then reports status and positions if 50 ms have passed since the last report.
+        /// skipped), then reports status and positions if 50 ms have passed since the last report, and runs the next
+        /// auto-tune trial.
         /// </summary>
         public void Update()
         {
-            long now = clock.ElapsedTicks * TicksPerSecond / Stopwatch.Frequency;
+            long now = Tick(Stopwatch.GetTimestamp());
             ticks = Math.Max(ticks, now - TicksPerSecond);
             for (; ticks < now; ticks++)
             {
@@ -401,22 +595,37 @@ namespace ServoSimulation
                 {
                     Transmit((int)register);
                 }
+                if (trials.Count > 0)
+                {
+                    RunTrial();
+                }
             }
         }
 
         /// <summary>
         /// One 100 µs tick: the commanded position runs towards the target at the set velocity (VELOCITY × 20 counts
-        /// per second), the motor follows it with the loop's gains: a natural frequency from PIDP, damping from PIDD, the
-        /// torque current limited to MAXCURRENT; then the trace recorder.
+        /// per second), or in follow mode to the FPGA's position; the motor follows it with the loop's gains, or takes
+        /// the open-loop test's torque; then the trace recorder.
         /// </summary>
         private void Step()
         {
             const double dt = 1.0 / TicksPerSecond;
+            double last = commanded;
+            long[] fpga;
+            while (feed.TryPeek(out fpga) && fpga[0] <= ticks && feed.TryDequeue(out fpga))
+            {
+                fpgaStartTick = fpga[2];
+                if (enabled && Get(Register.ServoMode) == FollowMode && openLoop == OpenLoop.Off)
+                {
+                    commanded = target = fpga[1] * (Get(Register.EncoderCountsPerInch) / 4e6);
+                }
+            }
             if (!enabled)
             {
                 commanded = target = position;
                 velocity = current = 0;
                 moving = cycling = false;
+                openLoop = OpenLoop.Off;
             }
             else
             {
@@ -442,11 +651,14 @@ namespace ServoSimulation
                         }
                     }
                 }
-                double naturalFrequency = Math.Min(2000, 7 * Math.Sqrt(Math.Max(0, Get(Register.PidP))));
-                double damping = 0.2 + Math.Max(0, Get(Register.PidD)) / 100.0;
-                double peak = Get(Register.MaxCurrent) / 1000.0;
-                double acceleration = naturalFrequency * naturalFrequency * (commanded - position) - 2 * damping * naturalFrequency * velocity;
-                current = Math.Max(-peak, Math.Min(peak, acceleration / CountsPerSecond2PerAmp));
+                if (openLoop != OpenLoop.Off)
+                {
+                    RunOpenLoop(dt);
+                }
+                else
+                {
+                    current = Current(commanded - position, velocity, Get(Register.PidP), Get(Register.PidD));
+                }
                 velocity += current * CountsPerSecond2PerAmp * dt;
                 position += velocity * dt;
                 int limit = Get(Register.FollowingError);
@@ -456,6 +668,7 @@ namespace ServoSimulation
                     Fault(FollowingErrorFault);
                 }
             }
+            commandVelocity = (commanded - last) / dt;
 
             if (armed && !triggered && IsTriggered())
             {
@@ -472,6 +685,49 @@ namespace ServoSimulation
             }
         }
 
+        /// <summary>
+        /// The open-loop test's torque current this tick: held, or a sine whose frequency runs from the start to the stop
+        /// frequency. It lasts a trace's length (a sweep then reports what it found); the loop then holds the motor
+        /// where it is.
+        /// </summary>
+        private void RunOpenLoop(double dt)
+        {
+            double length = TraceSize * divider * dt;
+            double time = (ticks - openLoopTick) * dt;
+            double peak = Get(Register.MaxCurrent) / 1000.0;
+            phase += 2 * Math.PI * (startFrequency + (stopFrequency - startFrequency) * time / length) * dt;
+            current = Math.Max(-peak, Math.Min(peak, torque * (openLoop == OpenLoop.Step ? 1 : Math.Sin(phase))));
+            commanded = target = position;
+            if (time >= length)
+            {
+                if (openLoop == OpenLoop.SweepFrequency)
+                {
+                    ReportSweep(Math.Min(peak, torque));
+                }
+                openLoop = OpenLoop.Off;
+            }
+        }
+
+        /// <summary>
+        /// The sweep's results at frequencies from its start to its stop frequency, each ×100: the frequency, the sample
+        /// rate, the torque (mA), the amplitude (counts) and the phase (degrees) of the motor's answer: a mass that the
+        /// current accelerates (CountsPerSecond2PerAmp).
+        /// </summary>
+        private void ReportSweep(double amps)
+        {
+            for (int i = 0; i < SweepFrequencies; i++)
+            {
+                double frequency = startFrequency + (stopFrequency - startFrequency) * i / (SweepFrequencies - 1);
+                double omega = 2 * Math.PI * Math.Max(0.01, frequency);
+                double[] values = { frequency, TicksPerSecond / (double)divider, amps * 1000, amps * CountsPerSecond2PerAmp / (omega * omega), -180 };
+                for (int n = 0; n < values.Length; n++)
+                {
+                    Set(Register.SweepTestFrequency + n, (int)Math.Min(int.MaxValue, Math.Round(values[n] * 100)));
+                    Transmit((int)Register.SweepTestFrequency + n);
+                }
+            }
+        }
+
         private bool IsTriggered()
         {
             switch (trigger)
@@ -482,6 +738,11 @@ namespace ServoSimulation
                     return true;
                 case Trigger.ServoTurnOn:
                     return servoTurnedOn;
+                case Trigger.OpenLoopStart:
+                    return openLoopStarted;
+                case Trigger.FpgaTriggerTime:
+                    // TRIGGER_TIME × 10 µs after the FPGA started a motion, since the trace was armed
+                    return fpgaStartTick >= armedTick && ticks >= fpgaStartTick + Get(Register.TriggerTime) / 10;
                 default:
                     // the limit and home sensors going high (1-4) or low (5-8)
                     if (trigger < Trigger.PositiveLimitHigh || trigger > Trigger.NearHomeLow)
@@ -511,6 +772,9 @@ namespace ServoSimulation
                     return (int)Math.Round(current * 1000);
                 case Source.FollowingError:
                     return (int)Math.Round(commanded - position);
+                case Source.FpgaFeedForward:
+                    // the command's velocity, in counts per 10 ms
+                    return (int)Math.Round(commandVelocity / 100);
                 default:
                     return 0;
             }

@@ -266,7 +266,7 @@ namespace ServoGUI.GUI
             {
                 if (tabControl.SelectedIndex != 3)
                 {
-                    if (Xsteps != null && Xsteps != null && bMotionFileLoaded && chxShowXY.Checked)
+                    if (Xsteps != null && Xsteps.Length == dwellnum && chxShowXY.Checked)
                     {
                         graph.GenerateTrajGraph(Xsteps, Ysteps, dwells, dwellnum);
                     }
@@ -282,7 +282,7 @@ namespace ServoGUI.GUI
                 }
                 else
                 {
-                    if (Xsteps != null && Xsteps != null && bMotionFileLoaded)
+                    if (Xsteps != null && Xsteps.Length == dwellnum)
                     {
                         graph.GenerateXYPlot(Xsteps, Ysteps, dwellnum);
                     }
