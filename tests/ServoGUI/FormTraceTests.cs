@@ -8,8 +8,6 @@ using Xunit;
 
 namespace Tests.ServoGUI
 {
-    using Control = System.Windows.Forms.Control;
-
     /// <summary>
     /// The trace window on a known trace of 1024 samples 100 µs apart: A a sine of amplitude 1000 on frequency bin 64,
     /// B a ramp of 2 a sample, C a constant 500, D the sample's number.
@@ -45,32 +43,13 @@ namespace Tests.ServoGUI
         public void SaveDataWritesTheTraceAsCsvWithTimeInSeconds()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
-            // the save dialog gets the file name typed and Save clicked
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += (sender, e) =>
-            {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is FormTrace) && f.Visible);
-                ComboBox name = dialog == null ? null : Descendants(dialog).OfType<ComboBox>().FirstOrDefault(box => box.Text.StartsWith("MotorData_"));
-                if (name == null)
-                    return;
-                timer.Stop();
-                name.Text = path;
-                Descendants(dialog).OfType<Button>().Single(button => button.Text == "Save").PerformClick();
-            };
-            timer.Start();
-            MainFormTests.Find<Button>(trace, "button1").PerformClick();
-            timer.Dispose();
+            MainFormTests.ChooseFile(MainFormTests.Find<Button>(trace, "button1"), path);
 
             string[] lines = File.ReadAllLines(path);
             File.Delete(path);
             Assert.Equal(N + 1, lines.Length);
             Assert.Equal("time,MOTOR_CURRENT,COMMAND_POSITION,TORQUE,FOLLOWING_ERROR", lines[0]);
             Assert.Equal("0.0003," + a[3] + ",6,500,3", lines[4]);
-        }
-
-        static Control[] Descendants(Control parent)
-        {
-            return parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child))).ToArray();
         }
 
         [Fact]

@@ -55,6 +55,33 @@ namespace Tests.ServoGUI
             return (T)parent.Controls.Find(name, true).Single();
         }
 
+        internal static Control[] Descendants(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child))).ToArray();
+        }
+
+        /// <summary>
+        /// Clicks a button that opens a file dialog, and answers the dialog: the file name typed, Open or Save clicked.
+        /// </summary>
+        internal static void ChooseFile(Button button, string path)
+        {
+            // Mono's dialog starts on the desktop when it knows no other folder, and refuses any file while that is missing
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && Descendants(f).OfType<Button>().Any(b => b.Text == "Open" || b.Text == "Save"));
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                Descendants(dialog).OfType<ComboBox>().First(box => box.GetType() == typeof(ComboBox) && box.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                Descendants(dialog).OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+            };
+            timer.Start();
+            button.PerformClick();
+            timer.Dispose();
+        }
+
         void Show()
         {
             form = new MainForm();

@@ -239,6 +239,7 @@ namespace ServoGUI.GUI {
 				} else {
 					Array.Resize<uint>(ref Laser, num);
 				}
+				Array.Clear(Xsteps, 0, num); Array.Clear(Ysteps, 0, num);	// the last step is not in the file: not one of the file before
 
 				/* read all of our data... */
 				int skipped = 0;
