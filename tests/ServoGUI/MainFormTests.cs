@@ -165,9 +165,10 @@ namespace Tests.ServoGUI
             servoOn.Checked = !servoOn.Checked;
             WaitFor(() => servo.MotorEnabled, "the servo on");
 
+            Find<ComboBox>(panel, "TriggerSourceComboBox").SelectedItem = Servo.TriggerType.MOTION_START;   // not one kept from before
             Find<ComboBox>(panel, "DataSourceAcomboBox").SelectedItem = Servo.DataSourceType.LINEAR_ENCODER;
             Find<ComboBox>(panel, "DataSourceBcomboBox").SelectedItem = Servo.DataSourceType.COMMAND_POSITION;
-            Click(panel, "SetupTriggerButton");    // triggered by the motion's start
+            Click(panel, "SetupTriggerButton");
             Click(panel, "StepPlusButton");        // a step to 1000
             WaitFor(() => Application.OpenForms.OfType<FormTrace>().Any(), "the trace window");
 
