@@ -44,8 +44,10 @@ namespace Tests.CommonCS
         [Fact]
         public void LoadsLanguageColumnOfNamedTableAndTranslatesIdsAndEnglishFallingBackToKey()
         {
+            string file = WriteOds();
             var text = new PELVEBEXText();
-            text.Load(WriteOds(), "strings", "german");
+            text.Load(file, "strings", "german");
+            File.Delete(file);
 
             Assert.Equal("Hallo", text["hello"]);
             Assert.Equal("Bye", text["bye"]);
@@ -66,6 +68,7 @@ namespace Tests.CommonCS
             missingTable.Load(file, "Nothing", "German");
             var missingFile = new PELVEBEXText();
             missingFile.Load(file + ".none", "Strings", "German");
+            File.Delete(file);
 
             Assert.Equal("Hello", english["hello"]);
             Assert.Equal("Yes", english["Yes"]);
