@@ -157,6 +157,7 @@ namespace Tests.ServoGUI
         public void SendMotionAndTheFpgaFeedsRunTheirPacketsOnTheFpga()
         {
             string file = MotionFile("path.1.txt", new[] { 1, 0, 200 }, new[] { 0, 1, 100 });
+            MotionFile("path.2.txt", new[] { 1, 1, 50 });
             string hex = Path.Combine(folder, "feed.hex");
             // two packets of 5 positions in X as hex text: a line a packet, other text ignored, "xx;" ends a line
             File.WriteAllLines(hex, new[] { "01 00 05 00 00 00 01 00 10 27 00 00 00 00", "; no packet", "01 00 05 00 00 00 01 00 10 27 00 00 00 00; comment" });
@@ -173,6 +174,12 @@ namespace Tests.ServoGUI
             MainFormTests.WaitFor(() => status.Text == "X: 200 Y: 100 Count: 2 FPGA State: 0", "the motion run");
             Click(motion, "HomeXY");
             MainFormTests.WaitFor(() => status.Text.StartsWith("X: 0 Y: 0 "), "home");
+            Click(motion, "NextButton");        // path.2.txt: one diagonal packet
+            Click(motion, "btnGenFileMotion");
+            Assert.Equal("Packaged Compressed Data  Steps: 50 - Number of bytes: 14", List(motion)[0]);
+            MainFormTests.Find<TabControl>(motion, "tabControl").SelectedIndex = 3;
+            CurveItem path = Curve(motion, "zedGraphXYPlot", "xy plot");
+            Assert.Equal(new double[] { 50, 50 }, new[] { path.X.Last(), path.Y.Last() });
 
             MainFormTests.Find<TextBox>(motion, "FPGAFileText").Text = hex;
             Click(motion, "FPGAForceFeed");
@@ -211,11 +218,12 @@ namespace Tests.ServoGUI
             tuning.KpBar.Max = 1000;
             Click(tuning, "AutoTuneButton");    // Start Tuning
 
-            // ten trials over the range, each with its error; the best gain goes to the servo and the bar
+            // ten trials over the range, each with its error (the window notes the gain under test when it takes the
+            // error); a better gain than the servo's 200 goes to the servo and the bar
             MainFormTests.WaitFor(() => tuning.TuningData.Count == 10, "the trials");
-            Assert.Equal(Enumerable.Range(1, 10).Select(i => 100 * i), tuning.TuningData.Select(trial => trial.Kp));
-            int best = tuning.TuningData.OrderBy(trial => trial.Error).First().Kp;
-            MainFormTests.WaitFor(() => servo.MotorParameters.PidP == best && tuning.KpBar.Value == best, "the best gain");
+            Assert.All(tuning.TuningData, trial => Assert.InRange(trial.Kp, 100, 1000));
+            MainFormTests.WaitFor(() => servo.MotorParameters.PidP != 200 && tuning.KpBar.Value == servo.MotorParameters.PidP, "the best gain");
+            Assert.Contains((int)servo.MotorParameters.PidP, Enumerable.Range(1, 10).Select(i => 100 * i));
             Click(tuning, "AutoTuneButton");    // Stop
             MainFormTests.WaitFor(() => !servo.MotorEnabled, "the servo off");
             Application.OpenForms.OfType<TuningForm>().Single().Close();

@@ -583,6 +583,7 @@ namespace ServoGUI.GUI
                     {
                         Array.Resize(ref Laser, stepsize);
                     }
+                    Array.Clear(Xsteps, 0, stepsize); Array.Clear(Ysteps, 0, stepsize);   // the last step is not in the file: not one of the file before
 
                     // Read lines from file and break it into sections delimited by tabs
                     int iStep = 0;
