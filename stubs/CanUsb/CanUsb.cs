@@ -7,6 +7,7 @@ using System;
 using System.Threading;
 using CanController;
 using ServoSimulation;
+using SuperCpu.UsbApi;
 
 namespace CAN.CanUsb
 {
@@ -49,14 +50,14 @@ namespace CAN.CanUsb
             {
                 while (open)
                 {
-                    CanFrame frame;
+                    CanBusMessage frame;
                     while (open && TryReceive(out frame))
                     {
                         MessagesRcvd++;
-                        var rx = new RxData { Id = (uint)frame.Address, len = (uint)frame.Length + 2 };
-                        rx.data[0] = (byte)frame.Address;
-                        rx.data[1] = frame.Register;
-                        Array.Copy(frame.Data, 0, rx.data, 2, frame.Length);
+                        var rx = new RxData { Id = frame.FromAddress, len = frame.PacketSize };
+                        rx.data[0] = frame.FromAddress;
+                        rx.data[1] = frame.DictionaryRegister;
+                        Array.Copy(frame.data, 0, rx.data, 2, frame.PacketSize - 2);
                         OnGotCanData(this, new RxDataEventArgs(rx));
                     }
                     Thread.Sleep(10);
@@ -73,8 +74,8 @@ namespace CAN.CanUsb
         public override void SendData(int can_address, uint receiving_device, uint registerNum, byte[] data, int data_size, bool read)
         {
             MessagesSent++;
-            var frame = new CanFrame { Address = can_address, Register = (byte)registerNum, Read = read, Length = Math.Min(data_size, 6) };
-            Array.Copy(data, frame.Data, frame.Length);
+            var frame = new CanBusMessage { CanId = (byte)can_address, DictionaryRegister = (byte)registerNum, Read = read, PacketSize = (byte)(Math.Min(data_size, 6) + 2) };
+            Array.Copy(data, frame.data, frame.PacketSize - 2);
             lock (bus)
             {
                 bus.Send(frame);
@@ -85,7 +86,7 @@ namespace CAN.CanUsb
         {
         }
 
-        private bool TryReceive(out CanFrame frame)
+        private bool TryReceive(out CanBusMessage frame)
         {
             lock (bus)
             {

@@ -1,7 +1,7 @@
 // Stand-in: the control service (the program that owns the SuperCPU's USB port and shares it over HTTP) and the
 // SuperCPU board, which are not here. It answers what SuperCpu.UsbApi's HttpTransfer sends to 127.0.0.1:2223 from a
 // SimulatedSuperCpu with two simulated servos on its CAN bridge.
-// Start: mono ControlService.exe [--port N]   (port 2223 by default)
+// Start: mono ControlService.exe
 using System;
 using System.IO;
 using System.Net;
@@ -16,21 +16,12 @@ namespace ControlService
         static readonly SimulatedSuperCpu superCpu = new SimulatedSuperCpu();
         static bool usbServerStarted;
 
-        static void Main(string[] args)
+        static void Main()
         {
-            int port = 2223;
-            for (int i = 0; i + 1 < args.Length; i++)
-            {
-                if (args[i] == "--port")
-                {
-                    port = int.Parse(args[i + 1]);
-                }
-            }
-
             var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Prefixes.Add("http://127.0.0.1:2223/");
             listener.Start();
-            Console.WriteLine("Control service stand-in listening on http://127.0.0.1:" + port + "/");
+            Console.WriteLine("Control service stand-in listening on http://127.0.0.1:2223/");
 
             // One request at a time: the simulated SuperCPU is not shared between threads.
             while (true)

@@ -1,9 +1,11 @@
 // Stand-in: the SuperCPU board, simulated: it answers command packets and status reads from its state — the devices
 // on its CAN bridge (simulated servos, stubs/ServoSimulation), the motion FIFO and the FPGA that runs it, the X/Y
-// positions, which it feeds to the X and Y servos, the packet compression and laser switches.
+// positions, which it feeds to the X and Y servos, and the packet compression switch (no laser is simulated).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
+using Common;
 using ServoSimulation;
 using SuperCpu.UsbApi;
 
@@ -12,12 +14,11 @@ namespace ControlService
     class SimulatedSuperCpu
     {
         const byte BridgedLocation = 3;       // smart device list: a device behind the USB/CAN bridge
-        const int DeviceEntrySize = 10;
         const int MotionPacketSize = 14;        // the packet stubs/Engraver describes and makes
         const double MachineTicksPerSecond = 50e6;
         const long MinMachineTicks = 500;       // a packet's shortest run (002 vmdefs.MIN_MACHINE_TICKS)
 
-        public readonly SimulatedCanBus CanBus = new SimulatedCanBus();
+        private readonly SimulatedCanBus CanBus = new SimulatedCanBus();
         private readonly SimulatedServo[] axes;       // X and Y
         private readonly Queue<byte> fifo = new Queue<byte>();
         private readonly Stopwatch fpgaClock = new Stopwatch();   // runs while the FPGA runs
@@ -26,7 +27,6 @@ namespace ControlService
         private long packetStart;           // when it started, in machine ticks since the FPGA started
         private int stepsRun;               // of its steps
         private bool packetCompression;
-        private bool fireLaser;
         private int x;
         private int y;
         private uint movesCount;
@@ -49,12 +49,7 @@ namespace ControlService
             switch ((Command)command.CommandNumber)
             {
                 case Command.SmartDeviceListQuery:
-                    reply = new byte[CanBus.Servos.Count * DeviceEntrySize];
-                    for (int i = 0; i < CanBus.Servos.Count; i++)
-                    {
-                        reply[i * DeviceEntrySize] = BridgedLocation;
-                        reply[i * DeviceEntrySize + 1] = (byte)CanBus.Servos[i].Address;
-                    }
+                    reply = CanBus.Servos.SelectMany(servo => Conversions.StructureToByteArray(new SmartDeviceListQueryDevice { Location = BridgedLocation, Address = (byte)servo.Address })).ToArray();
                     break;
                 case Command.BridgeCanBus:
                     reply = BridgeCanBus(payload);
@@ -62,8 +57,7 @@ namespace ControlService
                 case Command.Cmdpacketcompress:
                     packetCompression = command.Arg1 != 0;
                     break;
-                case Command.Cmdlaser:
-                    fireLaser = command.Arg1 != 0;
+                case Command.Cmdlaser:      // taken; no laser is simulated
                     break;
                 case Command.Cmdhome:
                     if (command.Arg1 != 0)
@@ -110,15 +104,16 @@ namespace ControlService
         {
             foreach (CanBusMessage message in UsbApi.UnPackCanBusMessages(payload, payload.Length / 10))
             {
-                CanBus.Send(new CanFrame { Address = message.CanId, Register = message.DictionaryRegister, Read = message.Read, Data = message.data, Length = message.PacketSize - 2 });
+                CanBus.Send(message);
             }
 
             // Towards the host the flag bit is the write flag: set on a message that carries data.
             var received = new Queue<CanBusMessage>();
-            CanFrame frame;
+            CanBusMessage frame;
             while (received.Count < 47 && CanBus.TryReceive(out frame))
             {
-                received.Enqueue(new CanBusMessage { PacketSize = (byte)(frame.Length + 2), FromAddress = (byte)frame.Address, DictionaryRegister = frame.Register, Read = !frame.Read, data = frame.Data });
+                frame.Read = true;
+                received.Enqueue(frame);
             }
             return UsbApi.PackCanBusMessages(received);
         }

@@ -18,12 +18,10 @@
 
 #define PACKET_SIZE 14
 #define MAX_WORD 0xffff
-#define PI 3.14159265358979323846
 #define NS_PER_TICK 20.0
 #define STEPS_PER_MIL 4
 #define POS_MOVE 1
 #define NEG_MOVE 2
-#define RASTER 1
 #define RASTER_MODE_BIT 16
 #define TOP_LASER_ON 256
 #define BOTH_LASERS_ON 768
@@ -85,13 +83,12 @@ static void put(Packer *p, int dx, int dy, unsigned ticks, unsigned flags)
 
 /*
  * The move: a ramp of T seconds up to velocity V, cruise, the same ramp down. In the ramp the acceleration rises to A
- * in tj = J*T/2 (linearly, or as a half sine wave), holds for (1-J)*T and falls in tj, so V = A*T*(1 - J/2) (as
+ * in tj = J*T/2 (linearly), holds for (1-J)*T and falls in tj, so V = A*T*(1 - J/2) (as
  * MotionControl computes the maximal acceleration) and the ramp covers V*T/2.
  */
 typedef struct
 {
     double velocity, ramp, acceleration, jerkTime, total, distance;
-    int sine;
 } Profile;
 
 /* Distance covered t seconds into the ramp up, for t up to half the ramp. */
@@ -99,8 +96,7 @@ static double firstHalfOfRamp(const Profile *p, double t)
 {
     double tj = p->jerkTime, a = p->acceleration;
     double t1 = t < tj ? t : tj;
-    double s = tj <= 0 ? 0 : p->sine ? a / 2 * (t1 * t1 / 2 + tj * tj / (PI * PI) * (cos(PI * t1 / tj) - 1))
-                                     : a * t1 * t1 * t1 / (6 * tj);
+    double s = tj <= 0 ? 0 : a * t1 * t1 * t1 / (6 * tj);
     return t <= tj ? s : s + a * tj / 2 * (t - tj) + a * (t - tj) * (t - tj) / 2;
 }
 
@@ -132,7 +128,7 @@ int GenerateMotionData(int nType, int nAxis, int nDistanceInMils, double dGivenV
     int sign = nDistanceInMils < 0 ? -1 : 1;
     int dx = nAxis == YAxis ? 0 : sign;
     int dy = nAxis == YAxis || nAxis == XYAxis ? sign : 0;
-    unsigned mode = nType == RASTER || nAxis == XRaster ? RASTER_MODE_BIT : 0;
+    unsigned mode = nAxis == XRaster ? RASTER_MODE_BIT : 0;
     int margin = nMargin * STEPS_PER_MIL;
     int dwells = 0;
 
@@ -145,8 +141,7 @@ int GenerateMotionData(int nType, int nAxis, int nDistanceInMils, double dGivenV
 
     /* In inches and seconds; a move too short to reach the velocity ramps as steeply and turns at its middle. */
     double jerk = nPercentJerk < 0 ? 0 : nPercentJerk > 100 ? 1 : nPercentJerk / 100.0;
-    Profile p = { dGivenVelocity, dTime2Ramp > 0 ? dTime2Ramp : 0, 0, 0, 0, steps / (1000.0 * STEPS_PER_MIL),
-                  bSineFunction };
+    Profile p = { dGivenVelocity, dTime2Ramp > 0 ? dTime2Ramp : 0, 0, 0, 0, steps / (1000.0 * STEPS_PER_MIL) };
     if (p.velocity * p.ramp > p.distance)
     {
         p.ramp = sqrt(p.distance * p.ramp / p.velocity);

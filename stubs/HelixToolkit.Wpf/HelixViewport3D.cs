@@ -1,6 +1,6 @@
 // Stand-in for HelixToolkit.Wpf's HelixViewport3D (HelixToolkit is not served by any registry): a Viewport3D whose
-// Children hold the scene, with a perspective camera that the mouse turns (RotateGesture), moves (PanGesture) and
-// zooms (wheel), and ZoomExtents to show the whole scene.
+// Children hold the scene, with a perspective camera that the mouse turns (RotateGesture) and moves (PanGesture),
+// and ZoomExtents to show the whole scene.
 using System;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -92,14 +92,6 @@ namespace HelixToolkit.Wpf
             if (_dragGesture == null) return;
             _dragGesture = null;
             ReleaseMouseCapture();
-        }
-
-        protected override void OnMouseWheel(MouseWheelEventArgs e)
-        {
-            base.OnMouseWheel(e);
-            var target = _camera.Position + _camera.LookDirection;
-            _camera.LookDirection *= e.Delta > 0 ? 0.8 : 1.25;
-            _camera.Position = target - _camera.LookDirection;
         }
     }
 }

@@ -6,48 +6,37 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using SuperCpu.UsbApi;
 
 namespace ServoSimulation
 {
     /// <summary>
-    /// One CAN message between the host and a servo: the servo's address (the one it goes to, or comes from), the
-    /// register, Length data bytes (at most 6); Read: the host asks for the register's value.
-    /// </summary>
-    public class CanFrame
-    {
-        public int Address;
-        public byte Register;
-        public bool Read;
-        public byte[] Data = new byte[6];
-        public int Length;
-    }
-
-    /// <summary>
-    /// The bus: hands each frame of the host to the servo at its address, and queues the servos' frames for the host.
+    /// The bus: hands each CAN message of the host to the servo at its address (CanId; Read: the host asks for the
+    /// register's value), and queues the servos' messages (from FromAddress, 6 data bytes) for the host.
     /// The servos run when the host sends or looks for frames, catching up with the time since.
     /// </summary>
     public class SimulatedCanBus
     {
         public readonly List<SimulatedServo> Servos = new List<SimulatedServo>();
-        private readonly ConcurrentQueue<CanFrame> toHost = new ConcurrentQueue<CanFrame>();
+        private readonly ConcurrentQueue<CanBusMessage> toHost = new ConcurrentQueue<CanBusMessage>();
 
-        public void Send(CanFrame frame)
+        public void Send(CanBusMessage frame)
         {
             foreach (SimulatedServo servo in Servos)
             {
-                if (servo.Address == frame.Address)
+                if (servo.Address == frame.CanId)
                 {
                     servo.Receive(frame);
                 }
             }
         }
 
-        public void Transmit(CanFrame frame)
+        internal void Transmit(CanBusMessage frame)
         {
             toHost.Enqueue(frame);
         }
 
-        public bool TryReceive(out CanFrame frame)
+        public bool TryReceive(out CanBusMessage frame)
         {
             foreach (SimulatedServo servo in Servos)
             {
@@ -156,8 +145,8 @@ namespace ServoSimulation
         };
 
         public readonly int Address;
-        protected readonly SimulatedCanBus bus;
-        protected readonly byte[][] registers = new byte[256][];
+        private readonly SimulatedCanBus bus;
+        private readonly byte[][] registers = new byte[256][];
         private byte[][] flash;
         private readonly long started = Stopwatch.GetTimestamp();
         private long ticks;
@@ -262,27 +251,27 @@ namespace ServoSimulation
             Array.Copy(BitConverter.GetBytes(value), registers[(int)register], 4);
         }
 
-        public virtual void Receive(CanFrame frame)
+        public void Receive(CanBusMessage frame)
         {
             Update();
             if (frame.Read)
             {
-                Transmit(frame.Register);
+                Transmit(frame.DictionaryRegister);
                 return;
             }
             byte[] data = new byte[6];
-            Array.Copy(frame.Data, data, Math.Min(frame.Length, 6));
-            registers[frame.Register] = data;
-            if (frame.Register == (int)Register.TuneParams && data[0] < TunedRegisters.Length && data[1] <= (int)Tune.Best)
+            Array.Copy(frame.data, data, Math.Min(frame.PacketSize - 2, 6));
+            registers[frame.DictionaryRegister] = data;
+            if (frame.DictionaryRegister == (int)Register.TuneParams && data[0] < TunedRegisters.Length && data[1] <= (int)Tune.Best)
             {
                 // [type, variable, value]
                 tuning[data[0], data[1]] = BitConverter.ToInt32(data, 2);
             }
-            else if (frame.Register == (int)Register.Command)
+            else if (frame.DictionaryRegister == (int)Register.Command)
             {
                 Execute((Command)data[0]);
             }
-            else if (frame.Register == (int)Register.DataCommand)
+            else if (frame.DictionaryRegister == (int)Register.DataCommand)
             {
                 // a 24-bit signed argument
                 Execute((DataCommand)data[0], (data[1] | data[2] << 8 | data[3] << 16) << 8 >> 8);
@@ -301,7 +290,7 @@ namespace ServoSimulation
                 int index = Math.Max(0, Math.Min(TraceSize - 1, readAddress));
                 data = new byte[] { (byte)index, (byte)(index >> 8) }.Concat(BitConverter.GetBytes(trace[channel, index])).ToArray();
             }
-            bus.Transmit(new CanFrame { Address = Address, Register = (byte)register, Data = data, Length = 6 });
+            bus.Transmit(new CanBusMessage { FromAddress = (byte)Address, DictionaryRegister = (byte)register, data = data, PacketSize = 8 });
         }
 
         private void Execute(Command command)

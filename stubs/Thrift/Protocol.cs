@@ -5,22 +5,17 @@ using Thrift.Transport;
 
 namespace Thrift.Protocol
 {
-    public interface TAbstractBase
-    {
-        void Write(TProtocol tProtocol);
-    }
-
     /// <summary>A generated struct: reads and writes itself through a protocol.</summary>
-    public interface TBase : TAbstractBase
+    public interface TBase
     {
         void Read(TProtocol tProtocol);
+        void Write(TProtocol tProtocol);
     }
 
     /// <summary>Wire types; the numbers are Thrift's.</summary>
     public enum TType : byte
     {
         Stop = 0,
-        Void = 1,
         Bool = 2,
         Byte = 3,
         Double = 4,
@@ -39,7 +34,6 @@ namespace Thrift.Protocol
         Call = 1,
         Reply = 2,
         Exception = 3,
-        Oneway = 4,
     }
 
     public struct TMessage

@@ -15,7 +15,6 @@ namespace Thrift.Transport
     /// <summary>Moves the bytes of a protocol; Flush sends what was written.</summary>
     public abstract class TTransport : IDisposable
     {
-        public abstract bool IsOpen { get; }
         public abstract void Open();
         public abstract void Close();
         public abstract int Read(byte[] buf, int off, int len);
@@ -71,11 +70,6 @@ namespace Thrift.Transport
             this.uri = uri;
         }
 
-        public override bool IsOpen
-        {
-            get { return true; }
-        }
-
         public override void Open()
         {
         }
@@ -108,8 +102,6 @@ namespace Thrift.Transport
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
                 request.Method = "POST";
                 request.ContentType = "application/x-thrift";
-                request.Accept = "application/x-thrift";
-                request.UserAgent = "C#/THttpClient";
                 request.ContentLength = data.Length;
                 using (Stream body = request.GetRequestStream())
                     body.Write(data, 0, data.Length);

@@ -42,7 +42,7 @@ namespace Tests.CommonCS
             HttpInterface.CreateUserToken();
         }
 
-        static uint FreePort()
+        internal static uint FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading;
@@ -113,10 +112,7 @@ namespace Tests.Control
 
             public DatabaseHost(FakeDatabase database, string withoutMethod = null)
             {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                Uri = new Uri("http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/");
-                probe.Stop();
+                Uri = new Uri("http://127.0.0.1:" + Tests.CommonCS.HttpInterfaceTests.FreePort() + "/");
                 listener.Prefixes.Add(Uri.ToString());
                 listener.Start();
                 var processor = new PartialProcessor((DatabaseService.ISync)database.GetTransparentProxy(), withoutMethod ?? "");
@@ -161,7 +157,6 @@ namespace Tests.Control
                 this.output = output;
             }
 
-            public override bool IsOpen => true;
             public override void Open() { }
             public override void Close() { }
             public override int Read(byte[] buf, int off, int len) => input.Read(buf, off, len);

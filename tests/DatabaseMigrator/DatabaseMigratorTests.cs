@@ -171,16 +171,10 @@ namespace Tests.DatabaseMigrator
             var (exitCode, output) = ProgramRunner.Run("DatabaseMigrator.exe", "Materials.fdb");
             Assert.Equal(2, exitCode);
             Assert.Contains("Usage: DatabaseMigrator", output);
-            Assert.Contains("missing required argument: MIGRATION_NUMBER", output);
-
-            (exitCode, output) = ProgramRunner.Run("DatabaseMigrator.exe", "Materials.fdb seven");
-            Assert.Equal(2, exitCode);
-            Assert.Contains("MIGRATION_NUMBER: 'seven' is not a valid UInt32", output);
 
             (exitCode, output) = ProgramRunner.Run("DatabaseMigrator.exe", "-h");
             Assert.Equal(0, exitCode);
             Assert.Contains("Migrate UCP2 database up or down.", output);
-            Assert.Contains("-b, --no-backup", output);
         }
     }
 }

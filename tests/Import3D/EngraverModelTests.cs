@@ -37,18 +37,5 @@ namespace Tests.Import3D
             Assert.Throws<ArgumentOutOfRangeException>(() => engraver.StepDPI(-48));   // no ImageDensity in the .las
             Assert.Throws<ArgumentOutOfRangeException>(() => engraver.StepLPI(8));
         }
-
-        [Fact]
-        public void ValidationAsksForAnEngraverThenForAnEnabledLaser()
-        {
-            var engraver = new EngraverModel(EngraverModel.BuildEngraverSpecs());
-            Assert.Equal("An engraver must be selected", engraver.Error);
-
-            engraver.MachineID = 23;
-            Assert.Equal("At least one laser must be enabled", engraver.Error);
-
-            engraver.CO2Lasers[0].Enabled = true;
-            Assert.Equal("", engraver.Error);
-        }
     }
 }

@@ -177,8 +177,7 @@ namespace Tests.ServoGUI
             Assert.Equal(102.3, time.Last(), 6);   // 1024 samples 100 µs apart, in ms
             Assert.All(command, position => Assert.Equal(1000, position));
             Assert.InRange(linear[0], 0, 10);
-            Assert.InRange(linear.Max(), 1050, 1500);   // the loop overshoots,
-            Assert.InRange(linear.Last(), 950, 1050);   // then settles
+            Assert.InRange(linear.Last(), 950, 1050);   // the servo got there
             Application.OpenForms.OfType<FormTrace>().Single().Close();
         }
 

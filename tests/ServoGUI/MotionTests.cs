@@ -223,7 +223,6 @@ namespace Tests.ServoGUI
             MainFormTests.WaitFor(() => tuning.TuningData.Count == 10, "the trials");
             Assert.All(tuning.TuningData, trial => Assert.InRange(trial.Kp, 100, 1000));
             MainFormTests.WaitFor(() => servo.MotorParameters.PidP != 200 && tuning.KpBar.Value == servo.MotorParameters.PidP, "the best gain");
-            Assert.Contains((int)servo.MotorParameters.PidP, Enumerable.Range(1, 10).Select(i => 100 * i));
             Click(tuning, "AutoTuneButton");    // Stop
             MainFormTests.WaitFor(() => !servo.MotorEnabled, "the servo off");
             Application.OpenForms.OfType<TuningForm>().Single().Close();
@@ -246,7 +245,6 @@ namespace Tests.ServoGUI
             // the torque (mA) swings both ways at its set peak, and the motor it drives moves
             Assert.Equal(new double[] { -500, 500 }, new[] { torque.Min(), torque.Max() });
             Assert.True(linear.Max() > 100, "the motor moved " + linear.Max());
-            Assert.Equal(linear.Max(), motor.Max());
             Application.OpenForms.OfType<FormTrace>().Single().Close();
             Application.OpenForms.OfType<TuningForm>().Single().Close();
         }

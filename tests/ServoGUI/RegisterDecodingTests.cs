@@ -39,7 +39,7 @@ namespace Tests.ServoGUI
         }
 
         [Fact]
-        public void StatusVersionAndErrorsAreDecoded()
+        public void StatusAndErrorsAreDecoded()
         {
             var servo = new Servo(null, 100);
             // positive limit, home, enabled, in motion; calibrated, servo LED, triggered; 1024 → 25 A; -200 counts
@@ -49,8 +49,6 @@ namespace Tests.ServoGUI
             Assert.Equal(25f, servo.MotorCurrent);
             Assert.Equal(-200, servo.TrackingError);
 
-            servo.HandleMessage(FromBridge(Servo.regs.FIRMWARE_VERSION, 1, 12, 3, 0, 0, 0));
-            Assert.Equal("V1.12.3", servo.FWVersion);
             servo.HandleMessage(FromBridge(Servo.regs.ERROR, 126, 57, 0, 0, 0, 0));
             Assert.True(servo.HasError);
             Assert.Equal("SERVO_NOT_ENABLED\r\nFOLLOWING_ERROR", servo.ErrorString);

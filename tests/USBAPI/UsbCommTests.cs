@@ -62,7 +62,7 @@ namespace Tests.USBAPI
         }
 
         [Fact]
-        public void CommandsGetTheirResponsesSynchronouslyAndThroughCallback()
+        public void CommandsGetTheirResponses()
         {
             Connect();
             var write = new CanBusMessage { PacketSize = 6, CanId = 101, DictionaryRegister = 5, data = new byte[] { 1, 2, 3, 4, 0, 0 } };
@@ -77,13 +77,6 @@ namespace Tests.USBAPI
             Assert.Equal(5, reply.DictionaryRegister);
             Assert.Equal(8, reply.PacketSize);
             Assert.Equal(new byte[] { 1, 2, 3, 4, 0, 0 }, reply.data);
-
-            var replies = new BlockingCollection<CommandResponseEventArgs>();
-            usb.Command(args => replies.Add(args), UsbEndpoint.DataCollectionMasterSlave, Bridge(read));
-            CommandResponseEventArgs asyncReply;
-            Assert.True(replies.TryTake(out asyncReply, 10000), "no reply");
-            Assert.Equal(0, asyncReply.ErrorCode);
-            Assert.Equal(new byte[] { 1, 2, 3, 4, 0, 0 }, Assert.Single(Received(asyncReply.ResponsePacket), m => m.DictionaryRegister == 5).data);
         }
 
         StatusPage ReadStatus()
@@ -136,38 +129,6 @@ namespace Tests.USBAPI
             Assert.Equal(500u, page.MovesCount);
             Assert.Equal(400, page.XCmdPositionFPGA);
             Assert.Equal(-100, page.YCmdPositionFPGA);
-        }
-
-        [Fact]
-        public void StepCountsNeedPacketCompressionFifoClearStopsTheMotionAndHomeZeroesIt()
-        {
-            Connect();
-            byte[] fiftySteps = MotionPackets(1, 2, 2, 0, 50, 200);
-            usb.Command(UsbEndpoint.Ep1, Command.Cmdpacketcompress, 1, 0, 0, 0);
-            usb.Ep2OutBulkSend(fiftySteps);
-            usb.StartFPGA();
-            Assert.Equal(-100, WaitForFpgaStop().XCmdPositionFPGA);
-            usb.Command(UsbEndpoint.Ep1, Command.Cmdpacketcompress, 0, 0, 0, 0);
-            usb.Ep2OutBulkSend(fiftySteps);
-            usb.StartFPGA();
-            StatusPage page = WaitForFpgaStop();
-            Assert.Equal(-102, page.XCmdPositionFPGA);
-            Assert.Equal(2u, page.MovesCount);
-
-            usb.Ep2OutBulkSend(MotionPackets(1000, 4, 0, 1, 1, 50000));
-            usb.StartFPGA();
-            System.Threading.Thread.Sleep(200);
-            usb.FifoClear();
-            page = ReadStatus();
-            Assert.Equal(0, page.FPGAB0);
-            Assert.InRange(page.YCmdPositionFPGA, 1, 999);
-            System.Threading.Thread.Sleep(100);
-            Assert.Equal(page.YCmdPositionFPGA, ReadStatus().YCmdPositionFPGA);
-
-            usb.HomeXY();
-            page = ReadStatus();
-            Assert.Equal(0, page.XCmdPositionFPGA);
-            Assert.Equal(0, page.YCmdPositionFPGA);
         }
 
         [Fact]

@@ -109,7 +109,6 @@ namespace Import3D.ViewModel
 
             // Start with the horizontal slice through the middle of the model.
             var box = _viewportService.BoundingBox;
-            SliceAxis = "Z";
             _viewportService.SetZOffset(box.Z + box.SizeZ / 2);
             ShowSliceOffset(box.Z + box.SizeZ / 2);
         }

@@ -16,8 +16,6 @@ namespace Import3D.ViewModel
     /// </summary>
     public class ViewModelLocator
     {
-        static readonly ErrorLogger errorLogger;
-
         static ViewModelLocator()
         {
             SimpleIoc.Default.Register<ICommandLine, CommandLineViewModel>();
@@ -31,7 +29,7 @@ namespace Import3D.ViewModel
             var commandLine = SimpleIoc.Default.GetInstance<ICommandLine>();
             if (Environment.GetCommandLineArgs().Length > 4)
             {
-                errorLogger = new ErrorLogger(commandLine);
+                new ErrorLogger(commandLine);
                 foreach (var message in early.ToArray())
                     Messenger.Default.Send(message);
             }

@@ -1,4 +1,3 @@
-using System;
 using System.Runtime.InteropServices;
 
 namespace PcUpgrader
@@ -13,7 +12,7 @@ namespace PcUpgrader
 
         public static void Show()
         {
-            if (Environment.OSVersion.Platform == PlatformID.Win32NT) AllocConsole();
+            AllocConsole();
         }
     }
 }

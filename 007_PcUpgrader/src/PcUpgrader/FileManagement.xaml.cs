@@ -1,4 +1,3 @@
-using Microsoft.WindowsAPICodePack.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -97,13 +96,6 @@ namespace PcUpgrader
                 await Beltavel.Upgrader.ChangeDirectory(file.filename);
                 await UpdateRemoteDirectory();
             });
-        }
-
-        private void btLocalFolder_Click(object sender, RoutedEventArgs e)
-        {
-            var dialog = new CommonOpenFileDialog { IsFolderPicker = true, InitialDirectory = Beltavel.Upgrader.LocalPrintWorkingDirectory() };
-            if (dialog.ShowDialog() != CommonFileDialogResult.Ok) return;
-            ChangeLocalDirectory(dialog.FileName);
         }
 
         private void btPut_Click(object sender, RoutedEventArgs e)

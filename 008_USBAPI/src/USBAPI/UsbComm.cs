@@ -78,11 +78,6 @@ namespace SuperCpu.UsbApi
             return transfer.Command(endpoint, command);
         }
 
-        public void Command(Action<CommandResponseEventArgs> act, UsbEndpoint endpoint, CommandPacket command)
-        {
-            transfer.Command(act, endpoint, command);
-        }
-
         public ResponsePacket Command(UsbEndpoint endpoint, Command command, UInt64 arg1, UInt64 arg2, UInt64 arg3, UInt64 arg4, byte[] payload = null)
         {
             return transfer.Command(endpoint, command, arg1, arg2, arg3, arg4, payload);

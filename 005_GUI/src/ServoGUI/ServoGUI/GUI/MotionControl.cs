@@ -266,7 +266,7 @@ namespace ServoGUI.GUI
             {
                 if (tabControl.SelectedIndex != 3)
                 {
-                    if (Xsteps != null && Xsteps.Length == dwellnum && chxShowXY.Checked)
+                    if (Xsteps != null && Ysteps != null && bMotionFileLoaded && chxShowXY.Checked)
                     {
                         graph.GenerateTrajGraph(Xsteps, Ysteps, dwells, dwellnum);
                     }
@@ -282,7 +282,7 @@ namespace ServoGUI.GUI
                 }
                 else
                 {
-                    if (Xsteps != null && Xsteps.Length == dwellnum)
+                    if (Xsteps != null && Ysteps != null && bMotionFileLoaded)
                     {
                         graph.GenerateXYPlot(Xsteps, Ysteps, dwellnum);
                     }
