@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
 using GalaSoft.MvvmLight;
 
@@ -26,6 +28,16 @@ namespace CommonCS
             foreach (var s in notifies)
             {
                 RaisePropertyChanged(s);
+            }
+        }
+
+        /// <summary>Notifies the properties the lambdas read, e.g. () => X (a value-type property comes boxed, in a Convert).</summary>
+        public void NotifyPropertiesChanged(params Expression<Func<object>>[] properties)
+        {
+            foreach (var property in properties)
+            {
+                var body = property.Body as UnaryExpression;
+                RaisePropertyChanged(((MemberExpression)(body != null ? body.Operand : property.Body)).Member.Name);
             }
         }
 

@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Globalization;
+using System.Threading;
 using CommonCS;
 using Newtonsoft.Json;
 using Xunit;
@@ -27,6 +32,127 @@ namespace Tests.CommonCS
             Assert.Equal(0, kvs.GetInt("Text"));
             Assert.Equal(0, kvs.GetInt("Fraction"));
             Assert.Equal(0, kvs.GetInt("Empty"));
+        }
+    
+        [Fact]
+        public void OutGettersTellWhetherTheValueIsThereAndReads()
+        {
+            var kvs = new KVS { ["Copies"] = "3", ["Text"] = "abc", ["Negative"] = "-1", ["Progress"] = "0.25", ["On"] = "True" };
+
+            Assert.True(kvs.GetUInt("Copies", out uint copies));
+            Assert.Equal(3u, copies);
+            Assert.False(kvs.GetUInt("Missing", out _));
+            Assert.False(kvs.GetUInt("Negative", out _));
+            Assert.False(kvs.GetInt("Text", out _));
+            Assert.True(kvs.GetDouble("Progress", out double progress));
+            Assert.Equal(0.25, progress);
+            Assert.False(kvs.GetDouble("Text", out _));
+            Assert.True(kvs.GetBool("On", out bool on));
+            Assert.True(on);
+            Assert.False(kvs.GetBool("Text", out _));
+            Assert.True(kvs.GetString("Text", out string text));
+            Assert.Equal("abc", text);
+            Assert.False(kvs.GetString("Missing", out _));
+        }
+
+        [Fact]
+        public void BoolsReadFromNumbersAndWordsJobIdsFromHexPointsFromPairs()
+        {
+            var kvs = new KVS { ["One"] = "1", ["Zero"] = "0", ["Lower"] = "true", ["Id"] = "1A2B", ["Bad"] = "xyz",
+                                ["Offset"] = "-2789,75", ["Pos"] = "10,20,30,40" };
+
+            Assert.True(kvs.GetBool("One"));
+            Assert.False(kvs.GetBool("Zero"));
+            Assert.True(kvs.GetBool("Lower"));
+            Assert.Equal(0x1A2Bu, kvs.GetHex("Id"));
+            Assert.Equal(0u, kvs.GetHex("Bad"));
+            Assert.Equal(new PointT<int>(-2789, 75), kvs.GetPointT("Offset"));
+            Assert.Equal(new PointT<int>(10, 20), kvs.GetPointT("Pos"));
+            Assert.Equal(new PointT<int>(0, 0), kvs.GetPointT("Missing"));
+        }
+
+        [Fact]
+        public void SetValueWritesInvariantNumbersEnumsAsNumbersAndPoints()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var kvs = new KVS();
+                kvs.SetValue("Tolerance", 1.5);
+                kvs.SetValue("Mode", DayOfWeek.Tuesday);
+                kvs.SetValue("On", true);
+                kvs.SetValue<int>("XY00", new PointT<int>(-1500, 2000));
+
+                Assert.Equal("1.5", kvs["Tolerance"]);
+                Assert.Equal("2", kvs["Mode"]);
+                Assert.True(kvs.GetBool("On"));
+                Assert.Equal("-1500,2000", kvs["XY00"]);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        private class Settings
+        {
+            public int Lang { get; set; } = 7;
+            public uint PiercePulses { get; set; } = 7;
+            public bool Metric { get; set; }
+            public DayOfWeek Day { get; set; }
+            public string Name { get; set; } = "old";
+        }
+
+        [Fact]
+        public void GetSetPropConvertsToThePropertyTypeAndLeavesMissingOrUnreadableValues()
+        {
+            var kvs = new KVS { ["Lang"] = "2", ["PiercePulses"] = "-1", ["Metric"] = "1", ["Day"] = "3", ["Name"] = "new" };
+            var settings = new Settings();
+
+            foreach (string prop in new[] { "Lang", "PiercePulses", "Metric", "Day", "Name" })
+                kvs.GetSetProp(settings, prop, true);
+            new KVS().GetSetProp(settings, "Lang", true);
+
+            Assert.Equal(2, settings.Lang);
+            Assert.Equal(7u, settings.PiercePulses);
+            Assert.True(settings.Metric);
+            Assert.Equal(DayOfWeek.Wednesday, settings.Day);
+            Assert.Equal("new", settings.Name);
+
+            var written = new KVS();
+            foreach (string prop in new[] { "Lang", "Metric", "Day" })
+                written.GetSetProp(settings, prop, false);
+            Assert.Equal("2", written["Lang"]);
+            Assert.Equal("3", written["Day"]);
+            Assert.True(written.GetBool("Metric"));
+        }
+
+        [Fact]
+        public void ReplyRecordIsTheFirstOfAnArrayOrTheObject()
+        {
+            Assert.Equal("1A", Utils.GetKVSReply("[{\"Id\":\"1A\"},{\"Id\":\"2B\"}]")["Id"]);
+            Assert.Equal(4, Utils.GetKVSReply("{\"access\":4}").GetInt("access"));
+            Assert.Empty(Utils.GetKVSReply("[]"));
+            Assert.Empty(Utils.GetKVSReply("<html>Not found</html>"));
+            Assert.Null(Utils.GetKVSReply(null));
+        }
+
+        [Fact]
+        public void DelayedChangesAreToldOnceAsAReset()
+        {
+            var messages = new ObservableCollectionEx<int> { 1, 2, 3, 4 };
+            var told = new List<NotifyCollectionChangedAction>();
+            messages.CollectionChanged += (sender, args) => told.Add(args.Action);
+
+            using (var delayed = messages.DelayNotifications())
+            {
+                delayed.RemoveWhere(m => m % 2 == 0);
+                delayed.AddRange(new[] { 5, 6 });
+            }
+
+            Assert.Equal(new[] { 1, 3, 5, 6 }, messages);
+            Assert.Equal(NotifyCollectionChangedAction.Reset, Assert.Single(told));
         }
     }
 }
