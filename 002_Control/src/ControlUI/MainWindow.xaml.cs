@@ -265,7 +265,7 @@ namespace Control
                     Server.PreviewVM.ShouldRecomputePreviewUri = true;
 
                     var currentPage = Server.PrintQueue.SelectedJob.SelectedPage;
-                    currentPage.DownloadPreviews(Server, forceDownload: true);
+                    currentPage.DownloadPreviews(Server, force: true);
                     await Server.GetThumbnailAsync(currentPage.PageId, 32, true);
                     await Server.GetThumbnailAsync(currentPage.PageId, 128, true);
                     break;

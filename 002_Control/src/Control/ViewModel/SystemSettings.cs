@@ -5,14 +5,10 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
-using Control.Common.IPC;
 using Control.View.Dialogs;
-using Control.ViewModel.MarkControl;
-using Control.ViewModel.SupportControl;
 using CommonCS;
 using GalaSoft.MvvmLight;
 using Imported;
-using Control.ViewModel.ErrorReportingControl;
 
 namespace Control.ViewModel {
     public class SystemSettings : ViewModelBaseApp {
@@ -423,15 +419,15 @@ namespace Control.ViewModel {
             {
                 var spec = AutomationInputFunctions[i-1];
                 spec.Slot = (uint)i;
-                if(kvs.GetUInt(String.Format("AutomationInputFunction{0}", i), ref temp))
+                if(kvs.GetUInt(String.Format("AutomationInputFunction{0}", i), out temp))
                     spec.InputFunction = (AutomationInputs)temp;
-                if(kvs.GetUInt(String.Format("AutomationInputDelay{0}", i), ref temp))
+                if(kvs.GetUInt(String.Format("AutomationInputDelay{0}", i), out temp))
                     spec.Delay = temp;
-                if(kvs.GetDouble(String.Format("AutomationInputData{0}", i), ref data))
+                if(kvs.GetDouble(String.Format("AutomationInputData{0}", i), out data))
                     spec.Data = data;
-                if(kvs.GetUInt(String.Format("AutomationInputMessageType{0}", i), ref temp))
+                if(kvs.GetUInt(String.Format("AutomationInputMessageType{0}", i), out temp))
                     spec.MessageType = (AutomationMessages)temp;
-                if(kvs.GetString(String.Format("AutomationInputMessage{0}", i), ref messageText))
+                if(kvs.GetString(String.Format("AutomationInputMessage{0}", i), out messageText))
                     spec.MessageText = messageText;
             }
 
@@ -439,9 +435,9 @@ namespace Control.ViewModel {
             {
                 var spec = AutomationOutputEvents[i-1];
                 spec.Slot = (uint)i;
-                if(kvs.GetUInt(String.Format("AutomationOutputEvent{0}", i), ref temp))
+                if(kvs.GetUInt(String.Format("AutomationOutputEvent{0}", i), out temp))
                     spec.OutputEvent = (AutomationUserOutputs)temp;
-                if(kvs.GetUInt(String.Format("AutomationOutputDelay{0}", i), ref temp))
+                if(kvs.GetUInt(String.Format("AutomationOutputDelay{0}", i), out temp))
                     spec.Delay = temp;
             }
         }
@@ -454,7 +450,7 @@ namespace Control.ViewModel {
                 return;
 
             int zSpeed = ZSpeedPercent;
-            if (kvs.GetInt("ZSpeedPercent", ref zSpeed))
+            if (kvs.GetInt("ZSpeedPercent", out zSpeed))
                 ZSpeedPercent = zSpeed;
         }
 
@@ -468,7 +464,7 @@ namespace Control.ViewModel {
                 return;
 
             int startDelayMS = StartDelaySecs * 1000;
-            if (kvs.GetInt("StartDelayMS", ref startDelayMS))
+            if (kvs.GetInt("StartDelayMS", out startDelayMS))
                 StartDelaySecs = startDelayMS / 1000;
         }
 

@@ -8,7 +8,6 @@ using CommonCS;
 
 namespace Control.ViewModel
 {
-    using static RangeX;
 
     public class AlignmentModeVM : ViewModelBaseApp
     {

@@ -737,7 +737,7 @@ namespace Control.ViewModel
                                 return;
                             }
 
-                            Dialogs.TrySilent("writing preview", delegate()
+                            u.TrySilent("writing preview", delegate()
                             {
                                 using (FileStream file = File.Open(clientFileName, FileMode.Append, FileAccess.Write, FileShare.Read))
                                 {
@@ -807,7 +807,7 @@ namespace Control.ViewModel
                     {
                         var currentKvs = kvs1;
 
-                        Dialogs.TrySilent("Downloading preview", delegate()
+                        u.TrySilent("Downloading preview", delegate()
                         {
                             DownloadPreviewFile(currentKvs, server, force);
                         });

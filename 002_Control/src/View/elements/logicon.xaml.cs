@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Control.View.Transition;
 using System.Windows.Resources;
 using System.Windows.Markup;
 using CommonCS;

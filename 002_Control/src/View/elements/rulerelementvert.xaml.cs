@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Control.View.Transition;
 using CommonCS;
 using Control.View.Controls;
 

@@ -9,15 +9,12 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using ControlUI.Annotations;
 using CommonCS;
 using Control;
-using Control.UserControls;
 using Control.View.Dialogs;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using Imported;
-using PELRAVELModels;
 using Stateless;
 using Application = System.Windows.Application;
 using Size = System.Drawing.Size;
@@ -134,7 +131,7 @@ namespace Control.ViewModel
             ZoomInCommand = new RelayCommand(ZoomIn);
             ZoomOutCommand = new RelayCommand(ZoomOut);
 
-            States initialState = mode == CameraDialogMode.RunAutoRegistration ?
+            States initialState = mode == CameraDialogMode.TrainAutoRegistration ?
                 (Server.AutoRegistrationAlreadyTrained ? States.AutoInitialTestAllowed : States.AutoInitial) :
                 (mode == CameraDialogMode.RunManualRegistration ? States.ManualInitial : States.UsingCameraInitial);
 

@@ -32,6 +32,9 @@ namespace CommonCS
             }
         }
 
+        /// <summary>Whether the worker thread is started and no stop is requested.</summary>
+        public bool Running => thread != null && !EvThreadStopRequested.IsSet;
+
         protected abstract void ProcessMsg(object msg);
 
         protected void ThreadStart()

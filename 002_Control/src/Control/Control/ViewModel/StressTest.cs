@@ -1,5 +1,4 @@
 using CommonCS;
-using Control.Properties;
 using Control.View.Dialogs;
 using System;
 using System.Collections.Generic;
@@ -153,7 +152,7 @@ namespace Control.ViewModel
         internal void Start()
         {
             if (IsRunning) { return; }
-            if (Server.LoginVM.CurrentUser.Access < eAccessLevel.LEVEL_CUSTOMER)
+            if (Server.LoginVM.CurrentUser.Access < Imported.AccessLevels.FullControl)
             {
                 cu.log("Client", "Stress test 2 not started - access denied");
                 return;

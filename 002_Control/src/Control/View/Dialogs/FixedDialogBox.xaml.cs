@@ -1,6 +1,7 @@
 namespace Control.View.Dialogs
 {
     using System.Windows;
+    using CommonCS;
     using System.Windows.Input;
     using System.Windows.Threading;
 

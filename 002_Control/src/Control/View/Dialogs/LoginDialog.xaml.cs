@@ -92,7 +92,7 @@ namespace Control.View.Dialogs
             errorString.Text = transtext["Logging in ..."];
             App.GlobalSettings.Username = username;
             var loginResult = await App.VM.Server.LoginAsync(CurrentUser.Username, hash);
-            if (loginResult != LoginResult.Denied)
+            if (loginResult != Imported.AccessLevels.Denied)
             {
                 Utils.CloseParentWindow(this);
                 if (onOK != null)

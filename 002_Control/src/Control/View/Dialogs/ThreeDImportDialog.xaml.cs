@@ -1,6 +1,7 @@
 namespace Control.View.Dialogs
 {
     using System;
+    using CommonCS;
     using System.Threading.Tasks;
     using System.Windows;
     using System.Windows.Controls;

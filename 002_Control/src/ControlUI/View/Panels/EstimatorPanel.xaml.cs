@@ -1,5 +1,6 @@
 using Control.ViewModel;
 using System.Windows.Controls;
+using Page = Control.ViewModel.Page;
 
 
 namespace Control.View.Panels

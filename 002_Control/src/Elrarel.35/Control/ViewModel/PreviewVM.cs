@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using CommonCS;
-using ControlUI;
 using GalaSoft.MvvmLight;
 
 namespace Control.ViewModel

@@ -9,7 +9,6 @@ namespace Control.View.Dialogs
     using System.Windows.Threading;
     using CommonCS;
     using Control.View.Controls;
-    using Control.View.Pages;
     using Control.ViewModel;
 
     /// <summary>

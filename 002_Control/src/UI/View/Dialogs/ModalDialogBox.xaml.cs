@@ -2,7 +2,6 @@ namespace Control.View.Dialogs
 {
     using System.Windows;
     using System.Windows.Input;
-    using Control.View.Screens;
 
     /// <summary>
     /// Interaction logic for ModalDialogBox.xaml

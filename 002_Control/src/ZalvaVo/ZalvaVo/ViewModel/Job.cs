@@ -5,33 +5,20 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using CommonCS;
-using Control.Commands;
 using Control.View;
 using Imported;
-using SysExtended;
 using System.Xaml;
 using xc = System.Xml;
 using System.Xml;
 using System.Text;
-using Control.Utility;
-using Control.Interfaces;
-using Control.Messenger;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Control.Dialogs;
 using Microsoft.Win32.SafeHandles;
-using static Control.Utility.MachineEnums;
-using Control.Geometry;
-using Control.Geometry.ClipperStuff;
 using TextBox = System.Windows.Controls.TextBox;
 using System.Globalization;
-using CommonCS.Imports;
-using static Control.Network.Machine.LVO;
 using System.Drawing.Printing;
-using Control.Network;
 using Brushes = System.Windows.Media.Brushes;
 using Rect = System.Windows.Rect;
-using Control.CuttingOut;
 
 namespace Control.ViewModel
 {

@@ -574,7 +574,7 @@ namespace Control.ViewModel
                 {
                     return transtext["Machine not connected"];
                 }
-                else if (Server.LoginVM.CurrentUser.Access < AccessLevel.Operator)
+                else if (Server.LoginVM.CurrentUser.Access < AccessLevels.FullControl)
                 {
                     return transtext["Access level denied!"];
                 }
@@ -620,7 +620,7 @@ namespace Control.ViewModel
                 {
                     return transtext["Machine not connected"];
                 }
-                else if (Server.LoginVM.CurrentUser.Access < AccessLevel.Operator)
+                else if (Server.LoginVM.CurrentUser.Access < AccessLevels.FullControl)
                 {
                     return transtext["Access level denied!"];
                 }
@@ -642,7 +642,7 @@ namespace Control.ViewModel
                 {
                     return transtext["Machine not connected"];
                 }
-                else if (Server.LoginVM.CurrentUser.Access < AccessLevel.Operator)
+                else if (Server.LoginVM.CurrentUser.Access < AccessLevels.FullControl)
                 {
                     return transtext["Access level denied!"];
                 }
@@ -664,7 +664,7 @@ namespace Control.ViewModel
                 {
                     return transtext["Machine not connected"];
                 }
-                else if (Server.LoginVM.CurrentUser.Access < AccessLevel.Operator)
+                else if (Server.LoginVM.CurrentUser.Access < AccessLevels.FullControl)
                 {
                     return transtext["Access level denied!"];
                 }
@@ -686,7 +686,7 @@ namespace Control.ViewModel
                 {
                     return transtext["Machine not connected"];
                 }
-                else if (Server.LoginVM.CurrentUser.Access < AccessLevel.Operator)
+                else if (Server.LoginVM.CurrentUser.Access < AccessLevels.FullControl)
                 {
                     return transtext["Access level denied!"];
                 }
@@ -712,7 +712,7 @@ namespace Control.ViewModel
                 {
                     return transtext["Machine not connected"];
                 }
-                else if (Server.LoginVM.CurrentUser.Access < AccessLevel.Operator)
+                else if (Server.LoginVM.CurrentUser.Access < AccessLevels.FullControl)
                 {
                     return transtext["Access level denied!"];
                 }
@@ -738,7 +738,7 @@ namespace Control.ViewModel
                 {
                     return transtext["Machine not connected"];
                 }
-                else if (Server.LoginVM.CurrentUser.Access < AccessLevel.Operator)
+                else if (Server.LoginVM.CurrentUser.Access < AccessLevels.FullControl)
                 {
                     return transtext["Access level denied!"];
                 }
@@ -833,7 +833,7 @@ namespace Control.ViewModel
             VMType = (VM_TYPE)kvs.GetInt("VMType");
             Model newModelType = (Model)kvs.GetInt("ModelType");
 
-            if (newModelType != Model.None)
+            if (newModelType != Model.Invalid)
             {
                 ModelId = newModelType;
                 FieldWidthInches = info.GetDouble("FieldWidth") / 1000.0;
@@ -846,7 +846,7 @@ namespace Control.ViewModel
                 }
             }
             EditedModel.Update(ModelId);
-            if (newModelType == Model.None)
+            if (newModelType == Model.Invalid)
             {
                 EditedSerialNumber.Reset();
             }
@@ -1268,7 +1268,7 @@ namespace Control.ViewModel
 
         public bool IsConnectedAndOperable
         {
-            get { return IsConnected && Server.LoginVM.CurrentUser.Access >= AccessLevel.Operator; }
+            get { return IsConnected && Server.LoginVM.CurrentUser.Access >= AccessLevels.FullControl; }
         }
 
         public bool IsConnectedAndIdle

@@ -1,6 +1,5 @@
 using System;
 using CommonCS;
-using CommonCS.SimpleMVVM;
 using GalaSoft.MvvmLight;
 
 namespace Control.ViewModel

@@ -13,7 +13,6 @@ using Microsoft.Win32;
 using System.IO.MemoryMappedFiles;
 using Newtonsoft.Json;
 using System.Diagnostics;
-using Control.ViewModel.CameraTab;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
@@ -777,7 +776,7 @@ namespace Control.ViewModel
 				return (IsConnected ? transtext["Connected to"] : transtext["Couldn't connect to"])
 					+ " " + ServerHost + (IsLocal ? transtext["(local)"] : "")
 					+ (TextUtilities.IsNullOrEmpty(LoginVM.CurrentUser.Username) ? string.Empty : ("\n" + transtext["User"] + ": " + LoginVM.CurrentUser.Username))
-					+ (LoginVM.CurrentUser.Access <= Imported.AccessLevels.AccessNone ? string.Empty : ("\n" + transtext["Permissions"] + ": " + LoginVM.CurrentUser.AccessText));
+					+ (LoginVM.CurrentUser.Access <= Imported.AccessLevels.Denied ? string.Empty : ("\n" + transtext["Permissions"] + ": " + LoginVM.CurrentUser.AccessText));
 			}
 		}
 
@@ -916,7 +915,7 @@ namespace Control.ViewModel
 							Abort.AddAbort(new AbortCode(kvs));
 							break;
 						case "LCDJobChanged":
-							if (LoginVM.CurrentUser.Access < Imported.AccessLevels.AccessService)
+							if (LoginVM.CurrentUser.Access < Imported.AccessLevels.FullControl)
 								break;
 							PrintQueue.SelectPage(new PageId(jobId, pageNo));
 							break;
@@ -2481,7 +2480,7 @@ namespace Control.ViewModel
 				{
 					var kvs = Utils.GetKVSReply(reply);
 					var level = (Imported.AccessLevels)(kvs == null ? 0 : kvs.GetInt("access"));
-					if (level > Imported.AccessLevels.AccessNone)
+					if (level > Imported.AccessLevels.Denied)
 					{
 						LoginVM.CurrentUser.Access = level;
 						LoginVM.CurrentUser.PasswordHash = passwordHash;
@@ -2561,7 +2560,7 @@ namespace Control.ViewModel
 					var kvsArr = StringToKvsList(reply);
 					if (kvsArr.IsNullOrEmpty())
 						return;
-					var lasers = kvsArr.Select(kvs => new LaserInfo(kvs)).Where(info => info.ID != LaserId.Invalid).ToList();
+					var lasers = kvsArr.Select(kvs => new LaserInfo(kvs)).Where(info => info.ID != Imported.LaserId.LASERID_NULL).ToList();
 					ModelInfo.SetLasers(modelId, lasers);
 					if (callback != null)
 						callback(reply);
@@ -2926,7 +2925,7 @@ namespace Control.ViewModel
             message.MessageText = kvs.GetString("MessageText");
             message.OkButtonText = kvs.GetString("OkButtonText");
             message.CancelButtonText = kvs.GetString("CancelButtonText");
-            message.MessageType = kvs.GetString("MessageType").ToLower() == "alarm" ? ShowAutomationDialogMessage.MessageTypeEnum.Alarm : ShowAutomationDialogMessage.MessageTypeEnum.UserInput;
+            message.MessageType = kvs.GetString("MessageType").ToLower() == "alarm" ? ShowAutomationDialogMessage.MessageTypeEnum.Alarm : ShowAutomationDialogMessage.MessageTypeEnum.Information;
 
             Messenger.Default.Send(message);
         }

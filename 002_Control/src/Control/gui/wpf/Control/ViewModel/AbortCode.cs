@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using CommonCS;
 using Control;
-using Control.Imported;
+using Imported;
 using System.Windows;
 
 namespace Control.ViewModel

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Control;
 using System.Windows;
 using CommonCS;
-using Control.Imported;
+using Imported;
 
 namespace Control.ViewModel
 {
@@ -132,7 +132,7 @@ namespace Control.ViewModel
       #region Command methods
       public void Home()
       {
-         VMSIGNALS signal = Param == "Z" || Param == "z" ? VMSIGNALS.SIGNAL_RETRY : VMSIGNALS.SIGNAL_RECOVER;
+         VMSIGNALS signal = Param == "Z" || Param == "z" ? VMSIGNALS.SIGNAL_HOMEZ : VMSIGNALS.SIGNAL_HOMEXY;
          Server.SendVmSignalNoReply(signal);
       }
 

@@ -3,7 +3,7 @@ using System.Windows;
 using GalaSoft.MvvmLight;
 using CommonCS;
 using Control.View.Dialogs;
-using Control.Imported;
+using Imported;
 
 namespace Control.ViewModel
 {
@@ -47,7 +47,7 @@ namespace Control.ViewModel
          aborter.Param = abort.Param;
          aborter.Title = abort.Title;
 
-         if (code == enRecommendedActions.RECOMMENDED_ACTION_NONE ||
+         if (code == enRecommendedActions.RECOMMENDED_ACTION_LOG ||
              code == enRecommendedActions.RECOMMENDED_ACTION_SHOW_IN_STATUS_BAR)
             return;
 

@@ -1,4 +1,3 @@
-using Control.Model;
 using CommonCS;
 
 namespace Control.ViewModel

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using CommonCS;
-using Control.Imported;
+using Imported;
 using System.Windows.Threading;
 using System.Runtime.CompilerServices;
 
