@@ -45,6 +45,7 @@ namespace Tests.CommonCS
             undoRedo.Set(1, 2);
             undoRedo.Set(2, 3);
             undoRedo.Undo(value);
+            Assert.Equal(0, value);
 
             Assert.False(undoRedo.IsUndoEnabled);
             Assert.True(undoRedo.IsRedoEnabled);

@@ -59,7 +59,7 @@ namespace CommonCS
                 // i.e. do not put every single incremental 
             // step of resizing the window to a separate undo entry
             {
-                UndoBuffer.Last.Value = oldValue;
+                // the entry keeps the value from before the first step
             }
             else
             {
