@@ -145,13 +145,15 @@ namespace Tests.ServoGUI
             WaitFor(() => parameters.PidP == 200, "the gain stored before");
             Assert.Equal(10, parameters.Velocity, 3);
 
+            uint shown = 0;
+            Descendants(panel).Single(c => c.GetType().Name == "PropertyGridView").Invalidated += (sender, e) => shown = parameters.PidP;   // the gain the grid redraws with
             parameters.PidP = 321;
             Click(panel, "WriteFlashButton");
             Click(panel, "SaveFlashButton");
             Click(panel, "ReadFlashButton");       // Read Data reads,
             Click(panel, "ReadFlashButton");       // then clears what was read,
             Click(panel, "ReadFlashButton");       // then reads again
-            WaitFor(() => parameters.PidP == 321, "the stored gain after the reset");
+            WaitFor(() => parameters.PidP == 321 && shown == 321, "the stored gain after the reset, in the grid");
         }
 
         [Fact]

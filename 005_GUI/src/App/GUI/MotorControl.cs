@@ -272,7 +272,7 @@ namespace ServoGUI
 				case Servo.regs.TEST_3:
 				case Servo.regs.TEST_4:
 				case Servo.regs.TEST_5:
-					propertyGrid1.SelectedObject = m_Servo.MotorParameters;
+					propertyGrid1.Refresh();
 					break;
 				case Servo.regs.TRACEA_DATA:
 				case Servo.regs.TRACEB_DATA:
