@@ -308,7 +308,8 @@ static void serve(uint8_t id, const char *text, const uint8_t *data, long length
         else { add_node(parent, leaf, 1); succeed(); }
         break;
     case 0x1A: /* REMOVE_PACKAGE */
-        if (!(n = find(text)) || n->parent != root || !n->is_dir) fail("Package %s not found", text);
+        snprintf(answer, sizeof answer, "/%s", text);  /* a version: a name at the root, wherever cwd is */
+        if (!(n = find(answer)) || n->parent != root || !n->is_dir) fail("Package %s not found", text);
         else if (in_use(n)) fail("Package %s is in use", text);
         else { remove_node(n); succeed(); }
         break;
@@ -317,7 +318,8 @@ static void serve(uint8_t id, const char *text, const uint8_t *data, long length
         else { md5(n->data, n->size, digest); reply(0x88, digest, 16); }
         break;
     case 0x14: /* SELECT_BOOT_VERSION */
-        if (!(n = find(text)) || n->parent != root || !n->is_dir) fail("Version %s is not installed", text);
+        snprintf(answer, sizeof answer, "/%s", text);
+        if (!(n = find(answer)) || n->parent != root || !n->is_dir) fail("Version %s is not installed", text);
         else {
             pthread_t thread;
             pthread_create(&thread, NULL, flash, strdup(text));

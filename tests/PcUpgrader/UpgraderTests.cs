@@ -97,6 +97,8 @@ namespace Tests.PcUpgrader
         {
             var packager = new Packager(BuildPackage(RandomBytes(1200)));
             var verified = new Collector<Tuple<double, string, bool>>();
+            packager.InstallPackage(new Collector<Tuple<double, string, double>>()).Wait();
+            Upgrader.ChangeDirectory("/1.0").Wait();   // installed again from another directory on the board
 
             packager.InstallPackage(new Collector<Tuple<double, string, double>>()).Wait();
             packager.VerifyPackage(verified).Wait();
