@@ -24,5 +24,22 @@ namespace Tests.Control
             Assert.Equal("Firmware 1.2.3 failed.", new AbortCode(new KVS { ["Code"] = "7", ["Text"] = "Firmware 1.2.3 failed." }).Text);
             Assert.Equal("7", new AbortCode(new KVS { ["Code"] = "7", ["Text"] = "" }).CodeString);
         }
+
+        [Fact]
+        public void TheAbortDialogOffersTheChoicesItsRecommendedActionAllows()
+        {
+            string Choices(enRecommendedActions action)
+            {
+                var vm = new AbortDialogVM(action, "Motion", "Z", "axis=3");
+                return (vm.OKButton ? "OK " : "") + (vm.ResumeButton ? "Resume " : "") + (vm.IgnoreRehomeButtons ? "Ignore " : "")
+                       + (vm.RehomeButton ? "Rehome " : "") + (vm.ContinueButton ? "Continue " : "");
+            }
+
+            Assert.Equal("OK ", Choices(enRecommendedActions.RECOMMENDED_ACTION_SHOW_DIALOG));
+            Assert.Equal("OK Resume ", Choices(enRecommendedActions.RECOMMENDED_ACTION_SHOW_DIALOG_ALLOW_RESUME));
+            Assert.Equal("Rehome ", Choices(enRecommendedActions.RECOMMENDED_ACTION_SHOW_DIALOG_REHOME));
+            Assert.Equal("Ignore Rehome ", Choices(enRecommendedActions.RECOMMENDED_ACTION_SHOW_DIALOG_IGNORE_OR_REHOME));
+            Assert.Equal("Continue ", Choices(enRecommendedActions.RECOMMENDED_ACTION_SHOW_DIALOG_ALLOW_CONTINUE));
+        }
     }
 }
