@@ -17,6 +17,7 @@ namespace Control.View.Panels
             InitializeComponent();
 
             pauseButton.Click += (sender, args) => Server.Pause();
+            stopButton.Click += (sender, args) => Server.SendVmSignalNoReply(VMSIGNALS.SIGNAL_HALT);
             resumeButton.Click += async (sender, args) => await Server.SendResumeNoReplyAsync();
             homexyButton.Click += (sender, args) => Server.SendVmSignalNoReply(VMSIGNALS.SIGNAL_HOMEXY);
             homezButton.Click += (sender, args) =>
