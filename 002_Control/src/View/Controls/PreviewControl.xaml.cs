@@ -73,7 +73,7 @@ namespace Control.View.Controls
             for (int row = 0; row < dup.Rows; row++)
                 for (int col = 0; col < dup.Cols; col++)
                 {
-                    if (dup.DeletedTiles.Contains(new CommonCS.PointT<int>(col, row)))
+                    if (dup.DeletedTiles.Contains(new CommonCS.PointT<int>(col + 1, row + 1)))   // tiles count from 1
                         continue;
                     var image = new Image
                     {

@@ -160,7 +160,7 @@ namespace Control.ViewModel
 
             UriToCachedImageConverter.OnFileNotFound = async (string filename) =>
             {
-                if (filename.StartsWith("Preview"))
+                if (filename.Contains(".preview"))
                 {
                     Server.PreviewVM.Page.DownloadPreviews(Server, false);
                 }
