@@ -140,6 +140,13 @@ namespace Control
         {
             e.Handled = true;
         }
+
+        void ServerName_KeyDown(object sender, KeyEventArgs e)
+        {
+            string host = ((TextBox)sender).Text.Trim();
+            if (e.Key == Key.Return && host.Length > 0)
+                VM.Connect(host);
+        }
         #region Menu actions
 
         private Job GetJob(object frameworkElement)
