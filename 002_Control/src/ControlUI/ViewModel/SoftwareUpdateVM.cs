@@ -357,25 +357,30 @@ namespace Control.ViewModel
 					version,
 					kvs.GetInt("count"));
 			ModalDialogBox.ShowDialog(logonDlg);
-			if (!logonDlg.VM.Ok)
-				return false;
 
 			bool installedOk = false;
 
-			// remote Install from server
-			Server.SoftwareUpdateAPI(
-				"Install",
-				Product,
-				"&user=" + logonDlg.VM.Username +
-				"&domain=" + logonDlg.VM.Domain +
-				"&path=" + kvs.GetString("path") +
-				"&postData=" + logonDlg.VM.Crypted,
-				kvs2 =>
-				{
-					installedOk = (kvs2.GetString("error") == "success");
-					if (!installedOk)
-						ShowError(transtext["Remote Installation"], kvs2);
-				});
+			// the box does not wait for the user: install when the user answers OK
+			logonDlg.VM.PropertyChanged += (sender, args) =>
+			{
+				if (args.PropertyName != "Ok" || !logonDlg.VM.Ok)
+					return;
+
+				// remote Install from server
+				Server.SoftwareUpdateAPI(
+					"Install",
+					Product,
+					"&user=" + logonDlg.VM.Username +
+					"&domain=" + logonDlg.VM.Domain +
+					"&path=" + kvs.GetString("path") +
+					"&postData=" + logonDlg.VM.Crypted,
+					kvs2 =>
+					{
+						installedOk = (kvs2.GetString("error") == "success");
+						if (!installedOk)
+							ShowError(transtext["Remote Installation"], kvs2);
+					});
+			};
 
 			return installedOk;
 		}

@@ -23,6 +23,7 @@ namespace Control.View.Dialogs
         private void OnOk(object sender, RoutedEventArgs args)
         {
             VM.Ok = true;
+            CommonCS.Utils.CloseParentWindow(this);
         }
 
         private void OnPasswordChanged(object sender, RoutedEventArgs args)

@@ -1951,7 +1951,7 @@ namespace Control.ViewModel
 
 		internal async Task FireLaserAsync()
 		{
-			var completion = signalMonitor.WaitForSignal("FireBeltaVelplete");
+			var completion = signalMonitor.WaitForSignal("FireLaserComplete");
 			SendFireLaserNoReply();
 			await completion;
 		}
