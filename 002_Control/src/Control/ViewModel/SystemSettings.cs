@@ -907,7 +907,7 @@ namespace Control.ViewModel {
                 LaserID3 = Server.ConnectedMachine.Lasers[LaserInfo.WhichToString(4)].ToStringNoVersion();
 
                 if (Server.ConnectedMachine.AllPossibleLasers.IsNullOrEmpty()) {
-                    await Server.GetLasersForModelAsync(Model.XLS10); 
+                    await Server.GetLasersForModelAsync(Server.ConnectedMachine.ModelId);
                     GetLaserList();
                 }
                 else {
