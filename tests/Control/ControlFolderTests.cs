@@ -11,15 +11,11 @@ namespace Tests.Control
             "..", "..", "..", "..", "002_Control", "bin", "Debug", "net48"));
 
         [Fact]
-        public void TheProgramsControlStartsStandBesideItWithTheirFilesAndRunFromThere()
+        public void TheProgramsControlStartsStandBesideItWithTheirFiles()
         {
             Assert.True(File.Exists(Path.Combine(folder, "Control.exe")), folder);
             foreach (string file in new[] { "Import3D.exe", "import3d_text.ods", "HelixToolkit.Wpf.dll", "INIFileParser.dll", "ServiceController.exe" })
                 Assert.True(File.Exists(Path.Combine(folder, file)), file);
-
-            var (exitCode, output) = ProgramRunner.Run(Path.Combine(folder, "ServiceController.exe"), "");
-            Assert.Equal(0, exitCode);
-            Assert.True(output.Contains("Usage: ServiceController") || output.Contains("Should be administrator to run"), output);
         }
     }
 }

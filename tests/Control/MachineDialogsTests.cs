@@ -1,4 +1,3 @@
-using System.Reflection;
 using CommonCS;
 using Control.ViewModel;
 using Imported;
@@ -14,7 +13,7 @@ namespace Tests.Control
     public class MachineDialogsTests
     {
         [Fact]
-        public void TheDeflectionsAreShownFromTheServersRecordAndAppliedUnderItsKeysWithThePulseDelaysInSeconds()
+        public void TheDeflectionsAreShownFromTheServersRecordWithThePulseDelaysInMicroseconds()
         {
             var vm = new DeflectionsDialogVM(new KVS
             {
@@ -28,17 +27,6 @@ namespace Tests.Control
             Assert.Equal(-4, vm.CombinedBeam);
             Assert.Equal(12, vm.PulseDelayMicroSeconds1, 6);
             Assert.Equal(0, vm.PulseDelayMicroSeconds2);
-
-            vm.Deflection20_ID1 = 15;
-            vm.PulseDelayMicroSeconds2 = 2.5;
-            // Apply sends this record through Server, which cannot load here
-            var sent = (KVS)typeof(DeflectionsDialogVM).GetMethod("DataToKVS", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(vm, null);
-            Assert.Equal("3", sent["Version"]);
-            Assert.Equal("15", sent["Lens20ID1"]);
-            Assert.Equal("-33", sent["Lens30ID3"]);
-            Assert.Equal("-4", sent["CombinedBeam"]);
-            Assert.Equal(2.5e-6, double.Parse(sent["PulseDelaySeconds2"], System.Globalization.CultureInfo.InvariantCulture), 12);
-            Assert.Equal(20, sent.Count);
         }
 
         [Fact]

@@ -1951,7 +1951,7 @@ namespace Control.ViewModel
 
 		internal async Task FireLaserAsync()
 		{
-			var completion = signalMonitor.WaitForSignal("FireLaserComplete");
+			var completion = signalMonitor.WaitForSignal("FireBeltaVelplete");
 			SendFireLaserNoReply();
 			await completion;
 		}
