@@ -95,15 +95,15 @@ namespace CommonCS
             return new PointT<int>(x, y);
         }
 
-        public void SetValue<T>(string key, T value)
+        public void SetValue<T>(string key, T value) where T : IConvertible
         {
-            this[key] = Format(value);
+            this[key] = value.ToInvariantString();
         }
 
         /// <summary>Writes the point as "x,y".</summary>
-        public void SetValue<T>(string key, PointT<T> point)
+        public void SetValue<T>(string key, PointT<T> point) where T : IConvertible
         {
-            this[key] = Format(point.X) + "," + Format(point.Y);
+            this[key] = point.X.ToInvariantString() + "," + point.Y.ToInvariantString();
         }
 
         /// <summary>Sets the values of the other record's keys, adding the keys that are new.</summary>
@@ -115,7 +115,7 @@ namespace CommonCS
 
         /// <summary>
         /// With fromKvs, sets the target's property of that name to the value of the key of that name, converted to the
-        /// property's type (an enum from its number or name, a bool, a number, a string); a missing key or an unreadable
+        /// property's type (a bool, a number, a string); a missing key or an unreadable
         /// value leaves the property as it is. Without fromKvs, writes the property's value to the key.
         /// </summary>
         public void GetSetProp(object target, string prop, bool fromKvs)
@@ -123,7 +123,7 @@ namespace CommonCS
             PropertyInfo info = target.GetType().GetProperty(prop);
             if (!fromKvs)
             {
-                this[prop] = Format(info.GetValue(target, null));
+                this[prop] = ((IConvertible)info.GetValue(target, null)).ToInvariantString();
                 return;
             }
             string text;
@@ -133,9 +133,7 @@ namespace CommonCS
             object value;
             try
             {
-                if (type.IsEnum)
-                    value = Enum.Parse(type, text, true);
-                else if (type == typeof(bool))
+                if (type == typeof(bool))
                 {
                     bool b;
                     if (!ReadBool(text, out b))
@@ -145,7 +143,7 @@ namespace CommonCS
                 else
                     value = Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
             }
-            catch (Exception x) when (x is FormatException || x is OverflowException || x is ArgumentException)
+            catch (Exception x) when (x is FormatException || x is OverflowException)
             {
                 return;
             }
@@ -171,16 +169,6 @@ namespace CommonCS
                 return true;
             }
             return bool.TryParse(text, out value);
-        }
-
-        private static string Format(object value)
-        {
-            if (value is Enum)
-                return Convert.ToInt64(value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
-            var formattable = value as IFormattable;
-            if (formattable != null)
-                return formattable.ToString(null, CultureInfo.InvariantCulture);
-            return value == null ? null : value.ToString();
         }
     }
 }

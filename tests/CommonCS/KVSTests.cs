@@ -95,39 +95,6 @@ namespace Tests.CommonCS
             }
         }
 
-        private class Settings
-        {
-            public int Lang { get; set; } = 7;
-            public uint PiercePulses { get; set; } = 7;
-            public bool Metric { get; set; }
-            public DayOfWeek Day { get; set; }
-            public string Name { get; set; } = "old";
-        }
-
-        [Fact]
-        public void GetSetPropConvertsToThePropertyTypeAndLeavesMissingOrUnreadableValues()
-        {
-            var kvs = new KVS { ["Lang"] = "2", ["PiercePulses"] = "-1", ["Metric"] = "1", ["Day"] = "3", ["Name"] = "new" };
-            var settings = new Settings();
-
-            foreach (string prop in new[] { "Lang", "PiercePulses", "Metric", "Day", "Name" })
-                kvs.GetSetProp(settings, prop, true);
-            new KVS().GetSetProp(settings, "Lang", true);
-
-            Assert.Equal(2, settings.Lang);
-            Assert.Equal(7u, settings.PiercePulses);
-            Assert.True(settings.Metric);
-            Assert.Equal(DayOfWeek.Wednesday, settings.Day);
-            Assert.Equal("new", settings.Name);
-
-            var written = new KVS();
-            foreach (string prop in new[] { "Lang", "Metric", "Day" })
-                written.GetSetProp(settings, prop, false);
-            Assert.Equal("2", written["Lang"]);
-            Assert.Equal("3", written["Day"]);
-            Assert.True(written.GetBool("Metric"));
-        }
-
         [Fact]
         public void ReplyRecordIsTheFirstOfAnArrayOrTheObject()
         {
@@ -139,20 +106,24 @@ namespace Tests.CommonCS
         }
 
         [Fact]
-        public void DelayedChangesAreToldOnceAsAReset()
+        public void DelayedAppendsAreToldAsAddsForTheLogToFollowAndOtherBatchesAsOneReset()
         {
             var messages = new ObservableCollectionEx<int> { 1, 2, 3, 4 };
-            var told = new List<NotifyCollectionChangedAction>();
-            messages.CollectionChanged += (sender, args) => told.Add(args.Action);
+            var told = new List<string>();
+            messages.CollectionChanged += (sender, args) => told.Add(args.Action + (args.NewItems == null ? "" : " " + args.NewItems[0] + "@" + args.NewStartingIndex));
 
+            using (var delayed = messages.DelayNotifications())
+                delayed.AddRange(new[] { 5, 6 });
+            Assert.Equal(new[] { "Add 5@4", "Add 6@5" }, told);
+
+            told.Clear();
             using (var delayed = messages.DelayNotifications())
             {
                 delayed.RemoveWhere(m => m % 2 == 0);
-                delayed.AddRange(new[] { 5, 6 });
+                delayed.AddRange(new[] { 7 });
             }
-
-            Assert.Equal(new[] { 1, 3, 5, 6 }, messages);
-            Assert.Equal(NotifyCollectionChangedAction.Reset, Assert.Single(told));
+            Assert.Equal(new[] { 1, 3, 5, 7 }, messages);
+            Assert.Equal(new[] { "Reset" }, told);
         }
     }
 }

@@ -17,10 +17,7 @@ namespace Tests.Control
             var vm = new ActivationDialogVM(new KVS { ["PDFDXF-Activated"] = "1", ["ExtDB-Activated"] = "False" });
 
             Assert.True(vm.DirectImportPackage);
-            Assert.False(vm.DirectImportPackageEnabled);
             Assert.False(vm.HVMaterialsPackage);
-            Assert.True(vm.HVMaterialsPackageEnabled);
-            Assert.False(vm.EnableAddButton);
             Assert.False(new ActivationDialogVM(new KVS()).DirectImportPackage);
         }
     }

@@ -109,19 +109,20 @@ namespace Tests.Control
         }
 
         [Fact]
-        public void AChangeIsSentOnceASecondHasPassedWithoutAnother()
+        public void AUsersChangeIsSentOnceASecondHasPassedWithoutAnother()
         {
             SystemSettings settings = NewSettings();
-            settings.AutomationOutputEvents[1].Delay = 9;
-            Assert.False(settings.CheckAndResetDirty());
-
-            Thread.Sleep(1100);
-            Assert.True(settings.CheckAndResetDirty());
-            Assert.False(settings.CheckAndResetDirty());
-
             settings.AutomationOutputEvents[1].Delay = 10;
             settings.FromKVS(ServerRecord());                  // what the server sends is not sent back
+            settings.MaxQueueSize = 30;                        // nor a value set before the server's settings came
             Thread.Sleep(1100);
+            Assert.False(settings.CheckAndResetDirty());
+
+            settings.ReceivedSettingsFromServer = true;
+            settings.MaxQueueSize = 31;
+            Assert.False(settings.CheckAndResetDirty());
+            Thread.Sleep(1100);
+            Assert.True(settings.CheckAndResetDirty());
             Assert.False(settings.CheckAndResetDirty());
         }
     }
