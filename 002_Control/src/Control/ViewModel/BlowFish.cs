@@ -5,10 +5,7 @@ namespace Control.ViewModel
     {
         public BlowFish(byte[] key)
         {
-            this.key = key;
         }
-
-        private readonly byte[] key;
 
         public byte[] IV { get; set; }
     }

@@ -84,7 +84,7 @@ namespace Control.View.Controls
                         VerticalAlignment = VerticalAlignment.Top,
                         Margin = new Thickness(col * (vm.ImageSizePixelsX + vm.DuplicationGapPixelsX), row * (vm.ImageSizePixelsY + vm.DuplicationGapPixelsY), 0, 0),
                     };
-                    image.SetBinding(Image.SourceProperty, new Binding("Uri") { Source = vm, Converter = (IValueConverter)Resources["CachedImage"] });
+                    image.SetBinding(Image.SourceProperty, new Binding("Source") { Source = shadowImage });   // one download asked for a missing preview
                     tiles.Children.Add(image);
                 }
         }
@@ -104,7 +104,7 @@ namespace Control.View.Controls
 
         private void Viewport_MouseWheel(object sender, MouseWheelEventArgs e)
         {
-            vm?.OnWheelDelta(e.Delta, e.GetPosition(viewport));
+            vm?.OnWheelDelta(e.Delta, FieldPosition(e));
         }
 
         private void Viewport_MouseDown(object sender, MouseButtonEventArgs e)
@@ -163,14 +163,14 @@ namespace Control.View.Controls
             Vector offset = e.GetPosition(viewport) - dragStart;
             if (draggingImage)
             {
-                vm.ShadowImageVisibility = Visibility.Collapsed;
+                vm.ShadowImageVisibility = Visibility.Hidden;
                 vm.ShadowImageOffset = new Vector();
                 vm.RelocateByMouseOffset(offset);
             }
             else if (App.VM.UIVM.ZoomChecked)
             {
                 selection.Visibility = Visibility.Collapsed;
-                vm.OnMouseUp(e.ChangedButton == MouseButton.Left, new Rect(dragStart, e.GetPosition(viewport)));
+                vm.OnMouseUp(e.ChangedButton == MouseButton.Left, new Rect(dragStart + new Vector(vm.ScrollPositionPixelsX, vm.ScrollPositionPixelsY), FieldPosition(e)));
             }
         }
     }
