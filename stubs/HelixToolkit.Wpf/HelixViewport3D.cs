@@ -16,7 +16,8 @@ namespace HelixToolkit.Wpf
     public class HelixViewport3D : Border
     {
         readonly Viewport3D _viewport = new Viewport3D();
-        readonly PerspectiveCamera _camera = new PerspectiveCamera(new Point3D(-100, -100, 100), new Vector3D(100, 100, -100), new Vector3D(0, 0, 1), 45);
+        // From the +X/+Y/+Z side: a handle running along +X, +Y or +Z from a plane lies in front of it.
+        readonly PerspectiveCamera _camera = new PerspectiveCamera(new Point3D(100, 100, 100), new Vector3D(-100, -100, -100), new Vector3D(0, 0, 1), 45);
         MouseGesture _dragGesture;
         System.Windows.Point _lastPosition;
 
@@ -38,7 +39,7 @@ namespace HelixToolkit.Wpf
         {
             var bounds = Rect3D.Empty;
             foreach (var visual in Children)
-                bounds.Union(VisualTreeHelper.GetDescendantBounds(visual));
+                bounds.Union(new MatrixTransform3D(visual.GetTransform()).TransformBounds(VisualTreeHelper.GetDescendantBounds(visual)));
             if (bounds.IsEmpty) return;
             var center = bounds.Location + new Vector3D(bounds.SizeX / 2, bounds.SizeY / 2, bounds.SizeZ / 2);
             var look = _camera.LookDirection;
