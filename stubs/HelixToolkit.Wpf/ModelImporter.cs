@@ -1,6 +1,6 @@
 // Stand-in for HelixToolkit.Wpf's ModelImporter (HelixToolkit is not served by any registry): reads the geometry
 // only (no materials, textures or normals) of .stl (ASCII and binary), .obj, .3ds and .lwo (LWOB and LWO2) files
-// into one mesh.
+// into one mesh; a file from which no triangle is read fails.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,6 +28,7 @@ namespace HelixToolkit.Wpf
                 case ".lwo": ReadLwo(File.ReadAllBytes(path), mesh); break;
                 default: throw new InvalidOperationException("File format not supported: " + path);
             }
+            if (mesh.TriangleIndices.Count == 0) throw new InvalidDataException("No triangles could be read from " + path);
             var group = new Model3DGroup();
             group.Children.Add(new GeometryModel3D(mesh, null));
             return group;
