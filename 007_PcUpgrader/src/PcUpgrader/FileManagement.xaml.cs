@@ -128,6 +128,7 @@ namespace PcUpgrader
             {
                 if (file.is_dir) await Beltavel.Upgrader.RemoveDirectory(file.filename);
                 else await Beltavel.Upgrader.DeleteFile(file.filename);
+                if (file.is_dir && tbRemoteDirectory.Text == "/") ((MainWindow)Owner).RemoveAvailableVersionPackage(file.filename);    // a version package
                 await UpdateRemoteDirectory();
             });
         }

@@ -214,7 +214,7 @@ namespace PcUpgrader
         {
             try
             {
-                btActivateVersionPackage.IsEnabled = (cbAvailableVersionPackages.SelectedIndex != 0);
+                btActivateVersionPackage.IsEnabled = (cbAvailableVersionPackages.SelectedIndex > 0);
             }
             catch (Exception)
             {
