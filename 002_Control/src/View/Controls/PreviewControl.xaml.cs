@@ -112,9 +112,10 @@ namespace Control.View.Controls
             if (vm == null)
                 return;
             Focus();
+            e.Handled = true;   // the preview's own press: the window does not take it for a drag of itself
             dragStart = e.GetPosition(viewport);
+            draggingImage = App.VM.UIVM.MoveChecked && tiles.IsMouseOver;   // read before the viewport holds the mouse
             dragging = viewport.CaptureMouse();
-            draggingImage = App.VM.UIVM.MoveChecked && tiles.IsMouseOver;
             if (App.VM.UIVM.FocusChecked && e.ChangedButton == MouseButton.Left)
             {
                 Point inches = vm.ScreenToEngraver(FieldPosition(e));
