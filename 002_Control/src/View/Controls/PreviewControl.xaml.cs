@@ -11,7 +11,7 @@ namespace Control.View.Controls
     /// <summary>
     /// The preview of the selected page on the engraving field, with its rulers, the head's caret and the duplicates
     /// of the page's image. The mouse pans, zooms (wheel, or a rectangle with the zoom tool), moves the image with the
-    /// move tool and sets the head's target with the focus tool.
+    /// move tool, deletes or restores a duplicate with the duplicate tool and sets the head's target with the focus tool.
     /// </summary>
     public partial class PreviewControl : UserControl
     {
@@ -116,6 +116,12 @@ namespace Control.View.Controls
             dragStart = e.GetPosition(viewport);
             draggingImage = App.VM.UIVM.MoveChecked && tiles.IsMouseOver;   // read before the viewport holds the mouse
             dragging = viewport.CaptureMouse();
+            if (App.VM.UIVM.FillChecked && e.ChangedButton == MouseButton.Left)
+            {
+                Point tile = e.GetPosition(tiles);   // the duplicate tool deletes or restores the tile clicked (tiles count from 1)
+                vm.FillPanelDuplication.ToggleDeleted((int)System.Math.Floor(tile.X / (vm.ImageSizePixelsX + vm.DuplicationGapPixelsX)) + 1,
+                                                      (int)System.Math.Floor(tile.Y / (vm.ImageSizePixelsY + vm.DuplicationGapPixelsY)) + 1);
+            }
             if (App.VM.UIVM.FocusChecked && e.ChangedButton == MouseButton.Left)
             {
                 Point inches = vm.ScreenToEngraver(FieldPosition(e));
