@@ -10,6 +10,10 @@ namespace Control.View.Panels
         public PositionsPanel()
         {
             InitializeComponent();
+
+            buttonUndo.Click += (sender, args) => App.VM.Server.PreviewVM.RelocationUndoRedo.Undo(App.VM.Server.PreviewVM.Relocation);
+            buttonRedo.Click += (sender, args) => App.VM.Server.PreviewVM.RelocationUndoRedo.Redo(App.VM.Server.PreviewVM.Relocation);
+            buttonToHead.Click += (sender, args) => App.VM.Server.PreviewVM.RelocateToCarriagePosition();
         }
     }
 }
