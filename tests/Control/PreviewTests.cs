@@ -4,7 +4,11 @@ using Xunit;
 
 namespace Tests.Control
 {
-    /// <summary>The preview's duplication (fill field) and relocation as they go to and come from the control service.</summary>
+    /// <summary>
+    /// The preview's duplication (fill field) and relocation as they go to and come from the control service. The preview's
+    /// mouse jobs (pan, zoom, moving the image, deleting a duplicate) and the relocate tool's undo, redo and relocation to the
+    /// head cannot run here: they go through PreviewVM, which cannot load under Mono (its field of WPF type Visibility).
+    /// </summary>
     public class PreviewTests
     {
         [Fact]
