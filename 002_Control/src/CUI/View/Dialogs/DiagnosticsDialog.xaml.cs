@@ -70,6 +70,16 @@ namespace Control.View.Dialogs
 			// Aeolus diagnostics
 			buttonAeolusDiags.Click += (sender, args) =>
 				ModalDialogBox.ShowDialog(new Control.View.Dialogs.AeolusDiags());
+
+			// Users (administrator): the idle loop sends them (SetUsers) once changed
+			buttonAddUser.Click += (sender, args) => Server.LoginVM.AddUser();
+			buttonDeleteUser.Click += (sender, args) => Server.LoginVM.DeleteUser(usersDataGrid.SelectedItem as User);
+		}
+
+		void OnUserPasswordChanged(object sender, RoutedEventArgs args)
+		{
+			var box = (PasswordBox)sender;
+			((User)box.DataContext).PasswordHash = TextUtilities.HashSecureString(box.SecurePassword);
 		}
 
 		void ControlPelvebexService(string command)
