@@ -1,3 +1,5 @@
+using System.IO;
+using System.Text;
 using Xunit;
 
 namespace Tests.ServiceController
@@ -23,6 +25,14 @@ namespace Tests.ServiceController
 
             Assert.Equal(0, exitCode);
             Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
+        public void AsksWindowsForAdministratorRightsWhenStarted()
+        {
+            // The diagnostics' service buttons start it by shell execute: its manifest has Windows ask for the rights it needs.
+            string exe = Encoding.UTF8.GetString(File.ReadAllBytes(ProgramRunner.PathOf("ServiceController.exe")));
+            Assert.Contains("level=\"requireAdministrator\"", exe);
         }
     }
 }
