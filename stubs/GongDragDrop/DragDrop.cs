@@ -134,7 +134,8 @@ namespace GongSolutions.Wpf.DragDrop
 
         /// <summary>
         /// The insert index: that of the item under the mouse, or the next one when the mouse is on the item's second
-        /// half (its lower half in a vertical stack, its right half in a row or wrap panel); the end when no item is there.
+        /// half (its right half in a panel whose Orientation is horizontal, its lower half in any other, as in a vertical
+        /// stack or the thumbnails' columns); the end when no item is there.
         /// </summary>
         private static IDropInfo CreateDropInfo(ItemsControl list, DragEventArgs e)
         {
@@ -143,8 +144,7 @@ namespace GongSolutions.Wpf.DragDrop
             if (container == null)
                 return dropInfo;
             DependencyObject panel = VisualTreeHelper.GetParent(container);
-            bool vertical = (panel as StackPanel)?.Orientation == Orientation.Vertical
-                            || (panel as VirtualizingStackPanel)?.Orientation == Orientation.Vertical;
+            bool vertical = panel.GetType().GetProperty("Orientation")?.GetValue(panel) as Orientation? != Orientation.Horizontal;
             Point at = e.GetPosition(container);
             bool secondHalf = vertical ? at.Y > container.ActualHeight / 2 : at.X > container.ActualWidth / 2;
             dropInfo.InsertIndex = list.ItemContainerGenerator.IndexFromContainer(container) + (secondHalf ? 1 : 0);

@@ -63,7 +63,7 @@ namespace Control.View.Controls
 
         public Rect MakeVisible(Visual visual, Rect rectangle)
         {
-            int column = InternalChildren.IndexOf(visual as UIElement) / rows;
+            int column = InternalChildren.IndexOf(ItemsControl.ContainerFromElement(ItemsControl.GetItemsOwner(this), visual) as UIElement) / rows;
             if (column < offset)
                 SetHorizontalOffset(column);
             else if (column >= offset + ViewportWidth)

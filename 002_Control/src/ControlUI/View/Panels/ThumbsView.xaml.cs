@@ -33,6 +33,14 @@ namespace Control.View.Panels
 			return fe?.DataContext as Job;
 		}
 
+		/// <summary>A press inside a job (its pin, page count or name too, which take the press) selects the job first.</summary>
+		private void Item_OnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+		{
+			var job = GetJob(sender);
+			if (job != null && Keyboard.Modifiers == ModifierKeys.None && !listBox.SelectedItems.Contains(job))
+				listBox.SelectedItem = job;
+		}
+
 		private void thumbanil_MouseDown(object sender, MouseButtonEventArgs e)
 		{
 			if (e.ClickCount >= 2)
