@@ -255,6 +255,11 @@ namespace Control.View.Dialogs
             {
                 frame.Close();
             }
+        }
+
+        /// <summary>However the dialog closes (its X, Esc, the hide message, the title bar): the same clean-up.</summary>
+        private void Window_Closed(object sender, EventArgs e)
+        {
             if (cameraVM.DialogMode != CameraDialogMode.OnlyUseCamera && mainWindow != null)
             {
                 mainWindow.fog.Visibility = Visibility.Hidden;
