@@ -54,6 +54,12 @@ namespace Control.View.Dialogs {
 			Window mainWindow = App.mainWindow;
 			Width = mainWindow.ActualWidth;
 			Height = mainWindow.ActualHeight - SystemParameters.CaptionHeight - 4;
+			// the dialog box, placed for the first size, grows by what its content gained, about the same centre
+			var slot = (FrameworkElement)Parent;
+			me.Left -= (Width - slot.ActualWidth) / 2;
+			me.Top -= (Height - slot.ActualHeight) / 2;
+			me.Width = me.ActualWidth + Width - slot.ActualWidth;
+			me.Height = me.ActualHeight + Height - slot.ActualHeight;
 
 			me.Closing += (o, args) => OnClose(o, null);
 		}
