@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using CommonCS;
 using Control.ViewModel;
 using Imported;
@@ -7,8 +8,10 @@ namespace Tests.Control
 {
     /// <summary>
     /// The System dialog's machine jobs whose logic runs without WPF. Camera calibration, the alignment mode's view model,
-    /// the Z calibration, the serial number, the stress test and the software update steps cannot run here: they reach
-    /// Server (whose class cannot load under Mono), WPF types, or the translated texts (MainWindowVM, which holds a Server).
+    /// the Z calibration, Machine and the serial number's own view model, the stress test and the software update steps
+    /// cannot run here: they reach Server (whose class cannot load under Mono), WPF types, or the translated texts
+    /// (MainWindowVM, which holds a Server); the Machine tab's buttons and the serial number's are told of changes by
+    /// their bases, ModelInfo and WriterVM.
     /// </summary>
     public class MachineDialogsTests
     {
@@ -59,6 +62,33 @@ namespace Tests.Control
             Assert.Equal(WriterVM.State.Writing, model.WritingState);
             model.Update(Model.XLS10);
             Assert.Equal(WriterVM.State.WriteSucceeded, model.WritingState);
+        }
+
+        [Fact]
+        public void TheMachineTabsCalibrationButtonsFollowAFixtureOrSuperSpeedChange()
+        {
+            var machine = new ModelInfo(Model.PX);          // Machine's base, which the machine's report sets: Machine needs WPF
+            var changed = new List<string>();
+            machine.PropertyChanged += (sender, args) => changed.Add(args.PropertyName);
+
+            machine.FixtureType = FIXTURE_TYPES.FIXTURE_ROTARY;
+            machine.SuperSpeedInstalled = true;
+            Assert.Superset(new HashSet<string>
+            {
+                "CanCalibrateLens", "ZHeightButtonToolTip", "RotaryAvailableForUse", "RotaryButtonToolTip",
+                "CuttingTableAvailableForUse", "TableButtonToolTip", "SuperSpeedAvailableForUse", "SuperspeedButtonToolTip",
+            }, new HashSet<string>(changed));
+        }
+
+        [Fact]
+        public void TheSerialNumbersWriteButtonIsToldWhenAWriteStarts()
+        {
+            var serial = new WriterVM();                    // SerialNumberVM's base: SerialNumberVM needs WPF's brushes
+            var changed = new List<string>();
+            serial.PropertyChanged += (sender, args) => changed.Add(args.PropertyName);
+
+            serial.StartWriting();
+            Assert.Contains("CanWrite", changed);
         }
     }
 }

@@ -91,6 +91,8 @@ namespace Control.ViewModel
                 fixtureType = value;
                 RaisePropertyChanged(nameof(RotaryAttached));
                 RaisePropertyChanged(nameof(CuttingTableAttached));
+                NotifyPropertiesChanged(nameof(Machine.CanCalibrateLens), nameof(Machine.ZHeightButtonToolTip), nameof(Machine.RotaryAvailableForUse),
+                    nameof(Machine.RotaryButtonToolTip), nameof(Machine.CuttingTableAvailableForUse), nameof(Machine.TableButtonToolTip));
                 RaisePropertyChanged(nameof(FixtureType));
             }
         }
@@ -107,6 +109,7 @@ namespace Control.ViewModel
                 if (superSpeedInstalled == value)
                     return;
                 superSpeedInstalled = value;
+                NotifyPropertiesChanged(nameof(Machine.SuperSpeedAvailableForUse), nameof(Machine.SuperspeedButtonToolTip));
                 RaisePropertyChanged(nameof(SuperSpeedInstalled));
             }
         }

@@ -28,6 +28,7 @@ namespace Control.ViewModel
                 if (writingState == value)
                     return;
                 writingState = value;
+                RaisePropertyChanged(nameof(SerialNumberVM.CanWrite));
                 RaisePropertyChanged(nameof(WritingState));
             }
         }
