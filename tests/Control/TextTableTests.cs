@@ -29,6 +29,7 @@ namespace Tests.Control
                 "areyousure-delete-job", "areyousure-delete-job-single", "areyousure-delete-job-many",   // deleting jobs
                 "cannot-delete-permanent", "thumbs-cant-delete-perm",
                 "version-short", "super-speed", "zcalib-presstrain", "login-errorString-operated",       // lasers, peripherals, Z, login
+                "LPS-warning", "Super-Speed-deflection",                                                 // status line, SuperSpeed's status
             })
                 Assert.NotEqual(id, text[id]);
             foreach (string id in filters)
