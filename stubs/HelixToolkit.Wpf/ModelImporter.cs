@@ -28,7 +28,7 @@ namespace HelixToolkit.Wpf
                 case ".lwo": ReadLwo(File.ReadAllBytes(path), mesh); break;
                 default: throw new InvalidOperationException("File format not supported: " + path);
             }
-            if (mesh.TriangleIndices.Count == 0) throw new InvalidDataException("No triangles could be read from " + path);
+            if (mesh.TriangleIndices.Count < 3) throw new InvalidDataException("No triangles could be read from " + path);
             var group = new Model3DGroup();
             group.Children.Add(new GeometryModel3D(mesh, null));
             return group;

@@ -152,7 +152,7 @@ namespace HelixToolkit.Wpf
             if (side.Length < 1e-9 * axis.Length)
                 side = Vector3D.CrossProduct(axis, new Vector3D(0, 1, 0));
             if (side.Length == 0) return;
-            var other = Vector3D.CrossProduct(axis, side);
+            var other = Vector3D.CrossProduct(side, axis);
             side.Normalize();
             other.Normalize();
             var corners = new[] { side, other, -side, -other, side };
