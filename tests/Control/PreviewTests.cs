@@ -15,9 +15,10 @@ namespace Tests.Control
         public void ADuplicationGoesAsRowsColumnsGapsFieldAndTheTilesKeptAndComesBackTheSame()
         {
             var dup = new ImageDuplication { Rows = 2, Cols = 3, GapXInches = 0.25, GapYInches = 0.5 };
-            dup.ToggleDeleted(2, 1);   // tiles count from 1: column 2 of row 1
+            dup.ToggleDeleted(1, 2);   // tiles count from 1: column 1 of row 2,
+            dup.ToggleDeleted(2, 1);   // then column 2 of row 1: the server's reply lists them the other way round
 
-            Assert.Equal("2,3,250,500,24000,16000,1,0,1,1,1,1", dup.ToString());
+            Assert.Equal("2,3,250,500,24000,16000,1,0,1,0,1,1", dup.ToString());
             ImageDuplication back = ImageDuplication.Parse(dup.ToString());
             Assert.True(back == dup);
             Assert.Contains(new PointT<int>(2, 1), back.DeletedTiles);

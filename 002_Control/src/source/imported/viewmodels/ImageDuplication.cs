@@ -313,7 +313,7 @@ namespace Control.ViewModel
 
             return Rows == other.Rows && Cols == other.Cols &&
                 GapXInches == other.GapXInches && GapYInches == other.GapYInches &&
-                DeletedTiles.SequenceEqual(other.DeletedTiles);
+                DeletedTiles.SetEquals(other.DeletedTiles);
         }
 
         public override bool Equals(object obj)
