@@ -129,6 +129,7 @@ namespace Control.ViewModel
             {
                 if (page == value) return;
                 page = value;
+                RelocationUndoRedo = new UndoRedo<Point>(SetRelocationWithoutUndo, 32);
 
                 RaisePropertyChanged("PageIndex");
                 RaisePropertyChanged("PageIndexText");
