@@ -30,10 +30,12 @@ namespace Tests.Control
                 "cannot-delete-permanent", "thumbs-cant-delete-perm",
                 "version-short", "super-speed", "zcalib-presstrain", "login-errorString-operated",       // lasers, peripherals, Z, login
                 "LPS-warning", "Super-Speed-deflection",                                                 // status line, SuperSpeed's status
+                "unexpected error",                                                                      // PELVEBEXMessageBox.ShowError
             })
                 Assert.NotEqual(id, text[id]);
             foreach (string id in filters)
                 Assert.NotEqual(id, text[id]);
+            Assert.Contains("disk is full", string.Format(text["unexpected error"], "disk is full"));
         }
 
         [Fact]
