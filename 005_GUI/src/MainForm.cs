@@ -68,7 +68,11 @@ namespace ServoGUI
 
         private void AddServo(Servo servo)
         {
-            AddTab(servo.Name, new MotorControl(servo));
+            var panel = new MotorControl(servo);
+            AddTab(servo.Name, panel);
+            // The servo's updates come on the CAN bus's thread, and the panel's InvokeRequired hands them to this window's
+            // thread only once the panel has its handle: Mono makes none for a tab not shown yet.
+            IntPtr handle = panel.Handle;
             Servo x = machine.ServoList[0];
             Servo y = machine.ServoList[1];
             if (!xyCaptureAdded && x != null && y != null)
