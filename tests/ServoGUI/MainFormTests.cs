@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using ServoGUI;
 using ServoGUI.SERVO;
@@ -126,7 +125,14 @@ namespace Tests.ServoGUI
             Assert.Equal(new[] { "Motion", "Trajectories", "X-Axis", "X/Y Capture", "Y-Axis" }, Tabs.OrderBy(t => t, StringComparer.Ordinal));
             Assert.Equal("Connected to the SuperCPU", Status);
             // the CAN thread hands its updates to the panels' thread, though their tabs have not been shown
-            Assert.All(Descendants(form).OfType<MotorControl>(), panel => Assert.True(Task.Run(() => panel.InvokeRequired).Result));
+            foreach (MotorControl panel in Descendants(form).OfType<MotorControl>())
+            {
+                bool handedOver = false;
+                var can = new Thread(() => handedOver = panel.InvokeRequired);
+                can.Start();
+                can.Join();
+                Assert.True(handedOver, panel.Servo.Name);
+            }
             // the servo's answer to READ_ALL reaches its panel
             WaitFor(() => Find<Label>(Panel("Y-Axis"), "titleLabel").Text == "Firmware: V1.2.3", "the firmware version");
             Assert.Equal(new uint[] { 100, 101 }, Machine.Instance.ServoList.Where(s => s != null).Select(s => s.Address));
