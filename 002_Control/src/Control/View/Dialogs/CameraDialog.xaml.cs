@@ -192,6 +192,7 @@ namespace Control.View.Dialogs
             vectorLineVisble = Visibility.Hidden;
             CreateMeasuringLine(leftVectorLine);
             CreateMeasuringLine(rightVectorLine);
+            CameraImage.MouseMove -= CameraImageMouseMove;
             linestarted = LineStatus.NotStarted;
             measuringToolEnabled = true;
             cameraVM.LengthString = "";
@@ -211,6 +212,8 @@ namespace Control.View.Dialogs
                 cameraVM.MeasurementToolBackground = Brushes.Transparent;
                 cameraVM.CurrentMovementMode = MovementMode.Movement;
                 measuringToolEnabled = false;
+                CameraImage.MouseMove -= CameraImageMouseMove;
+                linestarted = LineStatus.NotStarted;
                 if (cameraVM.Measuring)
                 {
                     startPos = currentPos;
