@@ -12,6 +12,7 @@ namespace Control.View.Dialogs
     public partial class LoginDialog : UserControl
     {
         Action onOK;
+        bool loginInProgress;
 
         User CurrentUser { get { return App.VM.Server.LoginVM.CurrentUser; } }
 
@@ -72,6 +73,10 @@ namespace Control.View.Dialogs
 
         private async Task TryLoginAsync()
         {
+            if (loginInProgress)
+            {
+                return;
+            }
             var transtext = App.VM.transtext;
             string username = CurrentUser.Username;
 
@@ -91,7 +96,9 @@ namespace Control.View.Dialogs
             errorString.Foreground = Brushes.White;
             errorString.Text = transtext["Logging in ..."];
             App.GlobalSettings.Username = username;
+            loginInProgress = true;
             var loginResult = await App.VM.Server.LoginAsync(CurrentUser.Username, hash);
+            loginInProgress = false;
             if (loginResult != Imported.AccessLevels.Denied)
             {
                 Utils.CloseParentWindow(this);
