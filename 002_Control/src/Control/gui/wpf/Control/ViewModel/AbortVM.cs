@@ -45,6 +45,7 @@ namespace Control.ViewModel
          }
          aborter.Messages[abort.CodeString] = abort.Text;
          aborter.Param = abort.Param;
+         aborter.Data = abort.Data;
          aborter.Title = abort.Title;
 
          if (code == enRecommendedActions.RECOMMENDED_ACTION_LOG ||
