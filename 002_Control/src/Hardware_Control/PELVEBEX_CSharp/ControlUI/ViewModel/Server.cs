@@ -1579,7 +1579,8 @@ namespace Control.ViewModel
 				{
 					MemoryStream imageMemoryStream = new MemoryStream();
 					imageMemoryStream.Write(sendPost, 0, Convert.ToInt32(sendPost.Length));
-					bitmap = new Bitmap(imageMemoryStream);
+					using (var streamBitmap = new Bitmap(imageMemoryStream))
+						bitmap = new Bitmap(streamBitmap);
 					imageMemoryStream.Dispose();
 				}
 				else if (sendPost.Length >= packetLength24Bit)
@@ -1818,7 +1819,7 @@ namespace Control.ViewModel
 		internal async Task<bool> StartCameraAsync()
 		{
 			var cameraStarted = Utils.GetKVSReply(await infoGetter.AddMsgStringAsync("StartCamera"));
-			CameraRunning = cameraStarted.GetBool("CameraStarted");
+			CameraRunning = cameraStarted != null && cameraStarted.GetBool("CameraStarted");
 			return CameraRunning;
 		}
 
@@ -1872,7 +1873,11 @@ namespace Control.ViewModel
 		private Task<KVS> GetMachineInfoAsync(string query)
 		{
 			var tcs = new TaskCompletionSource<KVS>();
-			GetMachineInfo(query, kvsResult => tcs.TrySetResult(kvsResult));
+			query += "&" + GetDisplayedPageIdUrlString();
+			infoGetter.AddMsgString(query, (reply) =>
+			{
+				tcs.TrySetResult(Utils.GetKVSReply(reply) ?? new KVS());
+			}, null);
 			return tcs.Task;
 		}
 
@@ -2476,7 +2481,7 @@ namespace Control.ViewModel
 			catch (Exception) { }
 
 			u.TrySilent("Login", () =>
-				commandsSender.AddPostMsgString("Login&username=" + username + "&password=" + passwordHash + "&serverid=" + serverid, System.Text.Encoding.UTF8.GetBytes(Environment.UserName), reply =>
+				commandsSender.AddPostMsgString("Login&username=" + Uri.EscapeDataString(username) + "&password=" + passwordHash + "&serverid=" + serverid, System.Text.Encoding.UTF8.GetBytes(Environment.UserName), reply =>
 				{
 					var kvs = Utils.GetKVSReply(reply);
 					var level = (Imported.AccessLevels)(kvs == null ? 0 : kvs.GetInt("access"));
@@ -2645,8 +2650,9 @@ namespace Control.ViewModel
 			GetInfo(str, list =>
 			{
 				if (list.IsNullOrEmpty())
-					return;
-				callback(list[0]);
+					callback(new KVS());
+				else
+					callback(list[0]);
 			});
 		}
 
