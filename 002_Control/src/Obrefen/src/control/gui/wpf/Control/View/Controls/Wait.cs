@@ -14,7 +14,12 @@ namespace Control.View.Controls
 
       ~Wait()
       {
-         Dispose();
+         WaitControl control = waitControl;
+         if (control != null)
+         {
+            waitControl = null;
+            control.Dispatcher.BeginInvoke(new Action(() => control.Visibility = Visibility.Hidden));
+         }
       }
 
       public void Dispose()
