@@ -629,7 +629,7 @@ namespace Control.ViewModel
         // return the stored preview information from the user's machine
         public string PreviewInfoFileName()
         {
-            return Path.Combine(Server.ImageCacheDirectory, Job.IdString + ".preview.info");
+            return Path.Combine(Server.ImageCacheDirectory, PreviewFilePrefix() + ".info");
         }
 
         // Save the preview information if the service returned sane results
