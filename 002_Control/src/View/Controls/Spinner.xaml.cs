@@ -139,14 +139,14 @@ namespace Control.View.Controls {
 			get { return (double)GetValue(MaxValueProperty); }
 			set { SetValue(MaxValueProperty, value); }
 		}
-		public static readonly DependencyProperty MaxValueProperty = DependencyProperty.Register("MaxValue", typeof(double), typeof(Spinner), new PropertyMetadata(100.0));
+		public static readonly DependencyProperty MaxValueProperty = DependencyProperty.Register("MaxValue", typeof(double), typeof(Spinner), new PropertyMetadata(100.0, (o, args) => { ((Spinner)o).ApplyRules(); }));
 
 		//! Minimum limit
 		public double MinValue {
 			get { return (double)GetValue(MinValueProperty); }
 			set { SetValue(MinValueProperty, value); }
 		}
-		public static readonly DependencyProperty MinValueProperty = DependencyProperty.Register("MinValue", typeof(double), typeof(Spinner), new PropertyMetadata(0.0));
+		public static readonly DependencyProperty MinValueProperty = DependencyProperty.Register("MinValue", typeof(double), typeof(Spinner), new PropertyMetadata(0.0, (o, args) => { ((Spinner)o).ApplyRules(); }));
 
 		//! Step size
 		public double Step {
