@@ -198,7 +198,7 @@ namespace Control.View.Controls {
 
 			foreach (UIElement child in InternalChildren) {
 				// Before placing a child (n) for (n>0) add gap to rectangle origin
-				if (collapsedCount != 0) {
+				if (collapsedCount != 0 && child.Visibility != Visibility.Collapsed) {
 					rect.X += GapX;
 				}
 
@@ -211,7 +211,7 @@ namespace Control.View.Controls {
 
 					if (rect.X >= prOpposedPosition) {
 						rect.Y += rect.Height + GapY;
-						rect.X = rect.Width * FirstColumn;
+						rect.X = 0;
 
 						// Continue for all children (painting overlaps if is overfilled).
 						collapsedCount = 0;
