@@ -102,7 +102,7 @@ namespace Control.ViewModel
 		{
 			OnPageChanged = doNothing;
 			Id = 1000;
-			Name = "";
+			name = "";
 			ModelInfo = new ModelInfo(Model.Invalid);
 			W = 24;
 			H = 12;
@@ -381,8 +381,8 @@ namespace Control.ViewModel
 			{
 				if (this.Permanent != value)
 				{
-					params_[keyPerm] = value ? "1" : "0";
 					SetParamByUser(keyPerm, value ? "1" : "0");
+					params_[keyPerm] = value ? "1" : "0";
 				}
 				RaisePropertyChanged(nameof(PermanentByUser));
 			}
