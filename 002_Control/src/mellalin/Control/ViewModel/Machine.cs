@@ -1600,7 +1600,7 @@ namespace Control.ViewModel
 
         public bool DoorOpen()
         {
-            return Interlocks.ContainsKey("Top door open") || Interlocks.ContainsKey("Front door open") || Interlocks.ContainsKey("Rear door open") || Interlocks.ContainsKey("Left door open") || Interlocks.ContainsKey("Right door open");
+            return Interlocks.ContainsKey(transtext["Top door open"]) || Interlocks.ContainsKey(transtext["Front door open"]) || Interlocks.ContainsKey(transtext["Rear door open"]) || Interlocks.ContainsKey(transtext["Left door open"]) || Interlocks.ContainsKey(transtext["Right door open"]);
         }
 
         private string GetHomingStatusString
