@@ -237,9 +237,18 @@ namespace Control.ViewModel
         }
 
 
+        private int serverCreation;
+
         private async void CreateServer()
         {
-            Server = await Control.ViewModel.Server.CreateAsync(this, selectedServer);
+            var creation = ++serverCreation;
+            var created = await Control.ViewModel.Server.CreateAsync(this, selectedServer);
+            if (creation != serverCreation)
+            {
+                created?.Dispose();
+                return;
+            }
+            Server = created;
         }
 
 
