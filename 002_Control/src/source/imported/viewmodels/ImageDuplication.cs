@@ -282,7 +282,7 @@ namespace Control.ViewModel
         /// <returns>True if there was change, false otherwise.</returns>
         public bool CopyFrom(ImageDuplication o)
         {
-            if (this == o)
+            if (this == o && FieldWidthInches == o.FieldWidthInches && FieldHeightInches == o.FieldHeightInches)
             {
                 return false;
             }
@@ -291,6 +291,8 @@ namespace Control.ViewModel
             Cols = o.Cols;
             GapXInches = o.GapXInches;
             GapYInches = o.GapYInches;
+            FieldWidthInches = o.FieldWidthInches;
+            FieldHeightInches = o.FieldHeightInches;
 
             if (!DeletedTiles.SequenceEqual(o.DeletedTiles))
             {
