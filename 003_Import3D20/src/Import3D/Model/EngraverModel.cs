@@ -566,6 +566,8 @@ namespace Import3D.Model
 		{
 			var engraverElement = doc.Descendants("Engraver").First();
 			_selectedEngraver = (string)engraverElement.Element("SelectedEngraver");
+			if (_selectedEngraver == string.Empty)
+				_selectedEngraver = null;
 			if (_selectedEngraver != null)
 			{
 				int i = 0;
