@@ -140,6 +140,9 @@ namespace Import3D
             _yzLastMoved = true;
             _xyLastMoved = false;
             _xzLastMoved = false;
+            for (int ii = View1.Children.Count - 1; ii > _view1BaseChildLastIndex; --ii)
+                View1.Children.RemoveAt(ii);
+            ((MainViewModel)DataContext).SliceIntersectsObject = false;
             LoadedModel.Traverse<GeometryModel3D>(AddYZContours);
         }
 
@@ -151,8 +154,6 @@ namespace Import3D
             var dimension = Math.Max(bounds.SizeX, bounds.SizeY);
             dimension = Math.Max(bounds.SizeZ, dimension);
             double thickness = dimension / ContourThicknessDivider;
-            for(int ii = View1.Children.Count - 1; ii > _view1BaseChildLastIndex; --ii)
-                View1.Children.RemoveAt(ii);
             double yzOrigin = PlaneYZ.Origin.X + PlaneYZ.GetTransform().OffsetX;
             var segments = MeshGeometryHelper.GetContourSegments(model.Geometry as MeshGeometry3D,
                 new Point3D(yzOrigin, 0, 0), new Vector3D(1.0, 0, 0));
@@ -164,7 +165,8 @@ namespace Import3D
                 View1.Children.Add(new TubeVisual3D { Path = new Point3DCollection(polyline), Diameter = thickness, Fill = _xAxisBrush });
                 foundIntersection = true;
             }
-            ((MainViewModel)DataContext).SliceIntersectsObject = foundIntersection;
+            if (foundIntersection)
+                ((MainViewModel)DataContext).SliceIntersectsObject = true;
         }
 
         private bool _xyMoving;
@@ -199,6 +201,9 @@ namespace Import3D
             _yzLastMoved = false;
             _xyLastMoved = true;
             _xzLastMoved = false;
+            for (int ii = View1.Children.Count - 1; ii > _view1BaseChildLastIndex; --ii)
+                View1.Children.RemoveAt(ii);
+            ((MainViewModel)DataContext).SliceIntersectsObject = false;
             LoadedModel.Traverse<GeometryModel3D>(AddXYContours);
         }
 
@@ -208,8 +213,6 @@ namespace Import3D
             var dimension = Math.Max(bounds.SizeX, bounds.SizeY);
             dimension = Math.Max(bounds.SizeZ, dimension);
             double thickness = dimension / ContourThicknessDivider;
-            for (int ii = View1.Children.Count - 1; ii > _view1BaseChildLastIndex; --ii)
-                View1.Children.RemoveAt(ii);
             double xyOrigin = PlaneXY.Origin.Z + PlaneXY.GetTransform().OffsetZ;
             var segments = MeshGeometryHelper.GetContourSegments(model.Geometry as MeshGeometry3D,
                 new Point3D(0, 0, xyOrigin), new Vector3D(0, 0, 1.0));
@@ -221,7 +224,8 @@ namespace Import3D
                 View1.Children.Add(new TubeVisual3D { Path = new Point3DCollection(polyline), Diameter = thickness, Fill = _zAxisBrush });
                 foundIntersection = true;
             }
-            ((MainViewModel)DataContext).SliceIntersectsObject = foundIntersection; ;
+            if (foundIntersection)
+                ((MainViewModel)DataContext).SliceIntersectsObject = true;
         }
 
         private bool _xzMoving;
@@ -256,6 +260,9 @@ namespace Import3D
             _yzLastMoved = false;
             _xyLastMoved = false;
             _xzLastMoved = true;
+            for (int ii = View1.Children.Count - 1; ii > _view1BaseChildLastIndex; --ii)
+                View1.Children.RemoveAt(ii);
+            ((MainViewModel)DataContext).SliceIntersectsObject = false;
             LoadedModel.Traverse<GeometryModel3D>(AddXZContours);
         }
 
@@ -265,8 +272,6 @@ namespace Import3D
             var dimension = Math.Max(bounds.SizeX, bounds.SizeY);
             dimension = Math.Max(bounds.SizeZ, dimension);
             double thickness = dimension / ContourThicknessDivider;
-            for (int ii = View1.Children.Count - 1; ii > _view1BaseChildLastIndex; --ii)
-                View1.Children.RemoveAt(ii);
             double xzOrigin = PlaneXZ.Origin.Y + PlaneXZ.GetTransform().OffsetY;
             var segments = MeshGeometryHelper.GetContourSegments(model.Geometry as MeshGeometry3D,
                 new Point3D(0, xzOrigin, 0), new Vector3D(0, 1, 0));
@@ -278,7 +283,8 @@ namespace Import3D
                 View1.Children.Add(new TubeVisual3D { Path = new Point3DCollection(polyline), Diameter = thickness, Fill = _yAxisBrush });
                 foundIntersection = true;
             }
-            ((MainViewModel) DataContext).SliceIntersectsObject = foundIntersection;
+            if (foundIntersection)
+                ((MainViewModel) DataContext).SliceIntersectsObject = true;
         }
 
         private readonly System.Windows.Media.Brush _xAxisBrush = System.Windows.Media.Brushes.Red;
