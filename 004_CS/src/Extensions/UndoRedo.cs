@@ -49,7 +49,7 @@ namespace CommonCS
             buffer.AddLast(t);
         }
 
-        static Stopwatch sinceLastChange = new Stopwatch();
+        private readonly Stopwatch sinceLastChange = new Stopwatch();
 
         public void Set(T oldValue, T newValue) // set value and put old value to undo buffer
         {
