@@ -59,7 +59,7 @@ namespace CanController
         {
             // Check if something has been posted on the
             // blackboard
-            if (mySyncdQ.Count > 0)
+            if (mySyncdQ.Count == 0)
             {
                 return true;
             }
