@@ -18,6 +18,7 @@ namespace CanController
         int m_NumWrites;
         int m_NumDataSent;
         int m_commandsSent;
+        bool m_hexLoaded;
 
         byte[] xdata;        
 
@@ -35,7 +36,7 @@ namespace CanController
                 xdata[i] = 0xff;
             }
 
-            ReadHexFile(m_filename, xdata);
+            m_hexLoaded = (ReadHexFile(m_filename, xdata) != 0);
 }
 
         private void TellBootloaderToRunMainCode()
@@ -119,6 +120,8 @@ namespace CanController
                     string line;
                     while ((line = reader.ReadLine()) != null)
                     {
+                        if (line.Length == 0)
+                            continue;
                         char startcode = line[0];
                        
                         temp[0] = line[1];
@@ -214,6 +217,11 @@ namespace CanController
             int PageNum = 0;
             int WritesRunCount = 0;
            
+            if (!m_hexLoaded)
+            {
+                return;
+            }
+
             // This function chosen to assemble 4 byte instructions
             Address = 0;
             for (Int32 addr = 0; addr < 0x020000; addr += 4)
