@@ -555,7 +555,9 @@ namespace ServoGUI
 
         private void ShowDerivativeButton_Click(object sender, EventArgs e)
         {
-            FormTrace ft = new FormTrace(time, dataA_1stderiv, dataB_1stderiv, dataC_1stderiv, dataD_1stderiv, "d/dt-" + aname, "d/dt-" + bname,
+            FormTrace ft = dataC_1stderiv == null
+                ? new FormTrace(time, dataA_1stderiv, dataB_1stderiv, "d/dt-" + aname, "d/dt-" + bname, lastTitle)
+                : new FormTrace(time, dataA_1stderiv, dataB_1stderiv, dataC_1stderiv, dataD_1stderiv, "d/dt-" + aname, "d/dt-" + bname,
                  "d/dt-" + cname, "d/dt-" + dname, lastTitle);
             ft.Text = "derivatives";
             ft.Show();
@@ -579,13 +581,14 @@ namespace ServoGUI
                     sw.WriteLine("time," + aname + "," + bname + "," + cname + "," + dname);
                     for (int i = 0; i < time.Length; i++)
                     {
-                        sw.WriteLine((time[i] / 1000.0) + "," + dataA[i] + "," + dataB[i] + "," + dataC[i] + "," + dataD[i]);
+                        sw.WriteLine((time[i] / 1000.0) + "," + dataA[i] + "," + dataB[i] + "," + (dataC != null ? dataC[i].ToString() : "") + "," + (dataD != null ? dataD[i].ToString() : ""));
                     }
                     sw.Close();
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -608,22 +611,26 @@ namespace ServoGUI
                 Frequency[i] = i * (1.0 / TT);
             }
 
+            double[] winA = new double[Math.Max(1024, dataA.Length)];
+            double[] winB = new double[Math.Max(1024, dataB.Length)];
+            Array.Copy(dataA, winA, dataA.Length);
+            Array.Copy(dataB, winB, dataB.Length);
             for (i = 0; i < 1024; i++)
             {
-                dataA[i] = dataA[i] * (0.5 * (1 - Math.Cos(2.0 * Math.PI * i / 1024.0)));
-                dataB[i] = dataB[i] * (0.5 * (1 - Math.Cos(2.0 * Math.PI * i / 1024.0)));
+                winA[i] = winA[i] * (0.5 * (1 - Math.Cos(2.0 * Math.PI * i / 1024.0)));
+                winB[i] = winB[i] * (0.5 * (1 - Math.Cos(2.0 * Math.PI * i / 1024.0)));
             }
 
             string namea = "dataA";
             string nameb = "dataB";
             string namec = "Hanning Function applied to data";
 
-            FormTrace ft = new FormTrace(time, dataA, dataB, namea, nameb, namec);
+            FormTrace ft = new FormTrace(time, winA, winB, namea, nameb, namec);
             ft.Text = "DATAA and DATAB with Hanning ";
             ft.Show();
 
             FFT ffted = new FFT();
-            ffted.PerformFFT(dataA, Mag, Phase);
+            ffted.PerformFFT(winA, Mag, Phase);
 
             namea = "Magnitude";
             nameb = "Phase";
@@ -632,7 +639,7 @@ namespace ServoGUI
             ft.Text = "Mag and Phase ";
             ft.Show();
 
-            ffted.PerformFFT(dataB, Mag, Phase);
+            ffted.PerformFFT(winB, Mag, Phase);
 
             namea = "Magnitude";
             nameb = "Phase";
