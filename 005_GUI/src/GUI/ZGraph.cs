@@ -347,7 +347,7 @@ namespace ServoGUI.GUI
                     {
                         XDwellCombined += Dwells[i];
                         y[i] = (i > 0) ? y[i - 1] : 0;
-                        ax[i] = (i > 0) ? y[i - 1] : 0;
+                        ax[i] = (i > 0) ? ax[i - 1] / 2 : 0;
                         px[i] = (i > 0) ? px[i - 1] : 0;
 					}
 
@@ -358,14 +358,14 @@ namespace ServoGUI.GUI
                         y1[i] = ((YSteps[i]) / (double) ((YDwellCombined + Dwells[i]) * nStepsPerMil)) * 1000000;
                         YDwellCombined = 0;
                         py[i] = (i > 0) ? py[i - 1] + YSteps[i] : YSteps[i];
-                        ay[i] = (i > 1) ? (( (y1[i] - y1[i-1]) / Dwells[i]) * 1000000 + ay[i-1] ) / 2 : 0;
+                        ay[i] = (i > 1) ? (( (y1[i] - y1[i-1]) / Dwells[i]) * 1000000000 + ay[i-1] ) / 2 : 0;
                         ++yInd;
                     }
                     else
                     {
                         YDwellCombined += Dwells[i];
                         y1[i] = (i > 0) ? y1[i-1] : 0;
-                        ay[i] = (i > 0) ? y1[i-1] : 0;
+                        ay[i] = (i > 0) ? ay[i-1] / 2 : 0;
                         py[i] = (i > 0) ? py[i-1] : 0;
 					}
 
@@ -528,6 +528,7 @@ namespace ServoGUI.GUI
 				for (icY = index; icY < ie && icY < nNumMoves; icY++)
 				{
 					if (a >= 0.7 && a <= 1.0) k = a*pDwell[icY];
+					else k = pDwell[icY];
 
 					if ((uint)k <= pDwell[icY]) pDwell[icY] = (uint)k;
 				}
