@@ -310,7 +310,7 @@ namespace ServoGUI.SERVO
         {
             this.Shutdown();
 
-            this.InitializeCAN_USB(Simulation);
+            this.Start();
 
             ConveyorMsg message = new ConveyorMsg(BROADCAST_ADDRESS, 0, new[] { (byte)(MasterCommandIndexName.MASTER_RESCAN) });
 
