@@ -1037,7 +1037,7 @@ namespace ServoGUI.GUI
 
                 if (!Hex)
                 {
-                    String strFormat = String.Format("{0}", value);
+                    String strFormat = "D";
 
                     String value1 = value.ToString(strFormat);
                     szString1.Append(value1);
@@ -1130,9 +1130,10 @@ namespace ServoGUI.GUI
                         case BulkError.Success:
                             break;
                         case BulkError.Cancel:
+                            this.bStartBulkDataTransfer = false;
                             break;
                         case BulkError.UsbDisconnect:
-                            this.bBulkTransferThread = false;
+                            this.bStartBulkDataTransfer = false;
                             break;
                     }
                 }
@@ -1394,7 +1395,7 @@ namespace ServoGUI.GUI
                     usbComm.Command(UsbEndpoint.Ep1, Command.Cmdlaser, 1, 1, 1, 1);
                 }
 
-                motionFileBuffLength = motionFileBuffLength * 2 + 100; // this number will change based on compression being selected
+                motionFileBuffLength = (stepsloaded + 1) * 14 * 2 + 100; // this number will change based on compression being selected
 
                 if (motionFileBuff == null)
                 {
@@ -1652,6 +1653,8 @@ namespace ServoGUI.GUI
             string[] stuff = new string[10];
 
             StreamReader fpgainput = new System.IO.StreamReader(FPGAFileText.Text, Encoding.UTF8);
+            try
+            {
             do
             {
                 try
@@ -1713,6 +1716,15 @@ namespace ServoGUI.GUI
                 }
 
             } while (!fpgainput.EndOfStream);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("FPGA feed stopped: {0}", ex.Message);
+            }
+            finally
+            {
+                fpgainput.Close();
+            }
             
             fpgainput.Close();
             if (parseFirst)
@@ -1730,8 +1742,8 @@ namespace ServoGUI.GUI
             if (theByteIncrement > 0)
             {
                 byte[] newbytes;
-                newbytes = new byte[theByteIncrement];
-                Array.Copy(theBytes.ToArray(), theSourceIndex, newbytes, 0, theByteIncrement);
+                newbytes = new byte[Math.Max(0, Math.Min(theByteIncrement, theBytes.Count - theSourceIndex))];
+                Array.Copy(theBytes.ToArray(), Math.Min(theSourceIndex, theBytes.Count), newbytes, 0, newbytes.Length);
                 if (usbComm.Ep2OutBulkSend(newbytes) == true)
                 {
                     if ((theSourceIndex + theByteIncrement) > theBytes.Count)
@@ -1744,7 +1756,7 @@ namespace ServoGUI.GUI
                     Console.WriteLine("EP2Out Error bytes {0}", theByteIncrement);
                 }
 
-                for (int i = 0; i < theByteIncrement; i++)
+                for (int i = 0; i < newbytes.Length; i++)
                 {
                     Console.WriteLine("EP2Out byte no: {0} value: {1:X}", theSourceIndex + i, newbytes[i]);
                 }
