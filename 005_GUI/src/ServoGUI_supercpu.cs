@@ -259,6 +259,7 @@ namespace CAN.SuperCpu
             {
                 System.Threading.Thread.Sleep(1);
             }
+            quitEvent.Reset();
         }
 
         private void CheckUsbConnection()
