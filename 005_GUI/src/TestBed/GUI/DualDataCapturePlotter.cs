@@ -248,6 +248,8 @@ namespace ServoGUI.GUI
         }
         private void UpdateVisibility()
         {
+            if (null == commandLine)
+                return;
             commandLine.IsVisible = ShowCommandCheckBox.Checked;
             encoderLine.IsVisible = LinearPositionCheckBox.Checked;
             errorLine.IsVisible = ErrorCheckBox.Checked;
@@ -368,8 +370,9 @@ namespace ServoGUI.GUI
                     sw.Close();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, "Save Dual Servo Data to File", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
