@@ -32,6 +32,9 @@ public class ConveyorMsg
         address = Address;
         register = Register;
         isRead = ReadData;
+        dataBytes = BitConverter.GetBytes(Data);
+        Array.Resize(ref dataBytes, 6);
+        length = (uint)dataBytes.Length;
     }
     public ConveyorMsg(CAN.CanUsb.RxData RxData)
     {
