@@ -25,7 +25,7 @@ namespace DatabaseMigrator.Migrations
                 execution.Execute(true);
 
                 long nextCategoryId;
-                using (var command = new FbCommand("SELECT MAX(CATEGORYID) + 1 FROM CATEGORIES", connection))
+                using (var command = new FbCommand("SELECT COALESCE(MAX(CATEGORYID), 0) + 1 FROM CATEGORIES", connection))
                 {
                     nextCategoryId = (long)command.ExecuteScalar();
                 }
@@ -36,7 +36,7 @@ namespace DatabaseMigrator.Migrations
                 }
 
                 long nextMaterialId;
-                using (var command = new FbCommand("SELECT MAX(MATERIALID) + 1 FROM MATERIALS", connection))
+                using (var command = new FbCommand("SELECT COALESCE(MAX(MATERIALID), 0) + 1 FROM MATERIALS", connection))
                 {
                     nextMaterialId = (long)command.ExecuteScalar();
                 }
@@ -47,7 +47,7 @@ namespace DatabaseMigrator.Migrations
                 }
 
                 long nextRecipeId;
-                using (var command = new FbCommand("SELECT MAX(RECIPEID) + 1 FROM RECIPES", connection))
+                using (var command = new FbCommand("SELECT COALESCE(MAX(RECIPEID), 0) + 1 FROM RECIPES", connection))
                 {
                     nextRecipeId = (long)command.ExecuteScalar();
                 }
@@ -58,7 +58,7 @@ namespace DatabaseMigrator.Migrations
                 }
 
                 long nextStampId;
-                using (var command = new FbCommand("SELECT MAX(STAMPID) + 1 FROM STAMPS", connection))
+                using (var command = new FbCommand("SELECT COALESCE(MAX(STAMPID), 0) + 1 FROM STAMPS", connection))
                 {
                     nextStampId = (long)command.ExecuteScalar();
                 }
