@@ -129,7 +129,8 @@ namespace SuperCpu.UsbApi
                         {
                             cu.Trace("Error parsing HTTP response.");
                         }
-                        else if (header.ErrorCode != 0 && UsbApi.IsDisconnectCode((LibusbError)header.ErrorCode))
+
+                        if (header.ErrorCode != 0 && UsbApi.IsDisconnectCode((LibusbError)header.ErrorCode))
                         {
                             setUsbConnection(false);
                         }
@@ -167,7 +168,8 @@ namespace SuperCpu.UsbApi
                     {
                         parseError = true;
                     }
-                    else if (header.ErrorCode != 0 && UsbApi.IsDisconnectCode((LibusbError)header.ErrorCode))
+
+                    if (header.ErrorCode != 0 && UsbApi.IsDisconnectCode((LibusbError)header.ErrorCode))
                     {
                         setUsbConnection(false);
                     }
@@ -344,12 +346,14 @@ namespace SuperCpu.UsbApi
                 return false;
             }
 
-            data = msg.Skip(markerIndex + UsbMessageHeader.endOfHeaderMarker.Length).ToArray(); 
+            byte[] payload = msg.Skip(markerIndex + UsbMessageHeader.endOfHeaderMarker.Length).ToArray(); 
 
-            if(data.Length != 512)
+            if(payload.Length != 512)
             {
                 return false;
             }
+
+            data = payload;
 
             return true;
         }
