@@ -370,7 +370,7 @@ namespace Control.ViewModel
 				Server.SoftwareUpdateAPI(
 					"Install",
 					Product,
-					"&user=" + logonDlg.VM.Username +
+					"&user=" + Uri.EscapeDataString(logonDlg.VM.Username) +
 					"&domain=" + logonDlg.VM.Domain +
 					"&path=" + kvs.GetString("path") +
 					"&postData=" + logonDlg.VM.Crypted,
