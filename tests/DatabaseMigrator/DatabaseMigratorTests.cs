@@ -99,7 +99,8 @@ namespace Tests.DatabaseMigrator
             Assert.Contains($"-MatCustom{_id}.gbk", output);
             Assert.False(File.Exists(_custom));
 
-            // At 8 the custom file is still listed but gone: the backup skips it.
+            // At 8 the custom file is still listed but gone: the backup skips it. 9 restarts a sequence of an empty table too.
+            Scalar(_standard, "DELETE FROM STAMPS");
             (exitCode, output) = Migrate("-v", 9);
             Assert.True(exitCode == 0, output);
             Assert.Contains($"-Materials{_id}.gbk", output);
