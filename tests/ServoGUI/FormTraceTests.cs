@@ -59,6 +59,8 @@ namespace Tests.ServoGUI
 
             FormTrace windowed = Windows("DATAA and DATAB with Hanning ").Single();
             Assert.StartsWith("dataA min=-", Stats(windowed, "DataLabel1"));
+            MainFormTests.Find<Button>(windowed, "ShowDerivativeButton").PerformClick();    // of a window of two traces too
+            Assert.Single(Windows("derivatives"));
             FormTrace[] spectra = Windows("Mag and Phase ");
             Assert.Equal(2, spectra.Length);
             // A sine on bin 64: A·N/4 there and A·N/8 on either side (and the same on the mirrored bins): avg 1000

@@ -261,6 +261,7 @@ namespace Tests.ServoGUI
                 MainFormTests.WaitFor(() => panel.Servo.MotorEnabled, axis + " on");
             }
             DualDataCapturePlotter capture = Tab<DualDataCapturePlotter>("X/Y Capture");
+            MainFormTests.Find<CheckBox>(capture, "ErrorCheckBox").Checked ^= true;     // before the first trace too
             MainFormTests.Find<NumericUpDown>(capture, "m_FpgaTriggerDelay").Value = 0.1m;     // its least: 10 ms after the start
             typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(MainFormTests.Find<Control>(capture, "vistaButton1"), new object[] { EventArgs.Empty });
 
