@@ -127,10 +127,10 @@ namespace CAN.SuperCpu
         /// <returns>true</returns>
         public bool SmartDeviceListQuery()
         {
-            int[] TALNELIN_Addresses = { 0, 47 };
-            foreach (int TALNELIN_Address in TALNELIN_Addresses)
+            int[] masterAddresses = { 0, 47 };
+            foreach (int masterAddress in masterAddresses)
             {
-                commands.Enqueue(UsbApi.MakeCommand(UsbEndpoint.DataCollectionMasterSlave, Command.SmartDeviceListQuery, (uint)TALNELIN_Address, 0, 0, 0, null));
+                commands.Enqueue(UsbApi.MakeCommand(UsbEndpoint.DataCollectionMasterSlave, Command.SmartDeviceListQuery, (uint)masterAddress, 0, 0, 0, null));
             }
             return true;
         }

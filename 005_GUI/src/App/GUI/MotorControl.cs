@@ -363,13 +363,9 @@ namespace ServoGUI
 				m_Servo.GotNewTraceData = false;
 				string servoName = m_Servo.Name;
 				WaitingForBufferFull = false;
-				double[] traceA = new double[1024];
-				double[] traceB = new double[1024];
-				double[] traceC = new double[1024];
-				double[] traceD = new double[1024];
-				double[] traceE = new double[1024];
-				m_Servo.GetTraces(out traceA, out traceB, out traceC, out traceD, out traceE);
-				FormTrace traceForm = new FormTrace(traceA, traceB, traceC, traceD, traceE,
+				double[] time, traceA, traceB, traceC, traceD;
+				m_Servo.GetTraces(out time, out traceA, out traceB, out traceC, out traceD);
+				FormTrace traceForm = new FormTrace(time, traceA, traceB, traceC, traceD,
 					(Servo.DataSourceType)DataSourceAcomboBox.SelectedItem,
 					(Servo.DataSourceType)DataSourceBcomboBox.SelectedItem,
 					(Servo.DataSourceType)DataSourceCcomboBox.SelectedItem,

@@ -161,11 +161,11 @@ namespace ServoGUI.GUI
 
         private void vistaButton1_Click(object sender, EventArgs e)
         {
-            int timeout_ms = 20;
-            int trig_s1 = 4;
-            int trig_s2 = 2;
-            int trig_ss = 77;
-            int key = 8;
+            int trigger = 20;
+            int sourceA = 4;
+            int sourceB = 2;
+            int sourceC = 77;
+            int sourceD = 8;
 
             UInt32 delay10us = (UInt32)(m_FpgaTriggerDelay.Value * 10000);
 
@@ -177,8 +177,8 @@ namespace ServoGUI.GUI
 
             int divider = SampleTimeComboBox.SelectedIndex + 1;
 
-            xaxis.SetupTrace(timeout_ms, trig_s1, trig_s2, trig_ss, key, divider);
-            yaxis.SetupTrace(timeout_ms, trig_s1, trig_s2, trig_ss, key, divider);
+            xaxis.SetupTrace(trigger, sourceA, sourceB, sourceC, sourceD, divider);
+            yaxis.SetupTrace(trigger, sourceA, sourceB, sourceC, sourceD, divider);
 
             xaxis.GotNewTraceData = false;
             yaxis.GotNewTraceData = false;
@@ -186,22 +186,22 @@ namespace ServoGUI.GUI
 
         private void DualDataCapturePlotter_Load(object sender, EventArgs e)
         {
-            double Fs;
+            double period;
             double freq = 10000;
 
-            double Ts;
+            double frequency;
 
             List<string> WFSampleListItems = new List<string>();
 
             for (int index = 0; index < 255; index++)
             {
-                Fs = (float)(index + 1) / freq;
+                period = (float)(index + 1) / freq;
 
-                Ts = 1 / Fs;
+                frequency = 1 / period;
 
-                string Time = string.Format("{0:0.##}", Ts);
+                string Time = string.Format("{0:0.##}", frequency);
 
-                string SampleTime = string.Format("{0:0.##}", 1024.0 * (1 / Ts));
+                string SampleTime = string.Format("{0:0.##}", 1024.0 * (1 / frequency));
 
                 string TimeSample = "Sample @" + Time + " Hz (" + SampleTime + "sec)";
 

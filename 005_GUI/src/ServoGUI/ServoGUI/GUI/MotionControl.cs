@@ -674,7 +674,7 @@ namespace ServoGUI.GUI
             if (!TextUtilities.IsNullOrEmpty(PercentJTextBox.Text))
             {
                 int SamplePercentJ = Convert.ToInt32(PercentJTextBox.Text.ToString());
-                int trougepeakDistance = Convert.ToInt32(SpeedTextBox.Text.ToString());
+                int speed = Convert.ToInt32(SpeedTextBox.Text.ToString());
                 int Time2Ramp = Convert.ToInt32(Time2RampTextBox.Text.ToString());
 
                 double JerkPercentVal = (double)(SamplePercentJ / 100.0);
@@ -684,7 +684,7 @@ namespace ServoGUI.GUI
 
                 double TimeOfPeakInSeconds = (TimeinSeconds - Time2TroughInSecond) / 2;
 
-                double maxacc = trougepeakDistance / (Time2TroughInSecond + TimeOfPeakInSeconds);
+                double maxacc = speed / (Time2TroughInSecond + TimeOfPeakInSeconds);
                 txtBoxMaxAcc.Text = maxacc.ToString();
             }
         }
@@ -1495,7 +1495,7 @@ namespace ServoGUI.GUI
             //update the max acceleration
 
             int SamplePercentJ = Convert.ToInt32(PercentJTextBox.Text.ToString());
-            int trougepeakDistance = Convert.ToInt32(SpeedTextBox.Text.ToString());
+            int speed = Convert.ToInt32(SpeedTextBox.Text.ToString());
             int Time2Ramp = Convert.ToInt32(Time2RampTextBox.Text.ToString());
 
             double JerkPercentVal = (double)(SamplePercentJ / 100.0);
@@ -1505,7 +1505,7 @@ namespace ServoGUI.GUI
 
             double TimeOfPeakInSeconds = (TimeinSeconds - Time2TroughInSecond) / 2;
 
-            double maxacc = trougepeakDistance / (Time2TroughInSecond + TimeOfPeakInSeconds);
+            double maxacc = speed / (Time2TroughInSecond + TimeOfPeakInSeconds);
             txtBoxMaxAcc.Text = maxacc.ToString();
         }
 
