@@ -363,7 +363,7 @@ namespace ServoGUI
 
             zgc.GraphPane.XAxis.Scale.Min = 0;
             zgc.GraphPane.XAxis.Scale.Max = time[time.Length - 1];
-            zgc.GraphPane.AddCurve("Data", (double[])time, (double[])data, System.Drawing.Color.Blue, ZedGraph.SymbolType.Default);
+            zgc.GraphPane.AddCurve("Data", time, data, System.Drawing.Color.Blue, ZedGraph.SymbolType.Default);
             zgc.AxisChange();
             zgc.Invalidate();
         }
@@ -418,19 +418,19 @@ namespace ServoGUI
             zgc.GraphPane.XAxis.Scale.Max = time[time.Length - 1];
             zgc.GraphPane.Legend.IsVisible = true;
             zgc.GraphPane.Legend.Position = ZedGraph.LegendPos.Right;
-            zgc.GraphPane.AddCurve(nameA, (double[])time, (double[])dataA, System.Drawing.Color.Blue, ZedGraph.SymbolType.Default);
-            ZedGraph.LineItem aplot = zgc.GraphPane.AddCurve(nameB, (double[])time, (double[])dataB, System.Drawing.Color.Red, ZedGraph.SymbolType.Default);
+            zgc.GraphPane.AddCurve(nameA, time, dataA, System.Drawing.Color.Blue, ZedGraph.SymbolType.Default);
+            ZedGraph.LineItem aplot = zgc.GraphPane.AddCurve(nameB, time, dataB, System.Drawing.Color.Red, ZedGraph.SymbolType.Default);
             if (singleAxis == false)
                 aplot.IsY2Axis = true;
 
             if ((nameA.Contains("RAW") == true) || (nameB.Contains("RAW") == true))
             {
-                zgc.GraphPane.AddCurve("A Low", (double[])time, (double[])dataA_Lo, System.Drawing.Color.Blue, ZedGraph.SymbolType.HDash);
-                zgc.GraphPane.AddCurve("A High", (double[])time, (double[])dataA_Hi, System.Drawing.Color.Blue, ZedGraph.SymbolType.HDash);
-                aplot = zgc.GraphPane.AddCurve("B Low", (double[])time, (double[])dataB_Lo, System.Drawing.Color.Red, ZedGraph.SymbolType.HDash);
+                zgc.GraphPane.AddCurve("A Low", time, dataA_Lo, System.Drawing.Color.Blue, ZedGraph.SymbolType.HDash);
+                zgc.GraphPane.AddCurve("A High", time, dataA_Hi, System.Drawing.Color.Blue, ZedGraph.SymbolType.HDash);
+                aplot = zgc.GraphPane.AddCurve("B Low", time, dataB_Lo, System.Drawing.Color.Red, ZedGraph.SymbolType.HDash);
                 if (singleAxis == false)
                     aplot.IsY2Axis = true;
-                aplot = zgc.GraphPane.AddCurve("B High", (double[])time, (double[])dataB_Hi, System.Drawing.Color.Red, ZedGraph.SymbolType.HDash);
+                aplot = zgc.GraphPane.AddCurve("B High", time, dataB_Hi, System.Drawing.Color.Red, ZedGraph.SymbolType.HDash);
                 if (singleAxis == false)
                     aplot.IsY2Axis = true;
             }
@@ -517,12 +517,12 @@ namespace ServoGUI
             zgc.GraphPane.Legend.Position = ZedGraph.LegendPos.Right;
             if (!nameA.Contains("EMPTY"))
             {
-                zgc.GraphPane.AddCurve(nameA, (double[])time, (double[])dataA, System.Drawing.Color.Blue, ZedGraph.SymbolType.Default);
+                zgc.GraphPane.AddCurve(nameA, time, dataA, System.Drawing.Color.Blue, ZedGraph.SymbolType.Default);
             }
             if (!nameB.Contains("EMPTY"))
             {
                 ZedGraph.LineItem aplot;
-                aplot = zgc.GraphPane.AddCurve(nameB, (double[])time, (double[])dataB, System.Drawing.Color.Red, ZedGraph.SymbolType.Default);
+                aplot = zgc.GraphPane.AddCurve(nameB, time, dataB, System.Drawing.Color.Red, ZedGraph.SymbolType.Default);
                 aplot.IsY2Axis = true;
             }
             else
@@ -532,20 +532,20 @@ namespace ServoGUI
 
             if (!nameC.Contains("EMPTY"))
             {
-                zgc.GraphPane.AddCurve(nameC, (double[])time, (double[])dataC, System.Drawing.Color.Green, ZedGraph.SymbolType.Default);
+                zgc.GraphPane.AddCurve(nameC, time, dataC, System.Drawing.Color.Green, ZedGraph.SymbolType.Default);
             }
             if (!nameD.Contains("EMPTY"))
             {
-                zgc.GraphPane.AddCurve(nameD, (double[])time, (double[])dataD, System.Drawing.Color.Purple, ZedGraph.SymbolType.Default);
+                zgc.GraphPane.AddCurve(nameD, time, dataD, System.Drawing.Color.Purple, ZedGraph.SymbolType.Default);
             }
 
             if ((nameA.Contains("RAW") == true) || (nameB.Contains("RAW") == true))
             {
-                zgc.GraphPane.AddCurve("A Low", (double[])time, (double[])dataA_Lo, System.Drawing.Color.Blue, ZedGraph.SymbolType.HDash);
-                zgc.GraphPane.AddCurve("A High", (double[])time, (double[])dataA_Hi, System.Drawing.Color.Blue, ZedGraph.SymbolType.HDash);
-                ZedGraph.LineItem aplot = zgc.GraphPane.AddCurve("B Low", (double[])time, (double[])dataB_Lo, System.Drawing.Color.Red, ZedGraph.SymbolType.HDash);
+                zgc.GraphPane.AddCurve("A Low", time, dataA_Lo, System.Drawing.Color.Blue, ZedGraph.SymbolType.HDash);
+                zgc.GraphPane.AddCurve("A High", time, dataA_Hi, System.Drawing.Color.Blue, ZedGraph.SymbolType.HDash);
+                ZedGraph.LineItem aplot = zgc.GraphPane.AddCurve("B Low", time, dataB_Lo, System.Drawing.Color.Red, ZedGraph.SymbolType.HDash);
                 if (singleAxis == false) aplot.IsY2Axis = true;
-                aplot = zgc.GraphPane.AddCurve("B High", (double[])time, (double[])dataB_Hi, System.Drawing.Color.Red, ZedGraph.SymbolType.HDash);
+                aplot = zgc.GraphPane.AddCurve("B High", time, dataB_Hi, System.Drawing.Color.Red, ZedGraph.SymbolType.HDash);
                 if (singleAxis == false) aplot.IsY2Axis = true;
             }
 
