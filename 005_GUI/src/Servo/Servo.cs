@@ -29,21 +29,21 @@ namespace ServoGUI.SERVO
         
         private ushort[] oldMotorErrorCodes = new ushort[4];
         
-        private int[] TraceA = new int[1024];
+        private int[] TraceA = new int[Constants.TRACESIZE];
         
-        private int[] TraceB = new int[1024];
+        private int[] TraceB = new int[Constants.TRACESIZE];
         
-        private int[] TraceC = new int[1024];
+        private int[] TraceC = new int[Constants.TRACESIZE];
         
-        private int[] TraceD = new int[1024];
+        private int[] TraceD = new int[Constants.TRACESIZE];
         
-        private bool[] TraceA_Rcvd = new bool[1024];
+        private bool[] TraceA_Rcvd = new bool[Constants.TRACESIZE];
         
-        private bool[] TraceB_Rcvd = new bool[1024];
+        private bool[] TraceB_Rcvd = new bool[Constants.TRACESIZE];
         
-        private bool[] TraceC_Rcvd = new bool[1024];
+        private bool[] TraceC_Rcvd = new bool[Constants.TRACESIZE];
         
-        private bool[] TraceD_Rcvd = new bool[1024];
+        private bool[] TraceD_Rcvd = new bool[Constants.TRACESIZE];
 
         private double SweepTestFreq = 0;
         private double SweepSampleFreq = 0;
@@ -927,7 +927,7 @@ namespace ServoGUI.SERVO
             val[3] = 0;
 
 
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {(byte)dataCommands.CALIBRATE_AXIS, val[0], val[1], val[2] }, false);
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {(byte)dataCommands.CALIBRATE_AXIS, val[0], val[1], val[2] }, false);
             this.Machine.send(msg);
 
         }
@@ -955,7 +955,7 @@ namespace ServoGUI.SERVO
             val[3] = 0;
 
 
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         ((byte)(dataCommands.HOME_AXIS)),val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
         }
@@ -974,7 +974,7 @@ namespace ServoGUI.SERVO
             {
                 val[0] = (byte)count;
             }
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         ((byte)(dataCommands.AUTOTUNE_AXIS)),val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
         }        
@@ -986,7 +986,7 @@ namespace ServoGUI.SERVO
             ConvertIntToBytes(val, data);
 
 
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         (byte)(dataCommands.SET_DATA_READ_ADDR),
                         data[0], data[1], data[2]
                     }, false);
@@ -996,7 +996,7 @@ namespace ServoGUI.SERVO
         public void ClearTraceData()
         {
             int k;
-            for (k = 0; k <= 1024 - 1; k++)
+            for (k = 0; k <= Constants.TRACESIZE - 1; k++)
             {
                 TraceA[k] = 999;
                 TraceB[k] = 999;
@@ -1013,10 +1013,10 @@ namespace ServoGUI.SERVO
         {
             bool flag = false;
             int cnt = 0;
-            for (int m = 0; m < 1024; m++)
+            for (int m = 0; m < Constants.TRACESIZE; m++)
             {
                 rereadCount++;
-                if (rereadCount >= 1024)
+                if (rereadCount >= Constants.TRACESIZE)
                     rereadCount = 0;
 
                 if (TraceA_Rcvd[rereadCount] == false || TraceB_Rcvd[rereadCount] == false ||
@@ -1062,7 +1062,7 @@ namespace ServoGUI.SERVO
 
             ClearTraceData();
 
-            for (i = 0; i < 1024; i++)
+            for (i = 0; i < Constants.TRACESIZE; i++)
             {
                 ReadRegister(regs.TRACEA_DATA);
                 ReadRegister(regs.TRACEB_DATA);
@@ -1075,7 +1075,7 @@ namespace ServoGUI.SERVO
             }
             System.Threading.Thread.Sleep(100);
 
-            for (i = 0; i < 1024; i++)
+            for (i = 0; i < Constants.TRACESIZE; i++)
             {
                 if (TraceA_Rcvd[i] == false)
                     missingcnt++;
@@ -1087,7 +1087,7 @@ namespace ServoGUI.SERVO
             do
             {
                 somemissing = false;
-                for (i = 0; i < 1024; i++)
+                for (i = 0; i < Constants.TRACESIZE; i++)
                 {
                     if (TraceA_Rcvd[i] == false || TraceB_Rcvd[i] == false || TraceC_Rcvd[i] == false || TraceD_Rcvd[i] == false)
                     {
@@ -1467,7 +1467,7 @@ namespace ServoGUI.SERVO
             int tval = Convert.ToInt32(value);            
             ConvertIntToBytes(tval, val);
 
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         ((byte)(dataCommands.ABS_MOVE)),val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
         }
@@ -1479,7 +1479,7 @@ namespace ServoGUI.SERVO
             int tval = Convert.ToInt32(value);
             ConvertIntToBytes(tval, val);
 
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         ((byte)(dataCommands.REL_MOVE)),val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
         }
@@ -1491,7 +1491,7 @@ namespace ServoGUI.SERVO
             int tval = Convert.ToInt32(value * (GlobalVar.CountsPerRev / GlobalVar.MillimetersPerRev) * (GlobalVar.PixiesPerCount / 1000.0));
             ConvertIntToBytes(tval, val);
 
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         ((byte)(dataCommands.VEL_MOVE)),val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
         }
@@ -1503,7 +1503,7 @@ namespace ServoGUI.SERVO
             int tval = Convert.ToInt32(position);
             ConvertIntToBytes(tval, val);
 
-            msg = new ConveyorMsg(this.Address, 1, new byte[] { 
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] { 
             (byte)dataCommands.SET_ENCODER,val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
 
@@ -1516,7 +1516,7 @@ namespace ServoGUI.SERVO
             int tval = Convert.ToInt32(position);
             ConvertIntToBytes(tval, val);
 
-            msg = new ConveyorMsg(this.Address, 1, new byte[] { 
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] { 
             (byte)dataCommands.STEP_MOVE,val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
         }
@@ -1527,19 +1527,19 @@ namespace ServoGUI.SERVO
             byte[] val = new byte[4];
             int tval = Convert.ToInt32(StartFrequency);
             ConvertIntToBytes(tval, val);
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         ((byte)(dataCommands.SET_OPEN_LOOP_START_FREQ)),val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
 
             tval = Convert.ToInt32(StopFrequency);
             ConvertIntToBytes(tval, val);
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         ((byte)(dataCommands.SET_OPEN_LOOP_STOP_FREQ)),val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
 
             tval = Convert.ToInt32(torque);
             ConvertIntToBytes(tval, val);
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         ((byte)(dataCommands.OPEN_LOOP_FREQ)),val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
         }
@@ -1550,19 +1550,19 @@ namespace ServoGUI.SERVO
             byte[] val = new byte[4];
             int tval = Convert.ToInt32(StartFrequency);
             ConvertIntToBytes(tval, val);
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         ((byte)(dataCommands.SET_OPEN_LOOP_START_FREQ)),val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
 
             tval = Convert.ToInt32(StopFrequency);
             ConvertIntToBytes(tval, val);
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         ((byte)(dataCommands.SET_OPEN_LOOP_STOP_FREQ)),val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
 
             tval = Convert.ToInt32(torque);
             ConvertIntToBytes(tval, val);
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         ((byte)(dataCommands.OPEN_LOOP_SWEEP_FREQ)),val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
         }
@@ -1574,7 +1574,7 @@ namespace ServoGUI.SERVO
             int tval = Convert.ToInt32(torque);
             ConvertIntToBytes(tval, val);
 
-            msg = new ConveyorMsg(this.Address, 1, new byte[] { 
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] { 
             (byte)dataCommands.OPEN_LOOP_STEP,val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
         }
@@ -1587,7 +1587,7 @@ namespace ServoGUI.SERVO
             this.TraceTime = time * 0.0001;//10usec ticks
 
             ConvertIntToBytes(trig, data);
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         (byte)dataCommands.SET_TRIGGER_TYPE,
                         data[0], data[1], data[2]
                     }, false);
@@ -1595,14 +1595,14 @@ namespace ServoGUI.SERVO
             
 
             ConvertIntToBytes(src_a, data);
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         (byte)dataCommands.SET_A_DATATYPE,
                         data[0],data[1],data[2]
                     }, false);
             this.Machine.send(msg);
             
             ConvertIntToBytes(src_b, data);
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         (byte)dataCommands.SET_B_DATATYPE,
                         data[0],data[1],data[2]
                     }, false);
@@ -1611,14 +1611,14 @@ namespace ServoGUI.SERVO
 
 
             ConvertIntToBytes(src_c, data);
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         (byte)dataCommands.SET_C_DATATYPE,
                         data[0], data[1], data[2]
                     }, false);
             this.Machine.send(msg);
 
             ConvertIntToBytes(src_d, data);
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         (byte)dataCommands.SET_D_DATATYPE,
                         data[0],data[1],data[2]
                     }, false);
@@ -1627,7 +1627,7 @@ namespace ServoGUI.SERVO
  
 
             ConvertIntToBytes(time, data);
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         (byte)dataCommands.SET_DATA_TIME,
                         data[0],data[1],data[2]
                     }, false);
@@ -1638,27 +1638,27 @@ namespace ServoGUI.SERVO
             NumTraceBRcvd = 0;
             NumTraceCRcvd = 0;
             NumTraceDRcvd = 0;
-            for (int i = 0; i < 1024; i++)
+            for (int i = 0; i < Constants.TRACESIZE; i++)
             {
                 if (src_a == 0)
                 {
                     TraceA_Rcvd[i] = true;
-                    NumTraceARcvd = 1024;                    
+                    NumTraceARcvd = Constants.TRACESIZE;                    
                 }
                 if (src_b == 0)
                 {
                     TraceB_Rcvd[i] = true;
-                    NumTraceBRcvd = 1024;                    
+                    NumTraceBRcvd = Constants.TRACESIZE;                    
                 }
                 if (src_c == 0)
                 {
                     TraceC_Rcvd[i] = true;
-                    NumTraceCRcvd = 1024;
+                    NumTraceCRcvd = Constants.TRACESIZE;
                 }
                 if (src_d == 0)
                 {
                     TraceD_Rcvd[i] = true;
-                    NumTraceDRcvd = 1024;
+                    NumTraceDRcvd = Constants.TRACESIZE;
                 }
             }
 
@@ -1708,7 +1708,7 @@ namespace ServoGUI.SERVO
         public void GetTraces(out double[] time, out double[] dataA, out double[] dataB)
         {           
             
-            int bufferSize = 1024;
+            int bufferSize = Constants.TRACESIZE;
             time = new double[ bufferSize];
             dataA = new double[bufferSize];
             dataB = new double[bufferSize];
@@ -1723,7 +1723,7 @@ namespace ServoGUI.SERVO
         
         public void GetTraces(out double[] time, out double[] dataA, out double[] dataB, out double[] dataC, out double[] dataD)
         {
-            int bufferSize = 1024;
+            int bufferSize = Constants.TRACESIZE;
             time = new double[bufferSize];
             dataA = new double[bufferSize];
             dataB = new double[bufferSize];
@@ -1783,7 +1783,7 @@ namespace ServoGUI.SERVO
             int tval = Convert.ToInt32(value);
             ConvertIntToBytes(tval, val);
 
-            msg = new ConveyorMsg(this.Address, 1, new byte[] {
+            msg = new ConveyorMsg(this.Address, (uint)regs.DATA_COMMAND, new byte[] {
                         ((byte)(dataCommands.CYCLE_MOTOR)),val[0],val[1],val[2] }, false);
             this.Machine.send(msg);
 
@@ -1860,7 +1860,7 @@ namespace ServoGUI.SERVO
             get 
             {
                 
-                int tracelength = (1024 * NumTracesExpected);
+                int tracelength = (Constants.TRACESIZE * NumTracesExpected);
                 int recvlength = NumTraceARcvd + NumTraceBRcvd + NumTraceCRcvd + NumTraceDRcvd;
                 float percent = (float)(recvlength) / (float)tracelength;
                 percent *= 100;
@@ -2117,7 +2117,7 @@ namespace ServoGUI.SERVO
                     value |= msg.DataBytes[4] << 16;
                     value |= msg.DataBytes[3] << 8;
                     value |= msg.DataBytes[2];
-                    if (index < 1024)
+                    if (index < Constants.TRACESIZE)
                     {
                         TraceA_Rcvd[index] = true;
                         TraceA[index] = value;
@@ -2133,7 +2133,7 @@ namespace ServoGUI.SERVO
                     value |= msg.DataBytes[3] << 8;
                     value |= msg.DataBytes[4] << 16;
                     value |= msg.DataBytes[5] << 24;
-                    if (index < 1024)
+                    if (index < Constants.TRACESIZE)
                     {
                         TraceB_Rcvd[index] = true;
                         TraceB[index] = value;
@@ -2149,7 +2149,7 @@ namespace ServoGUI.SERVO
                     value |= msg.DataBytes[3] << 8;
                     value |= msg.DataBytes[4] << 16;
                     value |= msg.DataBytes[5] << 24;
-                    if (index < 1024)
+                    if (index < Constants.TRACESIZE)
                     {
                         TraceC_Rcvd[index] = true;
                         TraceC[index] = value;
@@ -2165,7 +2165,7 @@ namespace ServoGUI.SERVO
                     value |= msg.DataBytes[3] << 8;
                     value |= msg.DataBytes[4] << 16;
                     value |= msg.DataBytes[5] << 24;
-                    if (index < 1024)
+                    if (index < Constants.TRACESIZE)
                     {
                         TraceD_Rcvd[index] = true;
                         TraceD[index] = value;
