@@ -123,7 +123,7 @@ namespace SuperCpu.UsbApi
             debugInterface.AddPostMsgData("USB_DebugCommand", bcmd, 
                 (bytes => {
                         UsbMessageHeader header = new UsbMessageHeader();
-                        byte[] data = new byte[512];
+                        byte[] data = new byte[UsbApi.PACKET_SZ];
 
                         if (!ParseUsbMessage(ref bytes, ref header, ref data))
                         {
@@ -160,7 +160,7 @@ namespace SuperCpu.UsbApi
             bool parseError = false;
 
             byte[] bcmd = Conversions.StructureToByteArray(command);
-            byte[] data = new byte[512];
+            byte[] data = new byte[UsbApi.PACKET_SZ];
              
             debugInterface.AddPostMsgData("USB_DebugCommand", bcmd,
                 (bytes => {
@@ -218,7 +218,7 @@ namespace SuperCpu.UsbApi
             statusInterface.AddMsgData("USB_GetStatus",
                 (bytes => {
                         UsbMessageHeader header = new UsbMessageHeader();
-                        byte[] data = new byte[512];
+                        byte[] data = new byte[UsbApi.PACKET_SZ];
                         
                         if (!ParseUsbMessage(ref bytes, ref header, ref data))
                         {
@@ -341,14 +341,14 @@ namespace SuperCpu.UsbApi
             hdr.ErrorCode = kvs.GetInt("ErrorCode");
             hdr.PayloadSize = kvs.GetInt("PayloadSize");
 
-            if(hdr.PayloadSize != 512)
+            if(hdr.PayloadSize != UsbApi.PACKET_SZ)
             {
                 return false;
             }
 
             byte[] payload = msg.Skip(markerIndex + UsbMessageHeader.endOfHeaderMarker.Length).ToArray(); 
 
-            if(payload.Length != 512)
+            if(payload.Length != UsbApi.PACKET_SZ)
             {
                 return false;
             }
