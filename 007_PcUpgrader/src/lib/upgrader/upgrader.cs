@@ -374,7 +374,7 @@ namespace Beltavel
 
 						// The callback for PUT_FILE_DATA should properly drop the data on the floor after service.
 
-						Transport.EnqueueOutputMessageRequireResponse(GetUpgraderUsbHandle(), 1, buf, (ushort)(thismessage + 1));
+						Transport.EnqueueOutputMessageRequireResponse(GetUpgraderUsbHandle(), (byte)DomainIdType.UPGRADER_DOMAIN, buf, (ushort)(thismessage + 1));
 
 						PuttingFilePosition += thismessage;
 						var PercentDone = (100.0 * PuttingFilePosition / PuttingFileLength);   // the 100 makes it calculate floats
@@ -500,14 +500,14 @@ namespace Beltavel
 			ThisBuffer[0] = (byte)CommandId;
 			System.Array.Copy(ThisCommandData, 0, ThisBuffer, 1, ThisCommandData.Length);
 			ThisBuffer[1 + ThisCommandData.Length] = 0x00;
-			Transport.EnqueueOutputMessageRequireResponse(GetUpgraderUsbHandle(), 1, ThisBuffer, (ushort)ThisBuffer.Length);
+			Transport.EnqueueOutputMessageRequireResponse(GetUpgraderUsbHandle(), (byte)DomainIdType.UPGRADER_DOMAIN, ThisBuffer, (ushort)ThisBuffer.Length);
 		}
 
 		private static void SendSimpleCommand(MessageId CommandId)
 		{
 			byte[] ThisBuffer = new byte[1];
 			ThisBuffer[0] = (byte)CommandId;
-			Transport.EnqueueOutputMessageRequireResponse(GetUpgraderUsbHandle(), 1, ThisBuffer, 1);
+			Transport.EnqueueOutputMessageRequireResponse(GetUpgraderUsbHandle(), (byte)DomainIdType.UPGRADER_DOMAIN, ThisBuffer, 1);
 		}
 
 		// This callback will respond to every messagedata item sent from the target that had an ID property of 1
@@ -533,7 +533,7 @@ namespace Beltavel
 		{
 			Wake = new AutoResetEvent(false);
 			MostRecentResponse = new Response();
-			Transport.RegisterGlobalListener(1, GlobalListener);
+			Transport.RegisterGlobalListener((byte)DomainIdType.UPGRADER_DOMAIN, GlobalListener);
 		}
 
 		private static AutoResetEvent Wake;
