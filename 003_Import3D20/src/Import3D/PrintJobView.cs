@@ -114,9 +114,9 @@ namespace Import3D
 
         void AddJobNameCommand(string filename)
         {
-            var junkCommand = "JOBNAMEW()";
+            var commandName = "JOBNAMEW()";
 
-            var junkBytes = System.Text.Encoding.ASCII.GetBytes(junkCommand);
+            var commandBytes = System.Text.Encoding.ASCII.GetBytes(commandName);
             var filenameOnly = Path.GetFileName(filename);
 
             if (String.IsNullOrEmpty(filenameOnly))
@@ -125,11 +125,11 @@ namespace Import3D
             }
 
             var filenameBytes = System.Text.Encoding.Unicode.GetBytes(filenameOnly);
-            var paddedBytes = new byte[junkBytes.Length + 1 + filenameBytes.Length + 2];
+            var paddedBytes = new byte[commandBytes.Length + 1 + filenameBytes.Length + 2];
 
-            junkBytes.CopyTo(paddedBytes, 0);
-            paddedBytes[junkBytes.Length] = 0;
-            filenameBytes.CopyTo(paddedBytes, junkBytes.Length + 1);
+            commandBytes.CopyTo(paddedBytes, 0);
+            paddedBytes[commandBytes.Length] = 0;
+            filenameBytes.CopyTo(paddedBytes, commandBytes.Length + 1);
             paddedBytes[paddedBytes.Length - 1] = 0;
             paddedBytes[paddedBytes.Length - 2] = 0;
 
@@ -138,18 +138,18 @@ namespace Import3D
 
         void AddPowerTableCommand()
         {
-            var junkCommand = "POWERTABLE()";
-            var junkBytes = System.Text.Encoding.ASCII.GetBytes(junkCommand);
+            var commandName = "POWERTABLE()";
+            var commandBytes = System.Text.Encoding.ASCII.GetBytes(commandName);
 
-            var paddedBytes = new byte[junkBytes.Length + 1 + 1024];  // 256 4-byte values
+            var paddedBytes = new byte[commandBytes.Length + 1 + 1024];  // 256 4-byte values
 
-            junkBytes.CopyTo(paddedBytes, 0);
-            paddedBytes[junkBytes.Length] = 0;
+            commandBytes.CopyTo(paddedBytes, 0);
+            paddedBytes[commandBytes.Length] = 0;
 
             for (var i = 0; i <= 255; ++i)
             {
                 var powerValue = (uint)(1000 * i) / 255;
-                var index = (junkBytes.Length + 1) + i * 4;
+                var index = (commandBytes.Length + 1) + i * 4;
 
                 paddedBytes[index] = (byte)(powerValue & 0x000000FFU);
                 paddedBytes[index + 1] = (byte)((powerValue & 0x0000FF00U) >> 8);
@@ -161,18 +161,18 @@ namespace Import3D
 
         void AddPowerTable3DCommand()
         {
-            var junkCommand = "POWERTHREEDEE()";
-            var junkBytes = System.Text.Encoding.ASCII.GetBytes(junkCommand);
+            var commandName = "POWERTHREEDEE()";
+            var commandBytes = System.Text.Encoding.ASCII.GetBytes(commandName);
 
-            var paddedBytes = new byte[junkBytes.Length + 1 + 64];  // 16 4-byte values
+            var paddedBytes = new byte[commandBytes.Length + 1 + 64];  // 16 4-byte values
 
-            junkBytes.CopyTo(paddedBytes, 0);
-            paddedBytes[junkBytes.Length] = 0;
+            commandBytes.CopyTo(paddedBytes, 0);
+            paddedBytes[commandBytes.Length] = 0;
 
             for (var i = 0; i <= 15; ++i)
             {
                 var powerValue = (uint)(1000 * i) / 15;
-                var index = (junkBytes.Length + 1) + i * 4;
+                var index = (commandBytes.Length + 1) + i * 4;
 
                 paddedBytes[index] = (byte)(powerValue & 0x000000FFU);
                 paddedBytes[index + 1] = (byte)((powerValue & 0x0000FF00U) >> 8);
@@ -311,15 +311,15 @@ namespace Import3D
 
         void SetUpCell(PrintParams pp)
         {
-            var junkCommand = "PENS(8)";
-            var junkBytes = System.Text.Encoding.ASCII.GetBytes(junkCommand);
+            var commandName = "PENS(8)";
+            var commandBytes = System.Text.Encoding.ASCII.GetBytes(commandName);
             var bytes = pp.PenParams[0].Bytes;
 
-            var paddedBytes = new byte[junkBytes.Length + 1 + 8 * bytes.Length];
-            junkBytes.CopyTo(paddedBytes, 0);
-            paddedBytes[junkBytes.Length] = 0;
+            var paddedBytes = new byte[commandBytes.Length + 1 + 8 * bytes.Length];
+            commandBytes.CopyTo(paddedBytes, 0);
+            paddedBytes[commandBytes.Length] = 0;
 
-            var index = junkBytes.Length + 1;
+            var index = commandBytes.Length + 1;
 
             for (var i = 0; i <= 7; ++i)
             {
