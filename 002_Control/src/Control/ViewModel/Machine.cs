@@ -1583,14 +1583,14 @@ namespace Control.ViewModel
         {
             get
             {
-                var first5 = Server.Abort.Aborts.Values.SelectMany(vm => vm.Messages).ToList();
-                if (first5.Count() == 0)
+                var abortMessages = Server.Abort.Aborts.Values.SelectMany(vm => vm.Messages).ToList();
+                if (abortMessages.Count() == 0)
                     return string.Empty;
-                KeyValuePair<string, string> first = first5[0];
+                KeyValuePair<string, string> first = abortMessages[0];
                 string reasonStr = " (" + first.Value;
-                if (first5.Count > 1)
+                if (abortMessages.Count > 1)
                 {
-                    reasonStr += ", " + string.Format(transtext["{0} more"], first5.Count - 1);
+                    reasonStr += ", " + string.Format(transtext["{0} more"], abortMessages.Count - 1);
                 }
                 reasonStr += ")";
                 reasonStr = transtext["on"] + " " + reasonStr;

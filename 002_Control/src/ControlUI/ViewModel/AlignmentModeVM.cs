@@ -272,7 +272,7 @@ namespace Control.ViewModel
 
         public bool IsStopped { get { return Machine.IsStopped && Machine.IsIdle; } }
 
-        public bool IsBeltaVelboEnabled { get { return IsStopped && sWhichLaserList.Count >= 1; } }
+        public bool IsLaserComboEnabled { get { return IsStopped && sWhichLaserList.Count >= 1; } }
 
         public bool IsFreqComboEnabled { get { return IsStopped && FreqList != null && FreqList.Length >= 1; } }
 

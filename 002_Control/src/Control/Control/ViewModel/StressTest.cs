@@ -17,7 +17,7 @@ namespace Control.ViewModel
         private readonly Stopwatch sinceStarted = new Stopwatch();
         private List<HttpInterface> interfaces;
 
-        private HttpInterface testInerface1
+        private HttpInterface previewInterface
         {
             get
             {
@@ -25,7 +25,7 @@ namespace Control.ViewModel
             }
         }
 
-        private HttpInterface testInerface2
+        private HttpInterface estimateInterface
         {
             get
             {
@@ -33,7 +33,7 @@ namespace Control.ViewModel
             }
         }
 
-        private HttpInterface testInerface3
+        private HttpInterface logInterface
         {
             get
             {
@@ -255,7 +255,7 @@ namespace Control.ViewModel
             if (page == null) { return; }
 
             string cmd = @"Preview&JobId=" + page.Job.IdString + (page.PageNo == 0 ? string.Empty : @"&Page=" + page.PageNo) + @"&Zoom=4&Width=1500&Height=1000";
-            testInerface1.AddMsgData(cmd, (byte[] reply) =>
+            previewInterface.AddMsgData(cmd, (byte[] reply) =>
             {
                 NextPreview(page.PageId);
                 cu.Trace(@"Test Preview size " + reply.Length);
@@ -272,7 +272,7 @@ namespace Control.ViewModel
             if (!IsRunning || estimatePageId == null) { return; }
             u.TrySilent("Estimation", () =>
             {
-                testInerface2.AddMsgString(@"JobOp&" + estimatePageId.ToUrlString() + @"&op=estimate&param=getProgress", (string reply) =>
+                estimateInterface.AddMsgString(@"JobOp&" + estimatePageId.ToUrlString() + @"&op=estimate&param=getProgress", (string reply) =>
                 {
                     var kvs = Utils.GetKVSReply(reply); if (kvs == null) { return; }
                     string text = kvs.GetString(@"status");
@@ -304,7 +304,7 @@ namespace Control.ViewModel
             addLaserIndices(page.Job.EstimatorLaserIndex3, 3);
 
             estimatePageId = page.PageId;
-            testInerface2.AddMsgData(cmd, (byte[] reply) =>
+            estimateInterface.AddMsgData(cmd, (byte[] reply) =>
             {
             });
 
@@ -326,7 +326,7 @@ namespace Control.ViewModel
             if (!IsRunning) { return; }
 
             string cmd = @"SubscribeToLogMessages&TimePeriod=All&test=true";
-            testInerface3.AddMsgData(cmd, (byte[] reply) =>
+            logInterface.AddMsgData(cmd, (byte[] reply) =>
             {
                 //not much to do with the reply
                 NextLog();

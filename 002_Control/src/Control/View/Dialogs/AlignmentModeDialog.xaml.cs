@@ -35,7 +35,7 @@ namespace Control.View.Dialogs {
 
 			TogglePointerButton.Click += (sender, args) => alignVM.ToggleDiode();
 
-			BeltaVelbo.SelectionChanged += (sender, args) => alignVM.OnLaserChanged();
+			LaserCombo.SelectionChanged += (sender, args) => alignVM.OnLaserChanged();
 
 			DefaultButton.Click += async (sender, args) => await alignVM.DefaultsAsync();
 		}

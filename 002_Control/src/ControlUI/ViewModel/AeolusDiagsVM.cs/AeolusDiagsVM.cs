@@ -542,7 +542,7 @@ namespace Control.ViewModel
 
         void GetDiagnostics(KVS kvs)
         {
-            if (StopTheThing)
+            if (closed)
                 return;
             KVSToData(kvs);
             Server.GetAeolusDiags(kvs2 => { GetDiagnostics(kvs2); });
@@ -643,7 +643,7 @@ namespace Control.ViewModel
 
         public void Close()
         {
-            StopTheThing = true;
+            closed = true;
         }
 
         string Stringify(double value, string units)
@@ -653,6 +653,6 @@ namespace Control.ViewModel
             return value.ToInvariantString() + " " + units;
         }
 
-        bool StopTheThing = false;
+        bool closed = false;
     }
 }

@@ -2073,11 +2073,11 @@ namespace Control.ViewModel
 			}
 			else if (jobIdsToGetParamsFromServer.Count() > 0)
 			{
-				var requestApresent = jobIdsToGetParamsFromServer.ToArray();
-				foreach (var ja in requestApresent)
+				var pendingJobIds = jobIdsToGetParamsFromServer.ToArray();
+				foreach (var ja in pendingJobIds)
 					jobIdsToGetParamsFromServer.Remove(ja);
 				
-				foreach (var jobId in requestApresent)
+				foreach (var jobId in pendingJobIds)
 				{
 					if (!await GetJobParamsAsync(jobId))
 						jobIdsToGetParamsFromServer.Add(jobId);

@@ -112,7 +112,7 @@ namespace Control.ViewModel
 
       public AbortCode(KVS kvs)
          : this    (kvs.GetInt      ("Code")            ,
-                    ToErial(kvs.GetString("Text"))       ,
+                    WithoutLonePeriod(kvs.GetString("Text"))       ,
                     kvs.GetString   ("Title")             ,
                     (enRecommendedActions)kvs.GetInt   ("RecommendedAction"),
                     kvs.GetString   ("Param")             )
@@ -124,7 +124,7 @@ namespace Control.ViewModel
 
       #region Private methods
 
-      private static string ToErial(string text)
+      private static string WithoutLonePeriod(string text)
       {
          if (text.Count(ch => ch == '.') == 1)
             return text.Replace(".", "");
