@@ -306,7 +306,7 @@ namespace Control
                 switch (key)
                 {
                     case Key.T:
-                        if((int)Server.LoginVM.CurrentUser.Access >= 3)
+                        if(Server.LoginVM.CurrentUser.Access >= Imported.AccessLevels.FullControl)
                           App.GlobalSettings.TestMode= !App.GlobalSettings.TestMode;
                         break;
 

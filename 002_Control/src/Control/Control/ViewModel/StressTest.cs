@@ -160,9 +160,9 @@ namespace Control.ViewModel
 
             var dispatcher = Application.Current.Dispatcher;
             interfaces = new List<HttpInterface>();
-            interfaces.Add(new HttpInterface(dispatcher, OnConnectionStatusChanged, Server.ServerHost, 2223u, "test1"));
-            interfaces.Add(new HttpInterface(dispatcher, OnConnectionStatusChanged, Server.ServerHost, 2223u, "test2"));
-            interfaces.Add(new HttpInterface(dispatcher, OnConnectionStatusChanged, Server.ServerHost, 2223u, "test3"));
+            interfaces.Add(new HttpInterface(dispatcher, OnConnectionStatusChanged, Server.ServerHost, Constants.IPPortNumber, "test1"));
+            interfaces.Add(new HttpInterface(dispatcher, OnConnectionStatusChanged, Server.ServerHost, Constants.IPPortNumber, "test2"));
+            interfaces.Add(new HttpInterface(dispatcher, OnConnectionStatusChanged, Server.ServerHost, Constants.IPPortNumber, "test3"));
 
             //start preview cycling
             NextPreview(null);

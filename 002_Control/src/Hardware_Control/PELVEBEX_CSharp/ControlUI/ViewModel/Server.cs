@@ -117,20 +117,20 @@ namespace Control.ViewModel
 			SystemInfo = new ObservableDictionary<string, string>();
 
 			var setConnected = new Action<bool>((b) => { IsConnected = b; });
-			interfaces.Add(thumbnailsDownloader = new HttpInterface(dispatcher, setConnected, host, 2223, "thumbnailsDownloader"));
+			interfaces.Add(thumbnailsDownloader = new HttpInterface(dispatcher, setConnected, host, Constants.IPPortNumber, "thumbnailsDownloader"));
 			thumbnailsDownloader.PerformanceMonitor = PerformanceMonitor;
-			interfaces.Add(commandsSender = new HttpInterface(dispatcher, setConnected, host, 2223, "commandsSender"));
+			interfaces.Add(commandsSender = new HttpInterface(dispatcher, setConnected, host, Constants.IPPortNumber, "commandsSender"));
 			commandsSender.PerformanceMonitor = PerformanceMonitor;
-			interfaces.Add(previewDownloader = new HttpInterface(dispatcher, setConnected, host, 2223, "previewDownloader"));
+			interfaces.Add(previewDownloader = new HttpInterface(dispatcher, setConnected, host, Constants.IPPortNumber, "previewDownloader"));
 			previewDownloader.PerformanceMonitor = PerformanceMonitor;
-			interfaces.Add(cameraDownloader = new HttpInterface(dispatcher, setConnected, host, 2223, "cameraDownloader"));
+			interfaces.Add(cameraDownloader = new HttpInterface(dispatcher, setConnected, host, Constants.IPPortNumber, "cameraDownloader"));
 			cameraDownloader.PerformanceMonitor = PerformanceMonitor;
-			interfaces.Add(signalsReceiver = new HttpInterface(dispatcher, setConnected, host, 2223, "signalsReceiver"));
+			interfaces.Add(signalsReceiver = new HttpInterface(dispatcher, setConnected, host, Constants.IPPortNumber, "signalsReceiver"));
 			signalsReceiver.PerformanceMonitor = PerformanceMonitor;
-			interfaces.Add(logMessagesReceiver = new HttpInterface(dispatcher, setConnected, host, 2223, "logMessagesReceiver"));
+			interfaces.Add(logMessagesReceiver = new HttpInterface(dispatcher, setConnected, host, Constants.IPPortNumber, "logMessagesReceiver"));
 			logMessagesReceiver.PerformanceMonitor = PerformanceMonitor;
 			logMessagesReceiver.Priority = System.Threading.ThreadPriority.Lowest;
-			interfaces.Add(infoGetter = new HttpInterface(dispatcher, setConnected, host, 2223, "infoGetter"));
+			interfaces.Add(infoGetter = new HttpInterface(dispatcher, setConnected, host, Constants.IPPortNumber, "infoGetter"));
 			infoGetter.PerformanceMonitor = PerformanceMonitor;
 			LoginVM = new LoginVM();
 			Abort = new AbortVM();
@@ -2723,7 +2723,7 @@ namespace Control.ViewModel
 
 		internal async Task GatherInfoAsync(string outputZipFile)
 		{
-			var zipGetter = new HttpInterface(dispatcher, b => { }, ServerHost, 2223, "zipGetter");
+			var zipGetter = new HttpInterface(dispatcher, b => { }, ServerHost, Constants.IPPortNumber, "zipGetter");
 			var gatherReply = Utils.GetKVSReply(await zipGetter.AddMsgStringAsync("GatherInfo"));
 			if (gatherReply == null)
 				throw new UserException(transtext["Server did not respond"]);
