@@ -1153,7 +1153,7 @@ namespace Control.ViewModel
                 double yInches = CurrentPosition.Y / PixelsPerInch;
                 var culture = System.Globalization.CultureInfo.InvariantCulture;
                 return zoomStr + (IsMetric ?
-                    string.Format(culture, "({0:0.0}, {1:0.0})",  xInches * 25.4, yInches * 25.4) :  // mm
+                    string.Format(culture, "({0:0.0}, {1:0.0})",  xInches * Constants.MMinInch, yInches * Constants.MMinInch) :  // mm
                     string.Format(culture, "({0:0.000}, {1:0.000})", xInches,     yInches));
             }
         }

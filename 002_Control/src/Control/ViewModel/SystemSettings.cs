@@ -227,7 +227,7 @@ namespace Control.ViewModel {
             AutomationUseMessages = false;
 
             AutomationInputFunctions = new ObservableCollection<AutomationInputFunctionSpec>();
-            for (uint i = 1; i <= 6; i++)
+            for (uint i = 1; i <= autoportdefs.NAUTOMATIONINPUTS; i++)
             {
                 var spec = new AutomationInputFunctionSpec
                 {
@@ -251,7 +251,7 @@ namespace Control.ViewModel {
             }
 
             AutomationOutputEvents = new ObservableCollection<AutomationOutputEventSpec>();
-            for (uint i = 1; i <= 2; i++)
+            for (uint i = 1; i <= autoportdefs.NAUTOMATIONOUTPUTS; i++)
             {
                 var spec = new AutomationOutputEventSpec
                 {
@@ -379,7 +379,7 @@ namespace Control.ViewModel {
 
             kvs.SetValue("AutomationUseMessages", AutomationUseMessages);
 
-            for (var i = 1; i <= 6; ++i)
+            for (var i = 1; i <= autoportdefs.NAUTOMATIONINPUTS; ++i)
             {
                 var spec = AutomationInputFunctions[i - 1];
                 kvs.SetValue(String.Format("AutomationInputFunction{0}", i), (uint)spec.InputFunction);
@@ -390,7 +390,7 @@ namespace Control.ViewModel {
                     kvs.SetValue(String.Format("AutomationInputMessage{0}", i), spec.MessageText);
             }
 
-            for (var i = 1; i <= 2; ++i)
+            for (var i = 1; i <= autoportdefs.NAUTOMATIONOUTPUTS; ++i)
             {
                 var spec = AutomationOutputEvents[i - 1];
                 kvs.SetValue(String.Format("AutomationOutputEvent{0}", i), (uint)spec.OutputEvent);
@@ -415,7 +415,7 @@ namespace Control.ViewModel {
             if(kvs.GetBool("AutomationUseMessages", out useMessages))
                 AutomationUseMessages = useMessages;
 
-            for (var i = 1; i <= 6; ++i)
+            for (var i = 1; i <= autoportdefs.NAUTOMATIONINPUTS; ++i)
             {
                 var spec = AutomationInputFunctions[i-1];
                 spec.Slot = (uint)i;
@@ -431,7 +431,7 @@ namespace Control.ViewModel {
                     spec.MessageText = messageText;
             }
 
-            for (var i = 1; i <= 2; ++i)
+            for (var i = 1; i <= autoportdefs.NAUTOMATIONOUTPUTS; ++i)
             {
                 var spec = AutomationOutputEvents[i-1];
                 spec.Slot = (uint)i;
@@ -868,7 +868,7 @@ namespace Control.ViewModel {
             var culture = System.Globalization.CultureInfo.InvariantCulture;
             if (Metric) {
                 var thousandths = coordMils / 1000;
-                var coordmm = thousandths * 25.4;
+                var coordmm = thousandths * Constants.MMinInch;
                 return coordmm.ToString(bThickness ? "N2" : "N1", culture);
             }
             var inches = coordMils / 1000;
@@ -881,7 +881,7 @@ namespace Control.ViewModel {
         public double InchesToCurrentUnits(double inches) {
             if (!Metric)
                 return inches;
-            return inches * 25.4;
+            return inches * Constants.MMinInch;
         }
 
         /// <summary>
@@ -892,7 +892,7 @@ namespace Control.ViewModel {
         public double CurrentUnitsToInches(double units) {
             if (!Metric)
                 return units;
-            return units / 25.4;
+            return units / Constants.MMinInch;
         }
         #endregion
         #region Methods
