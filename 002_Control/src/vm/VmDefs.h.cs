@@ -57,10 +57,10 @@ namespace Imported
 		public const int FAN_POSTRUNTIME = 300000;
 		public const int TIMEOUT_WRITEDATA	= 100000;
 
-		public const int NO_LASERS		= 0;		// VLS-118486
-		public const int TOP_LASER_ON	= 256;		// VLS-118486
-		public const int BOTTOM_LASER_ON= 512;		// VLS-118486
-		public const int BOTH_LASERS_ON = 768;		// VLS-118486
+		public const int NO_LASERS		= 0;
+		public const int TOP_LASER_ON	= 256;
+		public const int BOTTOM_LASER_ON= 512;
+		public const int BOTH_LASERS_ON = 768;
 
 		// Universal Unit Factors
 		public const int UNIT_INCHES = 0;

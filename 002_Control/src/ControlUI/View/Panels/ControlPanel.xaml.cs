@@ -22,7 +22,7 @@ namespace Control.View.Panels
             homexyButton.Click += (sender, args) => Server.SendVmSignalNoReply(VMSIGNALS.SIGNAL_HOMEXY);
             homezButton.Click += (sender, args) =>
             {
-                View.Dialogs.PELVEBEXMessageBox.AskYesNo((string)App.VM.transtext["Are you sure you want to home Z axis?"], 
+                View.Dialogs.PELVEBEXMessageBox.AskYesNo(App.VM.transtext["Are you sure you want to home Z axis?"], 
                     b =>
                     {
                         if (b)
