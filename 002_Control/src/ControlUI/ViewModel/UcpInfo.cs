@@ -46,9 +46,9 @@ namespace Control.ViewModel
 			int n = (int)model;
 			if(n > 0 && n < 1024)
 			{
-				if((int)laserInfo[0].ID != 0 ||
-					(int)laserInfo[1].ID != 0 ||
-					(int)laserInfo[2].ID != 0)
+				if(laserInfo[0].ID != LaserId.LASERID_NULL ||
+					laserInfo[1].ID != LaserId.LASERID_NULL ||
+					laserInfo[2].ID != LaserId.LASERID_NULL)
 				{
 					if(section.Length == 0)
 						section = SETTINGS;

@@ -285,12 +285,12 @@ namespace Control.ViewModel
             WavelengthMicronHundredths = kvs.GetUInt(prefix + "LaserWavelength");
             Version = kvs.GetString(prefix + "LaserVersion");
 
-            return (uint)ID != 0; // laser ID 0 is none
+            return ID != LaserId.LASERID_NULL; // laser ID 0 is none
         }
 
         public string ToStringNoVersion()
         {
-            if ((uint)ID == 0)
+            if (ID == LaserId.LASERID_NULL)
                 return App.VM.transtext["None"];
 
             return WattsString() + " " + ModeString() + " " + WavelengthString();
