@@ -398,7 +398,7 @@ namespace Control.ViewModel
             get { return -0.5; }   // Computed z 500 mils above file surface
         }
 
-        public bool HasAoelus
+        public bool HasAeolus
         {
             get { return CheckBoard("Aeolus"); }
         }

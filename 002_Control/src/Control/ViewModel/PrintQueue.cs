@@ -185,7 +185,7 @@ namespace Control.ViewModel
                 cu.Trace("Deleted " + deleted + " image files");
         }
 
-        internal void DeletedCachedFilesNotInQueue()
+        internal void DeleteCachedFilesNotInQueue()
         {
             DeletePreviewFiles(false);
         }

@@ -204,7 +204,7 @@ namespace Control.ViewModel
 					await GetLatestVersionAsync();
 					break;
 				case SOFTWARE_UPDATE_STATES.GET_BETA_VERSION:
-					await GetBetaVersionASync();
+					await GetBetaVersionAsync();
 					break;
 				case SOFTWARE_UPDATE_STATES.CLOSE_CONNECTION:
 					await CloseConnectionAsync();
@@ -265,7 +265,7 @@ namespace Control.ViewModel
 			SoftwareUpdateState = SOFTWARE_UPDATE_STATES.GET_BETA_VERSION;
 		}
 
-		private async Task GetBetaVersionASync()
+		private async Task GetBetaVersionAsync()
 		{
 			KVS kvs = await Server.SoftwareUpdateAPIAsync(
 				"GetBetaVersion",

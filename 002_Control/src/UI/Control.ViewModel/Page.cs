@@ -153,7 +153,7 @@ namespace Control.ViewModel
             relocation = new RELOCPOINT();
             Duplication = new ImageDuplication();
 
-            ShoudRequestEstimationStatus = true;
+            ShouldRequestEstimationStatus = true;
         }
 
         private static Page dummyPage;
@@ -421,7 +421,7 @@ namespace Control.ViewModel
         }
 
         private bool shouldRequestEstimationStatus;
-        public bool ShoudRequestEstimationStatus
+        public bool ShouldRequestEstimationStatus
         {
             get
             {
@@ -434,7 +434,7 @@ namespace Control.ViewModel
                     return;
                 }
                 shouldRequestEstimationStatus = value;
-                RaisePropertyChanged(() => ShoudRequestEstimationStatus);
+                RaisePropertyChanged(() => ShouldRequestEstimationStatus);
             }
         }
 
@@ -543,7 +543,7 @@ namespace Control.ViewModel
             else
             {
                 Server.EstimatePage(PageId);
-                ShoudRequestEstimationStatus = true;
+                ShouldRequestEstimationStatus = true;
             }
         }
 
@@ -570,7 +570,7 @@ namespace Control.ViewModel
             IsWaiting = status == "waiting";
 
             // Keep asking the server for an update only while it is estimating or waiting
-            ShoudRequestEstimationStatus = IsEstimating || IsWaiting;
+            ShouldRequestEstimationStatus = IsEstimating || IsWaiting;
 
             // Server can indicate weird values, we want to negate them
             EstimationProgress = IsEstimating ? progress : 0;
@@ -700,7 +700,7 @@ namespace Control.ViewModel
             // create our empty file with the correct name
             File.Create(clientFileName).Dispose();
 
-            server.GetPreviewDownoader().AddMsgString("GetPreviewInfo&" + PageId.ToUrlString(), delegate(string reply)
+            server.GetPreviewDownloader().AddMsgString("GetPreviewInfo&" + PageId.ToUrlString(), delegate(string reply)
             {
                 var list = Server.StringToKvsList(reply);
 
@@ -724,7 +724,7 @@ namespace Control.ViewModel
                     PreviewDownloadCounter++;
                     try
                     {
-                        server.GetPreviewDownoader().AddPostMsgData("GetPreviewFileChunk" + "&offset=" + offset.ToInvariantString() + "&chunksize=" + chunkMegs.ToInvariantString()
+                        server.GetPreviewDownloader().AddPostMsgData("GetPreviewFileChunk" + "&offset=" + offset.ToInvariantString() + "&chunksize=" + chunkMegs.ToInvariantString()
                         // data: UTF-8 encoded server path to our preview file
                         , Encoding.UTF8.GetBytes(serverFileName)
                         // got the reply back with some data
@@ -782,7 +782,7 @@ namespace Control.ViewModel
             PreviewDownloadCounter++;
             try
             {
-                server.GetPreviewDownoader().AddMsgString(msg, delegate(string reply)
+                server.GetPreviewDownloader().AddMsgString(msg, delegate(string reply)
                 {
                     List<KVS> list = Server.StringToKvsList(reply);
 

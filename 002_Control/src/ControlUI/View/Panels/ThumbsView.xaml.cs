@@ -41,7 +41,7 @@ namespace Control.View.Panels
 				listBox.SelectedItem = job;
 		}
 
-		private void thumbanil_MouseDown(object sender, MouseButtonEventArgs e)
+		private void Thumbnail_MouseDown(object sender, MouseButtonEventArgs e)
 		{
 			if (e.ClickCount >= 2)
 				OnMenuItem_Open(sender, null);

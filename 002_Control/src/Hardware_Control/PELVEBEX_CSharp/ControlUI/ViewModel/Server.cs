@@ -764,7 +764,7 @@ namespace Control.ViewModel
 			}
 		}
 
-        public HttpInterface GetPreviewDownoader()
+        public HttpInterface GetPreviewDownloader()
         {
             return previewDownloader;
         }
@@ -1424,7 +1424,7 @@ namespace Control.ViewModel
 				}
 			}
 			PrintQueue.FilterJobs();
-			PrintQueue.DeletedCachedFilesNotInQueue();
+			PrintQueue.DeleteCachedFilesNotInQueue();
 			try
 			{
 				// if a specific page was requested, remember it as the page to switch to
