@@ -25,7 +25,7 @@ namespace CommonCS
 
         private const int colID = 0;
         private const int colEnglish = 1;
-        private const string colNumberColumID = "ID";
+        private const string idColumnHeader = "ID";
 
         public void Load(string odsFileName, string tableName, string language)
 		{
@@ -104,7 +104,7 @@ namespace CommonCS
 			            a = a,
 			            id = a.columns[colID],
 		            })
-		            .Where(a => a.id != colNumberColumID)
+		            .Where(a => a.id != idColumnHeader)
 		            .Select(a => new
 		            {
 			            a = a,
@@ -198,8 +198,7 @@ namespace CommonCS
                 {
                     entry.Extract(stream);
                     stream.Seek(0, SeekOrigin.Begin);
-                    var xd = XDocument.Load(XmlReader.Create(stream));
-                    return xd;
+                    return XDocument.Load(XmlReader.Create(stream));
                 }
             }
         }

@@ -16,11 +16,11 @@ namespace PcUpgrader
 
         public bool Cancelled = false;
 
-        public WaitingForConnection(bool ag)
+        public WaitingForConnection(bool advancedGui)
         {
             InitializeComponent();
             PreviewKeyDown += WaitingForConnection_PreviewKeyDown;
-            AdvancedGui = ag;
+            AdvancedGui = advancedGui;
             ConnectTimer = new System.Windows.Threading.DispatcherTimer();
             ConnectTimer.Interval = new TimeSpan(0, 0, 1);
             ConnectTimer.Tick += ConnectTimer_Tick;

@@ -73,12 +73,12 @@ namespace Beltavel
 			public DateTime date;
 			public bool is_dir;
 
-			public DirectoryEntry(string fn, Int64 sz, DateTime dt, bool id)
+			public DirectoryEntry(string fn, Int64 sz, DateTime dt, bool isDirectory)
 			{
 				filename = fn;
 				size = sz;
 				date = dt;
-				is_dir = id;
+				is_dir = isDirectory;
 			}
 		}
 
