@@ -312,8 +312,8 @@ namespace ServoGUI.GUI
 
 		public void GenerateTrajGraph(int[] XSteps, int[] YSteps, uint[] Dwells, uint nNumOfDwells)
 		{
-            var xInd = (int) 0;
-            var yInd = (int) 0;
+            var xInd = 0;
+            var yInd = 0;
 
             if (nNumOfDwells > 10)
             {

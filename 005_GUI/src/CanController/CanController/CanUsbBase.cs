@@ -92,7 +92,7 @@ namespace CanController
 
         public void SendData(ConveyorMsg msg)
         {
-            SendData((int)msg.Address, (UInt32)msg.CanAddress, (uint) msg.Register, msg.DataBytes, (int)msg.Length, msg.IsRead);
+            SendData((int)msg.Address, (UInt32)msg.CanAddress, msg.Register, msg.DataBytes, (int)msg.Length, msg.IsRead);
         }
 
     protected byte[] RxBuffer = new byte[CAN_RX_BUFFER_SIZE];
@@ -204,7 +204,7 @@ namespace CanController
                 "Conveyor Zone", MessageBoxButtons.OKCancel,
                 MessageBoxIcon.Question) == DialogResult.OK)
             {
-                byte[] x = new byte[1] { (int)10 };
+                byte[] x = new byte[1] { 10 };
 
                 SendData((int)canaddr, 0, 0, x, 1, false);
 
@@ -225,7 +225,7 @@ namespace CanController
                 "Conveyor Zone", MessageBoxButtons.OKCancel,
                 MessageBoxIcon.Question) == DialogResult.OK)
             {
-                byte[] x = new byte[1] { (int)10 };
+                byte[] x = new byte[1] { 10 };
 
                 SendData((int)canaddr, 0, 0, x, 1, false);
 
