@@ -166,14 +166,14 @@ namespace Control.ViewModel
                 }
                 else
                 {
-                    var shaped = 0;
-                    var pageId = Page.ThumbFileNameToPageId(filename, ref shaped);
+                    var thumbSize = 0;
+                    var pageId = Page.ThumbFileNameToPageId(filename, ref thumbSize);
 
                     if (pageId.jobId != 0)
                     {
-                        if (shaped == 32 || shaped == 128)
+                        if (thumbSize == 32 || thumbSize == 128)
                         {
-                            await Server.GetThumbnailAsync(pageId, shaped, false);
+                            await Server.GetThumbnailAsync(pageId, thumbSize, false);
                         }
                     }
                 }

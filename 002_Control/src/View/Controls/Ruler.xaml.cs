@@ -69,11 +69,11 @@ namespace Control.View.Controls {
 			}
 
 			bool bIsHorizontal = Orientation == Orientation.Horizontal;
-            double sizeInches = bIsHorizontal ? ActualWidth : ActualHeight;
+            double sizePixels = bIsHorizontal ? ActualWidth : ActualHeight;
 
 			//	Size in pixels of 1 inch
 			double ratio = Metric ? 2.54 : 1;
-			double numPxPerUnit = sizeInches/(range.To-range.From)/ratio;
+			double numPxPerUnit = sizePixels/(range.To-range.From)/ratio;
 
 			double firstNum = Math.Floor(range.From*ratio);
 			int numElements = (int)Math.Round(Math.Ceiling(range.To*ratio) - firstNum);

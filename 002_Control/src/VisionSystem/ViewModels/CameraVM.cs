@@ -844,7 +844,7 @@ namespace Control.ViewModel
         {
             get
             {
-                var invisibleReignStates = new[]
+                var toleranceHiddenStates = new[]
                                            {
                                                States.UsingCameraInitial,
                                                States.UsingCameraMovingLeft,
@@ -854,7 +854,7 @@ namespace Control.ViewModel
                                                States.Closed
                                            };
 
-                return !Array.Exists<States>(invisibleReignStates, s => s == State);
+                return !Array.Exists<States>(toleranceHiddenStates, s => s == State);
             }
         }
 

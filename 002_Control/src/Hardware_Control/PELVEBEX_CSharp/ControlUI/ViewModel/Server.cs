@@ -2242,14 +2242,14 @@ namespace Control.ViewModel
 
 				string launchArgument = new WindowInteropHelper(Application.Current.MainWindow).Handle.ToInt64().ToInvariantString();
 				string strLaunchFileDir = AppDomain.CurrentDomain.BaseDirectory;
-				string configdumpFilename = "@@@@@@@@@@bogus filename@@@@@@@";
+				string uiLauncherPath = "@@@@@@@@@@bogus filename@@@@@@@";
 				string uiLauncherFilename = "UILauncher.exe";
 				if (!SystemSettings.HtmlGUI)
 				{
-					configdumpFilename = strLaunchFileDir;
-					configdumpFilename += uiLauncherFilename;
+					uiLauncherPath = strLaunchFileDir;
+					uiLauncherPath += uiLauncherFilename;
 				}
-				if (!File.Exists(configdumpFilename))
+				if (!File.Exists(uiLauncherPath))
 				{
 					if (8 == IntPtr.Size
 						|| (!String.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432"))))
@@ -2784,9 +2784,9 @@ namespace Control.ViewModel
 		private void GetDatFile(string idString, Action<string> action)
 		{
 			string url = "GetJobFile&JobId=" + idString + "&filetype=dat";
-			infoGetter.AddMsgData(url, (byte[] emfReply) =>
+			infoGetter.AddMsgData(url, (byte[] datReply) =>
 			{
-				string datContent = System.Text.Encoding.UTF8.GetString(emfReply, 0, emfReply.Length);
+				string datContent = System.Text.Encoding.UTF8.GetString(datReply, 0, datReply.Length);
 				action(datContent);
 			}, null);
 		}
