@@ -126,6 +126,17 @@ namespace Tests.CommonCS
             Assert.Contains("    Login" + Environment.NewLine + "        Requests : 1", summary);
             Assert.Contains("Responses : 1", summary);
             iface.RequestStop();
+
+            // requests of several threads at once, each answered twice together
+            Parallel.For(0, 20000, i =>
+            {
+                monitor.StartRequest("thread " + i % 4, (uint)i + 100, "Command" + i % 50);
+                Parallel.Invoke(() => monitor.RecordReceived((uint)i + 100), () => monitor.RecordReceived((uint)i + 100));
+            });
+            monitor.LogSummary();
+            summary = File.ReadAllText(Path.Combine(folder, "http-client-statistics.txt"));
+            for (int thread = 0; thread < 4; thread++)
+                Assert.Matches("thread " + thread + @"\s+Requests : 5000\s+Average time : \d+\s+Min time : \d+\s+Max time : \d+\s+Responses : 5000\s", summary);
         }
 
         [Fact]

@@ -77,24 +77,24 @@ namespace CommonCS
             lock (locker)
             {
                 outstandingRequests[messageID] = requestInfo;
-            }
-            requestInfo.Watch.Start();
+                requestInfo.Watch.Start();
 
-            Statistics s;
-            if (!commandStatistics.TryGetValue(requestInfo.Command, out s))
-            {
-                s = new Statistics();
-                commandStatistics[requestInfo.Command] = s;
-            }
-            ++s.Count;
+                Statistics s;
+                if (!commandStatistics.TryGetValue(requestInfo.Command, out s))
+                {
+                    s = new Statistics();
+                    commandStatistics[requestInfo.Command] = s;
+                }
+                ++s.Count;
 
-            Statistics si;
-            if (!interfaceStatistics.TryGetValue(requestInfo.InterfaceDescription, out si))
-            {
-                si = new Statistics();
-                interfaceStatistics[requestInfo.InterfaceDescription] = si;
+                Statistics si;
+                if (!interfaceStatistics.TryGetValue(requestInfo.InterfaceDescription, out si))
+                {
+                    si = new Statistics();
+                    interfaceStatistics[requestInfo.InterfaceDescription] = si;
+                }
+                ++si.Count;
             }
-            ++si.Count;
         }
 
         private void RecordInfo(uint messageID, string eventDescription)
@@ -106,74 +106,71 @@ namespace CommonCS
                 {
                     return;
                 }
-            }
 
-            var milliseconds = requestInfo.Watch.ElapsedMilliseconds;
+                var milliseconds = requestInfo.Watch.ElapsedMilliseconds;
 
-            Statistics s;
-            if (!commandStatistics.TryGetValue(requestInfo.Command, out s))
-            {
-                s = new Statistics();
-                commandStatistics[requestInfo.Command] = s;
-            }
-            bool firstForCommand = s.Responses + s.Cancellations + s.Errors + s.Exceptions == 0;
-            s.TotalElapsedMilliseconds += milliseconds;
-            s.MinElapsedMilliseconds = firstForCommand ? milliseconds : Math.Min(s.MinElapsedMilliseconds, milliseconds);
-            s.MaxElapsedMilliseconds = Math.Max(s.MaxElapsedMilliseconds, milliseconds);
-            if (eventDescription == cancelled)
-            {
-                ++s.Cancellations;
-                s.CancellationTimes.Add(milliseconds);
-            }
-            else if (eventDescription == errorOccurred)
-            {
-                ++s.Errors;
-                s.ErrorTimes.Add(milliseconds);
-            }
-            else if (eventDescription == responseReceived)
-            {
-                ++s.Responses;
-                s.ResponseTimes.Add(milliseconds);
-            }
-            else if (eventDescription == exceptionOcurred)
-            {
-                ++s.Exceptions;
-                s.ExceptionTimes.Add(milliseconds);
-            }
+                Statistics s;
+                if (!commandStatistics.TryGetValue(requestInfo.Command, out s))
+                {
+                    s = new Statistics();
+                    commandStatistics[requestInfo.Command] = s;
+                }
+                bool firstForCommand = s.Responses + s.Cancellations + s.Errors + s.Exceptions == 0;
+                s.TotalElapsedMilliseconds += milliseconds;
+                s.MinElapsedMilliseconds = firstForCommand ? milliseconds : Math.Min(s.MinElapsedMilliseconds, milliseconds);
+                s.MaxElapsedMilliseconds = Math.Max(s.MaxElapsedMilliseconds, milliseconds);
+                if (eventDescription == cancelled)
+                {
+                    ++s.Cancellations;
+                    s.CancellationTimes.Add(milliseconds);
+                }
+                else if (eventDescription == errorOccurred)
+                {
+                    ++s.Errors;
+                    s.ErrorTimes.Add(milliseconds);
+                }
+                else if (eventDescription == responseReceived)
+                {
+                    ++s.Responses;
+                    s.ResponseTimes.Add(milliseconds);
+                }
+                else if (eventDescription == exceptionOcurred)
+                {
+                    ++s.Exceptions;
+                    s.ExceptionTimes.Add(milliseconds);
+                }
 
-            Statistics si;
-            if (!interfaceStatistics.TryGetValue(requestInfo.InterfaceDescription, out si))
-            {
-                si = new Statistics();
-                interfaceStatistics[requestInfo.InterfaceDescription] = si;
-            }
-            bool firstForInterface = si.Responses + si.Cancellations + si.Errors + si.Exceptions == 0;
-            si.TotalElapsedMilliseconds += milliseconds;
-            si.MinElapsedMilliseconds = firstForInterface ? milliseconds : Math.Min(si.MinElapsedMilliseconds, milliseconds);
-            si.MaxElapsedMilliseconds = Math.Max(si.MaxElapsedMilliseconds, milliseconds);
-            if (eventDescription == cancelled)
-            {
-                ++si.Cancellations;
-                si.CancellationTimes.Add(milliseconds);
-            }
-            else if (eventDescription == errorOccurred)
-            {
-                ++si.Errors;
-                si.ErrorTimes.Add(milliseconds);
-            }
-            else if (eventDescription == responseReceived)
-            {
-                ++si.Responses;
-                si.ResponseTimes.Add(milliseconds);
-            }
-            else if (eventDescription == exceptionOcurred)
-            {
-                ++si.Exceptions;
-                si.ExceptionTimes.Add(milliseconds);
-            }
+                Statistics si;
+                if (!interfaceStatistics.TryGetValue(requestInfo.InterfaceDescription, out si))
+                {
+                    si = new Statistics();
+                    interfaceStatistics[requestInfo.InterfaceDescription] = si;
+                }
+                bool firstForInterface = si.Responses + si.Cancellations + si.Errors + si.Exceptions == 0;
+                si.TotalElapsedMilliseconds += milliseconds;
+                si.MinElapsedMilliseconds = firstForInterface ? milliseconds : Math.Min(si.MinElapsedMilliseconds, milliseconds);
+                si.MaxElapsedMilliseconds = Math.Max(si.MaxElapsedMilliseconds, milliseconds);
+                if (eventDescription == cancelled)
+                {
+                    ++si.Cancellations;
+                    si.CancellationTimes.Add(milliseconds);
+                }
+                else if (eventDescription == errorOccurred)
+                {
+                    ++si.Errors;
+                    si.ErrorTimes.Add(milliseconds);
+                }
+                else if (eventDescription == responseReceived)
+                {
+                    ++si.Responses;
+                    si.ResponseTimes.Add(milliseconds);
+                }
+                else if (eventDescription == exceptionOcurred)
+                {
+                    ++si.Exceptions;
+                    si.ExceptionTimes.Add(milliseconds);
+                }
 
-            lock (locker)
-            {
                 outstandingRequests.Remove(messageID);
             }
         }
@@ -219,6 +216,7 @@ namespace CommonCS
         {
             FindNeverCompleted();
 
+            lock (locker)
             using (var sw = new StreamWriter(Path.Combine(
                                                              Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ULSDAT"),
                                                              "http-client-statistics.txt")))
