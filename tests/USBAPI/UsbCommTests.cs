@@ -3,6 +3,9 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
 using SuperCpu.UsbApi;
 using Xunit;
 
@@ -162,6 +165,43 @@ namespace Tests.USBAPI
             Assert.Contains("Timeout", timeout.Message);
             Assert.False(NextConnectionChange());
             Assert.False(usb.UsbConnected);
+        }
+
+        [Fact]
+        public void AStatusReplyCutShortComesWithAnErrorCode()
+        {
+            StopControlService();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:2223/");
+            listener.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext context;
+                    try { context = listener.GetContext(); } catch (HttpListenerException) { return; }
+                    string command = context.Request.Url.Query.TrimStart('?').Split('&')[0];
+                    byte[] reply = Encoding.UTF8.GetBytes(command == "GetProtocolVersion" ? "[]"
+                        // the header promises a 512-byte packet that the reply cuts short
+                        : command == "USB_GetStatus" ? "{\"Error\":\"\",\"ErrorCode\":0,\"PayloadSize\":512}!@#$" + new string('\0', 100)
+                        : "{\"Error\":\"\",\"ErrorCode\":\"0\"}");
+                    context.Response.OutputStream.Write(reply, 0, reply.Length);
+                    context.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                Connect();
+                var statuses = new BlockingCollection<StatusPacketEventArgs>();
+                usb.ReadStatus(args => statuses.Add(args));
+                StatusPacketEventArgs status;
+                Assert.True(statuses.TryTake(out status, 10000), "no status");
+                Assert.Equal((int)LibusbError.LIBUSB_ERROR_OTHER, status.ErrorCode);
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
 
         public void Dispose()

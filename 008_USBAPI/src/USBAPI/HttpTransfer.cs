@@ -128,6 +128,11 @@ namespace SuperCpu.UsbApi
                         if (!ParseUsbMessage(ref bytes, ref header, ref data))
                         {
                             cu.Trace("Error parsing HTTP response.");
+                            if (header.ErrorCode == 0)
+                            {
+                                header.ErrorCode = (int)LibusbError.LIBUSB_ERROR_OTHER;
+                                header.Error = "Error parsing HTTP response.";
+                            }
                         }
 
                         if (header.ErrorCode != 0 && UsbApi.IsDisconnectCode((LibusbError)header.ErrorCode))
@@ -223,6 +228,11 @@ namespace SuperCpu.UsbApi
                         if (!ParseUsbMessage(ref bytes, ref header, ref data))
                         {
                             cu.Trace("Error parsing HTTP response.");
+                            if (header.ErrorCode == 0)
+                            {
+                                header.ErrorCode = (int)LibusbError.LIBUSB_ERROR_OTHER;
+                                header.Error = "Error parsing HTTP response.";
+                            }
                         }
 
                         if (header.ErrorCode != 0 && UsbApi.IsDisconnectCode((LibusbError)header.ErrorCode))

@@ -31,7 +31,7 @@ namespace SuperCpu.UsbApi
 
     /// <summary>
     /// libusb-1.0's error codes (libusb_error) and transfer states (libusb_transfer_status) that the control service
-    /// reports in a reply's ErrorCode.
+    /// reports in a reply's ErrorCode; HttpTransfer gives LIBUSB_ERROR_OTHER to a reply it cannot read.
     /// </summary>
     public enum LibusbError
     {
@@ -39,6 +39,7 @@ namespace SuperCpu.UsbApi
         LIBUSB_ERROR_NO_DEVICE = -4,
         LIBUSB_TRANSFER_STALL = 4,
         LIBUSB_TRANSFER_NO_DEVICE = 5,
+        LIBUSB_ERROR_OTHER = -99,
     }
 
     public enum UsbError
