@@ -1,5 +1,6 @@
 // Stand-in for MvvmLight's GalaSoft.MvvmLight.Messaging (not served by any registry): Messenger.Default, which
-// hands each message sent to the actions registered for exactly that message type, and NotificationMessage.
+// hands each message sent to the actions registered for exactly that message type until their recipient is
+// unregistered, and NotificationMessage.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,19 +11,25 @@ namespace GalaSoft.MvvmLight.Messaging
     {
         public static Messenger Default { get; } = new Messenger();
 
-        private readonly List<KeyValuePair<Type, Delegate>> registrations = new List<KeyValuePair<Type, Delegate>>();
+        private readonly List<Tuple<Type, object, Delegate>> registrations = new List<Tuple<Type, object, Delegate>>();
 
         public void Register<TMessage>(object recipient, Action<TMessage> action)
         {
             lock (registrations)
-                registrations.Add(new KeyValuePair<Type, Delegate>(typeof(TMessage), action));
+                registrations.Add(Tuple.Create(typeof(TMessage), recipient, (Delegate)action));
+        }
+
+        public void Unregister(object recipient)
+        {
+            lock (registrations)
+                registrations.RemoveAll(r => r.Item2 == recipient);
         }
 
         public void Send<TMessage>(TMessage message)
         {
             Delegate[] actions;
             lock (registrations)
-                actions = registrations.Where(r => r.Key == typeof(TMessage)).Select(r => r.Value).ToArray();
+                actions = registrations.Where(r => r.Item1 == typeof(TMessage)).Select(r => r.Item3).ToArray();
             foreach (Action<TMessage> action in actions)
                 action(message);
         }

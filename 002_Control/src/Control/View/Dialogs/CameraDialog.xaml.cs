@@ -269,6 +269,7 @@ namespace Control.View.Dialogs
             }
 
             cameraVM.Stop();
+            Messenger.Default.Unregister(this);
             Showing = false;
         }
 
