@@ -128,8 +128,8 @@ namespace ServoGUI.GUI
                 x[i] = (i > 0) ? x[i-1] + discretetime : 0;
                 y[i] = (i > 0) ? y[i-1] + discretetime : 0;
 
-				px[i] = (i > 0) ? px[i - 1] + xpos[i] : xpos[i];
-				py[i] = (i > 0) ? py[i - 1] + ypos[i] : ypos[i];
+				px[i] = xpos[i];
+				py[i] = ypos[i];
 
         		vx[i] = (i > 0) ? (xpos[i] - xpos[i-1]) / discretetime : 0;
         		vy[i] = (i > 0) ? (ypos[i] - ypos[i-1]) / discretetime : 0;
