@@ -25,13 +25,24 @@ namespace Tests.AesDotNet
             string cipherFile = Path.Combine(dir, "notes.aes");
             Assert.Equal(0, exitCode);
             Assert.Contains("has been encrypted as " + cipherFile, output);
+            Assert.Equal(plain, Decrypt(cipherFile, Key));
+
+            // the key that aesify.exe.config beside the program sets
+            string otherKey = "another key of 32 ASCII letters!";
+            File.Copy(ProgramRunner.PathOf("aesify.exe"), Path.Combine(dir, "aesify.exe"));
+            File.WriteAllText(Path.Combine(dir, "aesify.exe.config"), File.ReadAllText(ProgramRunner.PathOf("aesify.exe.config")).Replace(Key, otherKey));
+            Assert.Equal(0, ProgramRunner.Run(Path.Combine(dir, "aesify.exe"), "\"" + plainFile + "\"").ExitCode);
+            Assert.Equal(plain, Decrypt(cipherFile, otherKey));
+        }
+
+        static byte[] Decrypt(string cipherFile, string key)
+        {
             byte[] cipher = File.ReadAllBytes(cipherFile);
             using (var aes = Aes.Create())
             {
-                aes.Key = Encoding.ASCII.GetBytes(Key);
+                aes.Key = Encoding.ASCII.GetBytes(key);
                 aes.IV = cipher.Take(16).ToArray();
-                byte[] decrypted = aes.CreateDecryptor().TransformFinalBlock(cipher, 16, cipher.Length - 16);
-                Assert.Equal(plain, decrypted);
+                return aes.CreateDecryptor().TransformFinalBlock(cipher, 16, cipher.Length - 16);
             }
         }
 

@@ -1,11 +1,12 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 
 namespace Aesify {
     class Program {
-        static string SuperCpuPassword = @"REPLACE_WITH_32_CHAR_SECRET_KEY!";
+        static string SuperCpuPassword = ConfigurationManager.AppSettings["SuperCpuPassword"];
         
         /// <summary>
         /// Create an AES encrypted version of a file
